@@ -102,6 +102,10 @@ namespace ConfXMLFileDef
                 {
                     MultiPlotStyle = mpStyle;
                 }
+                if (item.Name == "_timeToLive")
+                {
+                DataValidityTime = int.Parse(item.InnerText);
+                }
             }
             }
         }
@@ -137,8 +141,6 @@ namespace ConfXMLFileDef
             }
             else if (tabType == "Data")
             {
-             // The constructor reads no "_timeToLive" element, so DataValidityTime always comes
-             // back as its default of 1000 after a load.
              AppendChildXmlElement(xmlElement, xmlDocument, "_timeToLive", DataValidityTime.ToString());
             }
 

@@ -227,11 +227,9 @@ namespace ConfXMLFileDef
             }
             myXmlElement.AppendChild(element2);
 
-            // The folder element is written from _loggingFilePath, while loading puts this element
-            // into _userSelectedFileNameString. A save followed by a load therefore moves the
-            // value from one field to the other.
+            // The folder element holds the user-selected file name, which loading reads back.
             XmlElement element4 = doc.CreateElement("file_name_folder");
-            element4.InnerText = _loggingFilePath;
+            element4.InnerText = _userSelectedFileNameString;
             myXmlElement.AppendChild(element4);
 
             XmlElement element5 = doc.CreateElement("over_write_existing_file");

@@ -207,6 +207,7 @@ namespace ConfXMLFileDef
 					else if (_traceTabConfig.ProcessLoadElements(tmpXmlElement)) { }
 					else if (_dataTabConfig.ProcessLoadElements(tmpXmlElement)) { }
 					else if (_graphTabConfig.ProcessLoadElements(tmpXmlElement)) { }
+					else if (_canopenNodeScannerTabConfig.ProcessLoadElements(tmpXmlElement)) { }
 					else if (_scriptingTabConfig.ProcessLoadElements(tmpXmlElement)) { }
 					else if (log.ProcessLoadElements(tmpXmlElement)) { }
 					else if (_DBCLogger.ProcessLoadElements(tmpXmlElement)) { }
