@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using CANLib;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
+using LoadLogFileCANLib;
 
 namespace MainProgram
 {
@@ -25,6 +28,26 @@ namespace MainProgram
 
         private MenuStrip _mainMenu;
         private ToolStripMenuItem _fileMenu;
+        private ToolStripMenuItem _hardwareMenu;
+        private ToolStripMenuItem _goOnBusItem;
+        private ToolStripMenuItem _goOffBusItem;
+        private ToolStripMenuItem _pauseItem;
+        private StatusStrip _statusStrip;
+        private ToolStripStatusLabel _busStatusLabel;
+        private ToolStripStatusLabel _playbackStatusLabel;
+        private Timer _statusTimer;
+
+        // The devices on bus, indexed by nothing in particular; the playback device also stays
+        // after going off bus so its final progress can still be shown.
+        private readonly List<IDevice> _devices = new List<IDevice>();
+        private LoadLogFileDevice _playbackDevice;
+        private bool _isOnBus;
+        private bool _isPaused;
+
+        /// <summary>
+        /// Raised for every frame a device delivers, on the device's thread.
+        /// </summary>
+        public event NewCanMsgDelegate FrameReceived;
 
         #endregion
 
@@ -62,8 +85,27 @@ namespace MainProgram
             _fileMenu.DropDownItems.Add(new ToolStripMenuItem("E&xit", null, (s, e) => Close()));
             _mainMenu.Items.Add(_fileMenu);
 
+            _hardwareMenu = new ToolStripMenuItem("&Hardware");
+            _hardwareMenu.DropDownItems.Add(new ToolStripMenuItem("&Channel setup...", null, OnChannelSetupClick));
+            _goOnBusItem = new ToolStripMenuItem("Go &on bus", null, (s, e) => GoOnBus(), Keys.F5);
+            _goOffBusItem = new ToolStripMenuItem("Go o&ff bus", null, (s, e) => GoOffBus(), Keys.F6);
+            _pauseItem = new ToolStripMenuItem("&Pause", null, (s, e) => SetPause(!_isPaused), Keys.F7);
+            _hardwareMenu.DropDownItems.AddRange(new ToolStripItem[] { _goOnBusItem, _goOffBusItem, _pauseItem });
+            _mainMenu.Items.Add(_hardwareMenu);
+
+            _statusStrip = new StatusStrip();
+            _busStatusLabel = new ToolStripStatusLabel();
+            _playbackStatusLabel = new ToolStripStatusLabel();
+            _statusStrip.Items.AddRange(new ToolStripItem[] { _busStatusLabel, _playbackStatusLabel });
+            _statusTimer = new Timer();
+            _statusTimer.Interval = 250;
+            _statusTimer.Tick += (s, e) => UpdateStatus();
+            _statusTimer.Start();
+
             MainMenuStrip = _mainMenu;
+            Controls.Add(_statusStrip);
             Controls.Add(_mainMenu);
+            UpdateBusState();
             ClientSize = new System.Drawing.Size(1000, 700);
             StartPosition = FormStartPosition.CenterScreen;
         }
@@ -90,6 +132,7 @@ namespace MainProgram
 
         public void NewConfiguration()
         {
+            GoOffBus();
             _parser.m_XMLConfigurations = new cantrace_config(DocumentsFolder);
             _configFileName = null;
             ConfigurationLoaded();
@@ -101,6 +144,7 @@ namespace MainProgram
         public void OpenConfiguration(string fileName)
         {
             fileName = Path.GetFullPath(fileName);
+            GoOffBus();
             _parser.Load(fileName, DocumentsFolder);
             _configFileName = fileName;
             ConfigurationLoaded();
@@ -243,6 +287,187 @@ namespace MainProgram
             if (!AskToSaveChanges())
                 e.Cancel = true;
             base.OnFormClosing(e);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            GoOffBus();
+            DisposePlaybackDevice();
+            _statusTimer.Stop();
+            base.OnFormClosed(e);
+        }
+
+        #endregion
+
+        #region Hardware
+
+        private void OnChannelSetupClick(object sender, EventArgs e)
+        {
+            using (ChannelSetupForm dialog = new ChannelSetupForm(_parser.m_XMLConfigurations._hardwareInterfases))
+            {
+                // The section is replaced, never changed in place, so the saved snapshot keeps
+                // the old values to compare against.
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    _parser.m_XMLConfigurations._hardwareInterfases = dialog.GetHardwareInterfaces();
+            }
+        }
+
+        public bool IsOnBus
+        {
+            get { return _isOnBus; }
+        }
+
+        /// <summary>
+        /// The log-file playback device of the last time on bus, or null.
+        /// </summary>
+        public LoadLogFileDevice PlaybackDevice
+        {
+            get { return _playbackDevice; }
+        }
+
+        /// <summary>
+        /// Creates the devices of the channel setup and starts them.
+        /// </summary>
+        public void GoOnBus()
+        {
+            if (_isOnBus)
+                return;
+            DisposePlaybackDevice();
+            active_can_interface playback = ChannelSetupForm.FindPlayback(_parser.m_XMLConfigurations._hardwareInterfases);
+            if (playback != null && playback.CHANNELACTIVE && !string.IsNullOrEmpty(playback.LOGFILENAME))
+            {
+                LoadLogFileDevice device = new LoadLogFileDevice(ChannelSetupForm.LogFileInstance);
+                device.LogFileName = playback.LOGFILENAME;
+                device.RealTimeLogPlayBack = playback.REALTIMELOGPLAYBACK;
+                device.LoopPlayback = playback.LOOPPLAYBACK;
+                device.PlaybackChannel = playback.PLAYBACKCHANNEL;
+                _playbackDevice = device;
+                lock (_devices)
+                    _devices.Add(device);
+            }
+            _isOnBus = true;
+            _isPaused = false;
+            foreach (IDevice device in _devices)
+            {
+                device.CanMessageEvent += OnCanFrame;
+                device.forceCANtraceToGoOffBusHandle += OnDeviceRequestsOffBus;
+                device.OpenChannel();
+                device.GoOnBus();
+                device.StartListening();
+            }
+            if (_playbackDevice != null)
+                _playbackDevice.PauseThread(false);
+            UpdateBusState();
+        }
+
+        /// <summary>
+        /// Stops and closes the devices.
+        /// </summary>
+        public void GoOffBus()
+        {
+            if (!_isOnBus)
+                return;
+            _isOnBus = false;
+            foreach (IDevice device in _devices)
+            {
+                device.StopListening();
+                device.GoOffBus();
+                device.Close();
+                device.CanMessageEvent -= OnCanFrame;
+                device.forceCANtraceToGoOffBusHandle -= OnDeviceRequestsOffBus;
+                if (device != _playbackDevice)
+                    device.Dispose();
+            }
+            lock (_devices)
+                _devices.Clear();
+            _isPaused = false;
+            UpdateBusState();
+        }
+
+        /// <summary>
+        /// Holds or resumes the playback.
+        /// </summary>
+        public void SetPause(bool pause)
+        {
+            if (!_isOnBus)
+                return;
+            _isPaused = pause;
+            if (_playbackDevice != null)
+                _playbackDevice.PauseThread(pause);
+            UpdateBusState();
+        }
+
+        private void DisposePlaybackDevice()
+        {
+            if (_playbackDevice != null)
+                _playbackDevice.Dispose();
+            _playbackDevice = null;
+        }
+
+        /// <summary>
+        /// A device asks to go off bus, on a thread of its own.
+        /// </summary>
+        private void OnDeviceRequestsOffBus()
+        {
+            if (IsHandleCreated && !IsDisposed)
+                BeginInvoke(new MethodInvoker(GoOffBus));
+        }
+
+        /// <summary>
+        /// Every received frame passes here, on the thread of its device.
+        /// </summary>
+        private void OnCanFrame(CanMessageData msg)
+        {
+            msg.ArriveTime = Environment.TickCount;
+            if (msg.IsPlayback)
+                SendToChannel(msg);
+            NewCanMsgDelegate handler = FrameReceived;
+            if (handler != null)
+                handler(msg);
+        }
+
+        /// <summary>
+        /// Sends a frame on the device of its software channel; a failure is reported to the
+        /// frame's producer.
+        /// </summary>
+        private void SendToChannel(CanMessageData msg)
+        {
+            IDevice device = null;
+            lock (_devices)
+                foreach (IDevice d in _devices)
+                    if (d != _playbackDevice && d.SoftwareChannel == msg.SoftwareChannel)
+                        device = d;
+            try
+            {
+                if (device == null)
+                    throw new CANHardwareException("No device on channel " + msg.SoftwareChannel + ".");
+                device.SendCan(msg);
+            }
+            catch (CANHardwareException)
+            {
+                msg.NotifySendFailed();
+            }
+        }
+
+        private void UpdateBusState()
+        {
+            _goOnBusItem.Enabled = !_isOnBus;
+            _goOffBusItem.Enabled = _isOnBus;
+            _pauseItem.Enabled = _isOnBus;
+            _pauseItem.Checked = _isPaused;
+            _busStatusLabel.Text = _isOnBus ? (_isPaused ? "On bus (paused)" : "On bus") : "Off bus";
+            UpdateStatus();
+        }
+
+        private void UpdateStatus()
+        {
+            if (_playbackDevice == null)
+            {
+                _playbackStatusLabel.Text = "";
+                return;
+            }
+            int progress = _playbackDevice.PlaybackProgress;
+            _playbackStatusLabel.Text = "Playback: " + (progress < 0 ? "--" : progress.ToString()) + " %";
         }
 
         #endregion
