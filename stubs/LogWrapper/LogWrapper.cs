@@ -37,17 +37,29 @@ namespace LogWrapper
             string name = new string(fileName).TrimEnd('\0');
             if ((mode & MODE_READ) == 0)
                 return ERR_FORMAT_NOT_SUPPORTED;
-            if (format != FORMAT_ASC)
+            if (format != FORMAT_ASC && format != FORMAT_BLF)
                 return ERR_FORMAT_NOT_SUPPORTED;
             if (!File.Exists(name))
                 return ERR_FILE_NOT_FOUND;
             ILogReader reader;
+            FileStream stream = null;
             try
             {
-                reader = new AscReader(new FileStream(name, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+                stream = new FileStream(name, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                if (format == FORMAT_BLF)
+                    reader = new BlfReader(stream);
+                else
+                    reader = new AscReader(stream);
+            }
+            catch (InvalidDataException)
+            {
+                stream.Dispose();
+                return ERR_INVALID_FILE;
             }
             catch (IOException)
             {
+                if (stream != null)
+                    stream.Dispose();
                 return ERR_GENERAL;
             }
             catch (UnauthorizedAccessException)
