@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using CANLib;
+using CanCommon;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
 using LoadLogFileCANLib;
@@ -93,6 +94,10 @@ namespace MainProgram
             _hardwareMenu.DropDownItems.AddRange(new ToolStripItem[] { _goOnBusItem, _goOffBusItem, _pauseItem });
             _mainMenu.Items.Add(_hardwareMenu);
 
+            ToolStripMenuItem databasesMenu = new ToolStripMenuItem("&Databases");
+            databasesMenu.DropDownItems.Add(new ToolStripMenuItem("&Associate databases...", null, OnAssociateDatabasesClick));
+            _mainMenu.Items.Add(databasesMenu);
+
             _statusStrip = new StatusStrip();
             _busStatusLabel = new ToolStripStatusLabel();
             _playbackStatusLabel = new ToolStripStatusLabel();
@@ -170,6 +175,7 @@ namespace MainProgram
 
         private void ConfigurationLoaded()
         {
+            LoadDatabases(_parser.m_XMLConfigurations._cantraceDatabase);
             _savedSnapshot = CollectConfiguration();
             UpdateTitle();
         }
@@ -184,7 +190,16 @@ namespace MainProgram
             cantrace_config config = new cantrace_config(current.log);
             config._showTabs = current._showTabs;
             config._xmlInformation = current._xmlInformation;
-            config._cantraceDatabase = current._cantraceDatabase;
+            config._cantraceDatabase = new cantrace_database();
+            foreach (DatabaseGridObj row in DataBasesManager.Instance.GetDatabaseGridObjList())
+            {
+                associate_database database = new associate_database();
+                database.NAME = row.DatabaseName;
+                database.DatabaseFilePath = row.DatabaseFilename;
+                database.ASSIGNEDCHANNEL = Convert.ToInt32(row.SoftwareChannel);
+                config._cantraceDatabase.associateDatabaseList.Add(database);
+            }
+            config._cantraceDatabase.signalsInUseList = current._cantraceDatabase.signalsInUseList;
             config._sendtabframe = current._sendtabframe;
             config._traceTabConfig = current._traceTabConfig;
             config._dataTabConfig = current._dataTabConfig;
@@ -203,6 +218,48 @@ namespace MainProgram
         private void UpdateTitle()
         {
             Text = ProgramName + " - " + (_configFileName ?? "Untitled");
+        }
+
+        /// <summary>
+        /// Loads the databases a configuration associates with the channels.
+        /// </summary>
+        private void LoadDatabases(cantrace_database databases)
+        {
+            List<DatabaseGridObj> list = new List<DatabaseGridObj>();
+            foreach (associate_database database in databases.associateDatabaseList)
+                list.Add(new DatabaseGridObj(database.NAME, database.DatabaseFilePath, database.ASSIGNEDCHANNEL, canProtocol.Unknown));
+            DataBasesManager.Instance.LoadDatabases(list);
+            ShowDatabaseLoadErrors();
+        }
+
+        private void ShowDatabaseLoadErrors()
+        {
+            List<string> errors = DataBasesManager.Instance.LoadErrors;
+            if (errors.Count > 0)
+                ModernMessageBox.Show("Cannot read these databases:\n\n" + string.Join("\n", errors), ProgramName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+
+        /// <summary>
+        /// The software channels a database can be assigned to: -1 (all), 0 (display only) and
+        /// the buses of the channel setup.
+        /// </summary>
+        public string[] ChannelNames()
+        {
+            int count = Math.Max(1, _parser.m_XMLConfigurations._hardwareInterfases.SOFTWARECHANNELCOUNT);
+            string[] names = new string[count + 2];
+            for (int i = 0; i < names.Length; i++)
+                names[i] = (i - 1).ToString();
+            return names;
+        }
+
+        private void OnAssociateDatabasesClick(object sender, EventArgs e)
+        {
+            using (DataBasesForm dialog = new DataBasesForm(ChannelNames(), DataBasesManager.Instance.GetDatabaseGridObjList()))
+            {
+                // The dialog's OK loads the databases itself.
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    ShowDatabaseLoadErrors();
+            }
         }
 
         #endregion

@@ -173,7 +173,7 @@ namespace CanCommon
             // 
             // softwareChannelsListBindingSource
             // 
-            this.softwareChannelsListBindingSource.DataSource = typeof(SoftwareChannelsList);
+            this.softwareChannelsListBindingSource.DataSource = new SoftwareChannelsList();
             // 
             // DataBasesForm
             // 

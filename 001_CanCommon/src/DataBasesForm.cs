@@ -110,13 +110,13 @@ namespace CanCommon
                 DialogResult tResult = openFileDialog.ShowDialog(this);
                 if (DialogResult.OK == tResult)
                 {
-                    // Keeps the text after the last backslash, e.g. "C:\dbc\engine.dbc" gives
+                    // Keeps the text after the last path separator, e.g. "C:\dbc\engine.dbc" gives
                     // startindex 6 and "engine.dbc", then "engine" once ".dbc" is removed.
-                    int startindex = 0;
+                    int startindex = -1;
                     string databaseName = this.openFileDialog.FileName;
                     for (int i = 0; i < databaseName.Length; i++)
                     {
-                        if (openFileDialog.FileName[i] == '\\') { startindex = i; }
+                        if (openFileDialog.FileName[i] == '\\' || openFileDialog.FileName[i] == '/') { startindex = i; }
                     }
                     databaseName = databaseName.Remove(0, startindex + 1);
                     databaseName = databaseName.Replace(".dbc", "");
@@ -170,7 +170,7 @@ namespace CanCommon
                             {
                                 // The file path is wrapped in quotes so a path with spaces reaches
                                 // the editor as one argument.
-                                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(_DBedit_Path + @"\dbedit.exe ", "\"" + ui_AssocDatabases.Rows[e.RowIndex].Cells["ui_DatabaseFilename"].Value.ToString() + "\""));
+                                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(_DBedit_Path + @"\dbedit.exe", "\"" + ui_AssocDatabases.Rows[e.RowIndex].Cells["ui_DatabaseFilename"].Value.ToString() + "\""));
                             }
                         }
                         else
@@ -244,7 +244,7 @@ namespace CanCommon
         {
             if (ui_AssocDatabases.Columns[e.ColumnIndex].Name == "ui_ChannelAssigned")
             {
-                ui_AssocDatabases[e.ColumnIndex, e.RowIndex].Value = 0;
+                ui_AssocDatabases[e.ColumnIndex, e.RowIndex].Value = "0";
             }
             else
             {

@@ -69,7 +69,7 @@ namespace CanCommon
             // The grid keeps the channel as text. Non-numeric text throws FormatException, and
             // null converts to 0.
             _softwareChannel = Convert.ToInt32(original.SoftwareChannel);
-            _protocol = original.CanProtocol;
+            CanProtocol = original.CanProtocol;
             _internal = false;
         }
         public Database(string Name, string FileName, int softwareChannel, canProtocol CANProtocol)
@@ -79,7 +79,7 @@ namespace CanCommon
             _softwareChannel = softwareChannel;
             _internal = false;
 
-            _protocol = CANProtocol;
+            CanProtocol = CANProtocol;
         }
 
         /// <summary>

@@ -22,6 +22,10 @@ public class ModernButtonDefault : Button
     [Category("Modern Appearance")] public Color DisabledFillColor { get; set; } = Color.FromArgb(240, 240, 240);
     [Category("Modern Appearance")] public Color DisabledTextColor { get; set; } = Color.FromArgb(150, 150, 150);
     [Category("Modern Appearance")] public int CornerRadius { get; set; } = 3;
+    /// <summary>
+    /// The dialog's main action: drawn filled with the accent colour.
+    /// </summary>
+    [Category("Modern Appearance")] public bool IsMainButton { get; set; }
 
     public ModernButtonDefault()
     {
@@ -37,6 +41,13 @@ public class ModernButtonDefault : Button
     {
         Color fill = !Enabled ? DisabledFillColor : _pressed ? PressedFillColor : _hover ? HoverFillColor : FillColor;
         Color border = !Enabled ? DisabledBorderColor : _pressed ? PressedBorderColor : _hover ? HoverBorderColor : BorderColor;
+        Color text = Enabled ? ForeColor : DisabledTextColor;
+        if (IsMainButton && Enabled)
+        {
+            fill = _pressed ? Color.FromArgb(0, 90, 158) : _hover ? Color.FromArgb(0, 105, 190) : Color.FromArgb(0, 120, 215);
+            border = fill;
+            text = Color.White;
+        }
         e.Graphics.Clear(Parent != null ? Parent.BackColor : BackColor);
         e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
         using (GraphicsPath path = ModernPaint.RoundedRectangle(new Rectangle(0, 0, Width - 1, Height - 1), CornerRadius))
@@ -46,7 +57,7 @@ public class ModernButtonDefault : Button
             e.Graphics.FillPath(brush, path);
             e.Graphics.DrawPath(pen, path);
         }
-        TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, Enabled ? ForeColor : DisabledTextColor,
+        TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, text,
             TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
     }
 }

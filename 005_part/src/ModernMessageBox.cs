@@ -12,6 +12,17 @@ public static class ModernMessageBox
         return Show(text, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.None);
     }
 
+    public static DialogResult Show(string text, string caption)
+    {
+        return Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.None);
+    }
+
+    public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon,
+        MessageBoxDefaultButton defaultButton, MessageBoxOptions options)
+    {
+        return Show(text, caption, buttons, icon);
+    }
+
     public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
     {
         Form owner = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
