@@ -6,6 +6,7 @@ using CANLib;
 using CanCommon;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
+using GUILib.NSTraceListView;
 using LoadLogFileCANLib;
 
 namespace MainProgram
@@ -37,6 +38,13 @@ namespace MainProgram
         private ToolStripStatusLabel _busStatusLabel;
         private ToolStripStatusLabel _playbackStatusLabel;
         private Timer _statusTimer;
+        private ToolStripMenuItem _hexadecimalItem;
+        private ToolStripMenuItem _decimalItem;
+        private TabControl _tabs;
+
+        // The views, each on a tab page; every frame is handed to each of them.
+        private readonly List<ICANDataGUIInterface> _views = new List<ICANDataGUIInterface>();
+        private CTraceListView _traceView;
 
         // The devices on bus, indexed by nothing in particular; the playback device also stays
         // after going off bus so its final progress can still be shown.
@@ -98,6 +106,19 @@ namespace MainProgram
             databasesMenu.DropDownItems.Add(new ToolStripMenuItem("&Associate databases...", null, OnAssociateDatabasesClick));
             _mainMenu.Items.Add(databasesMenu);
 
+            ToolStripMenuItem viewMenu = new ToolStripMenuItem("&View");
+            _hexadecimalItem = new ToolStripMenuItem("&Hexadecimal", null, (s, e) => SetNumberBase(16));
+            _decimalItem = new ToolStripMenuItem("&Decimal", null, (s, e) => SetNumberBase(10));
+            viewMenu.DropDownItems.AddRange(new ToolStripItem[] { _hexadecimalItem, _decimalItem });
+            _mainMenu.Items.Add(viewMenu);
+
+            _tabs = new TabControl();
+            _tabs.Dock = DockStyle.Fill;
+            _traceView = new CTraceListView();
+            AddView(_traceView, "Trace");
+            SetNumberBase(16);
+            Controls.Add(_tabs);
+
             _statusStrip = new StatusStrip();
             _busStatusLabel = new ToolStripStatusLabel();
             _playbackStatusLabel = new ToolStripStatusLabel();
@@ -138,6 +159,8 @@ namespace MainProgram
         public void NewConfiguration()
         {
             GoOffBus();
+            foreach (ICANDataGUIInterface view in _views)
+                view.ClearData();
             _parser.m_XMLConfigurations = new cantrace_config(DocumentsFolder);
             _configFileName = null;
             ConfigurationLoaded();
@@ -176,13 +199,23 @@ namespace MainProgram
         private void ConfigurationLoaded()
         {
             LoadDatabases(_parser.m_XMLConfigurations._cantraceDatabase);
+            cantrace_config config = _parser.m_XMLConfigurations;
+            string[] channels = ChannelNames();
+            foreach (ICANDataGUIInterface view in _views)
+            {
+                view.SetAvailableChannels(channels);
+                // A new configuration leaves the views as ClearData set them.
+                if (_configFileName != null)
+                    view.SetLoadedConfigurationToControl(ref config);
+                view.RefreshControlData();
+            }
             _savedSnapshot = CollectConfiguration();
             UpdateTitle();
         }
 
         /// <summary>
-        /// Builds a fresh configuration from the current state. Sections that nothing in the
-        /// program edits are taken over from the current configuration as they are.
+        /// Builds a fresh configuration from the current state: the views write theirs, and
+        /// sections that nothing in the program edits are taken over as they are.
         /// </summary>
         private cantrace_config CollectConfiguration()
         {
@@ -200,8 +233,10 @@ namespace MainProgram
                 config._cantraceDatabase.associateDatabaseList.Add(database);
             }
             config._cantraceDatabase.signalsInUseList = current._cantraceDatabase.signalsInUseList;
+            // The views write their own sections into the fresh configuration.
+            foreach (ICANDataGUIInterface view in _views)
+                view.GetControlConfigurationToSave(ref config);
             config._sendtabframe = current._sendtabframe;
-            config._traceTabConfig = current._traceTabConfig;
             config._dataTabConfig = current._dataTabConfig;
             config._graphTabConfig = current._graphTabConfig;
             config._canopenNodeScannerTabConfig = current._canopenNodeScannerTabConfig;
@@ -349,9 +384,47 @@ namespace MainProgram
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             GoOffBus();
+            foreach (ICANDataGUIInterface view in _views)
+                view.KillAllSendingThreads();
             DisposePlaybackDevice();
             _statusTimer.Stop();
             base.OnFormClosed(e);
+        }
+
+        #endregion
+
+        #region Views
+
+        /// <summary>
+        /// Puts a view on a tab page (named after it, for the layout) and its menu in the main
+        /// menu.
+        /// </summary>
+        private void AddView(ICANDataGUIInterface view, string title)
+        {
+            TabPage page = new TabPage(title);
+            page.Name = title;
+            Control control = (Control)view;
+            control.Dock = DockStyle.Fill;
+            page.Controls.Add(control);
+            _tabs.TabPages.Add(page);
+            _mainMenu.Items.Add(view.GetMainMenuItem());
+            _views.Add(view);
+        }
+
+        public CTraceListView TraceView
+        {
+            get { return _traceView; }
+        }
+
+        /// <summary>
+        /// Ids and data in base 16 or 10, in every view.
+        /// </summary>
+        public void SetNumberBase(int numberBase)
+        {
+            foreach (ICANDataGUIInterface view in _views)
+                view.SetNumberBase(numberBase);
+            _hexadecimalItem.Checked = numberBase == 16;
+            _decimalItem.Checked = numberBase == 10;
         }
 
         #endregion
@@ -404,6 +477,8 @@ namespace MainProgram
             }
             _isOnBus = true;
             _isPaused = false;
+            foreach (ICANDataGUIInterface view in _views)
+                view.SetCtrlOnOffBusState(true);
             foreach (IDevice device in _devices)
             {
                 device.CanMessageEvent += OnCanFrame;
@@ -437,6 +512,8 @@ namespace MainProgram
             }
             lock (_devices)
                 _devices.Clear();
+            foreach (ICANDataGUIInterface view in _views)
+                view.SetCtrlOnOffBusState(false);
             _isPaused = false;
             UpdateBusState();
         }
@@ -451,6 +528,8 @@ namespace MainProgram
             _isPaused = pause;
             if (_playbackDevice != null)
                 _playbackDevice.PauseThread(pause);
+            foreach (ICANDataGUIInterface view in _views)
+                view.SetPause(pause);
             UpdateBusState();
         }
 
@@ -478,6 +557,8 @@ namespace MainProgram
             msg.ArriveTime = Environment.TickCount;
             if (msg.IsPlayback)
                 SendToChannel(msg);
+            foreach (ICANDataGUIInterface view in _views)
+                view.SendCANFrame(msg);
             NewCanMsgDelegate handler = FrameReceived;
             if (handler != null)
                 handler(msg);

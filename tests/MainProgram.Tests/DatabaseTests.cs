@@ -12,7 +12,7 @@ namespace MainProgram.Tests
 {
     public class DatabaseTests : IDisposable
     {
-        private const string Dbc =
+        internal const string Dbc =
             "VERSION \"\"\n\n" +
             "NS_ :\n\tNS_DESC_\n\tCM_\n\tBA_DEF_\n\tBA_\n\tVAL_\n\tSIG_VALTYPE_\n\n" +
             "BS_:\n\nBU_: Engine Gateway\n\n" +

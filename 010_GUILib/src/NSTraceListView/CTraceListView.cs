@@ -221,8 +221,26 @@ namespace GUILib.NSTraceListView
                 return snapshot;
             }
         }
+        /// <summary>
+        /// The Interpretation column is shown while an interpretation is chosen.
+        /// </summary>
+        private void ShowInterpretationColumn(bool show)
+        {
+            int index = FindColumnByText("Interpretation");
+            if (show && index < 0)
+            {
+                this.header.Sections.Add(new HeaderSection { Text = "Interpretation", MinWidth = 50, Width = 250 });
+            }
+            else if (!show && index >= 0)
+            {
+                this.header.Sections.Remove(this.header.Sections[index]);
+            }
+            Invalidate();
+        }
+
         protected void SelectInterPretationCANopen(object sender, System.EventArgs e)
         {
+            ShowInterpretationColumn(true);
             _protocolInterpretation = new CANopenLibrary.CANopenInterpretation();
             OnInterpretationChangedToCANopen(EventArgs.Empty);
         }
@@ -230,12 +248,14 @@ namespace GUILib.NSTraceListView
         {
             // J1939 uses a shared instance, while CANopen gets a new interpretation object on each
             // selection.
+            ShowInterpretationColumn(true);
             _protocolInterpretation = J1939.J1939Interpretation.GetInstance();
             OnInterpretationChangedToJ1939(EventArgs.Empty);
         }
 
         protected void SelectInterPretationNone(object sender, System.EventArgs e)
         {
+            ShowInterpretationColumn(false);
             _protocolInterpretation = null;
             OnInterpretationChangedToNone(EventArgs.Empty);
         }
@@ -347,6 +367,11 @@ namespace GUILib.NSTraceListView
                 int itemAtPoint = GetItemAtPoint(_mousePoint);
                 CanMessageData dataObj =
                     _viewListBuffer.GetCANMessageFromFixedView(itemAtPoint);
+                // A click below the last row hits no message.
+                if (dataObj == null)
+                {
+                    return;
+                }
                 _viewListBuffer.SetCollapsedOrExpanded(dataObj);
 
                 // After a collapse, if the scroll maximum has fallen to or below where the message
@@ -1246,7 +1271,8 @@ namespace GUILib.NSTraceListView
         {
             base.FixedView = conf._traceTabConfig.FIXEDVIEW;
             base.DeltaTime = conf._traceTabConfig.DELTATIME;
-            int idxTime = FindColumnByText("Time");
+            // The column reads "Δt" while the delta time is shown.
+            int idxTime = Math.Max(FindColumnByText("Time"), FindColumnByText('Δ'.ToString() + "t"));
             if (idxTime >= 0)
             {
                 if (base.DeltaTime)
@@ -1338,6 +1364,7 @@ namespace GUILib.NSTraceListView
             base.DeltaTime = false;
             base.ShowColor = true;
             this._protocolInterpretation = null;
+            ShowInterpretationColumn(false);
             // Section 6 is the Time column, by the order sections are added in
             // InitializeComponent.
             this.header.Sections[6].Text = "Time";
