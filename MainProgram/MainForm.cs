@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using CANLib;
 using CanCommon;
@@ -40,7 +41,14 @@ namespace MainProgram
         private Timer _statusTimer;
         private ToolStripMenuItem _hexadecimalItem;
         private ToolStripMenuItem _decimalItem;
-        private TabControl _tabs;
+        private TabGrid _grid;
+        private TabFloatManager _floatManager;
+        private ToolStripMenuItem _viewMenu;
+        private readonly ToolStripMenuItem[] _gridModeItems = new ToolStripMenuItem[4];
+        // The tab pages in their order, and for each page of a view its ShowTabs flag.
+        private readonly List<TabPage> _pages = new List<TabPage>();
+        private readonly Dictionary<TabPage, ToolStripMenuItem> _showTabItems = new Dictionary<TabPage, ToolStripMenuItem>();
+        private TabPage _currentPage;
 
         // The views, each on a tab page; every frame is handed to each of them.
         private readonly List<ICANDataGUIInterface> _views = new List<ICANDataGUIInterface>();
@@ -106,18 +114,36 @@ namespace MainProgram
             databasesMenu.DropDownItems.Add(new ToolStripMenuItem("&Associate databases...", null, OnAssociateDatabasesClick));
             _mainMenu.Items.Add(databasesMenu);
 
-            ToolStripMenuItem viewMenu = new ToolStripMenuItem("&View");
+            _viewMenu = new ToolStripMenuItem("&View");
             _hexadecimalItem = new ToolStripMenuItem("&Hexadecimal", null, (s, e) => SetNumberBase(16));
             _decimalItem = new ToolStripMenuItem("&Decimal", null, (s, e) => SetNumberBase(10));
-            viewMenu.DropDownItems.AddRange(new ToolStripItem[] { _hexadecimalItem, _decimalItem });
-            _mainMenu.Items.Add(viewMenu);
+            ToolStripMenuItem gridMenu = new ToolStripMenuItem("&Grid");
+            for (int i = 0; i < _gridModeItems.Length; i++)
+            {
+                TabGridMode mode = (TabGridMode)(i + 1);
+                _gridModeItems[i] = new ToolStripMenuItem((i + 1) + (i == 0 ? " section" : " sections"), null, (s, e) => SetGridMode(mode));
+            }
+            gridMenu.DropDownItems.AddRange(_gridModeItems);
+            _viewMenu.DropDownItems.AddRange(new ToolStripItem[] {
+                _hexadecimalItem, _decimalItem, new ToolStripSeparator(), gridMenu,
+                new ToolStripMenuItem("&Float tab", null, (s, e) => _floatManager.Float(CurrentDockedPage())),
+                new ToolStripMenuItem("D&ock tab", null, (s, e) => _floatManager.Dock(CurrentFloatingPage())),
+                new ToolStripMenuItem("Float &all", null, (s, e) => _floatManager.FloatAll()),
+                new ToolStripMenuItem("Dock a&ll", null, (s, e) => _floatManager.DockAll()),
+                new ToolStripMenuItem("&Reset layout", null, (s, e) => _floatManager.ResetLayout()),
+                new ToolStripSeparator() });
+            _viewMenu.DropDownOpening += (s, e) => UpdateViewMenu();
+            _mainMenu.Items.Add(_viewMenu);
 
-            _tabs = new TabControl();
-            _tabs.Dock = DockStyle.Fill;
+            _grid = new TabGrid();
+            _grid.Dock = DockStyle.Fill;
+            foreach (TabControl section in _grid.Sections)
+                section.Selected += (s, e) => _currentPage = e.TabPage;
             _traceView = new CTraceListView();
             AddView(_traceView, "Trace");
             SetNumberBase(16);
-            Controls.Add(_tabs);
+            Controls.Add(_grid);
+            _floatManager = new TabFloatManager(_grid, _pages, this);
 
             _statusStrip = new StatusStrip();
             _busStatusLabel = new ToolStripStatusLabel();
@@ -201,6 +227,7 @@ namespace MainProgram
             LoadDatabases(_parser.m_XMLConfigurations._cantraceDatabase);
             cantrace_config config = _parser.m_XMLConfigurations;
             string[] channels = ChannelNames();
+            ApplyTabLayout(config);
             foreach (ICANDataGUIInterface view in _views)
             {
                 view.SetAvailableChannels(channels);
@@ -221,7 +248,6 @@ namespace MainProgram
         {
             cantrace_config current = _parser.m_XMLConfigurations;
             cantrace_config config = new cantrace_config(current.log);
-            config._showTabs = current._showTabs;
             config._xmlInformation = current._xmlInformation;
             config._cantraceDatabase = new cantrace_database();
             foreach (DatabaseGridObj row in DataBasesManager.Instance.GetDatabaseGridObjList())
@@ -233,6 +259,7 @@ namespace MainProgram
                 config._cantraceDatabase.associateDatabaseList.Add(database);
             }
             config._cantraceDatabase.signalsInUseList = current._cantraceDatabase.signalsInUseList;
+            CollectTabLayout(current, config);
             // The views write their own sections into the fresh configuration.
             foreach (ICANDataGUIInterface view in _views)
                 view.GetControlConfigurationToSave(ref config);
@@ -245,8 +272,6 @@ namespace MainProgram
             config._Statistic = current._Statistic;
             config._hardwareInterfases = current._hardwareInterfases;
             config._generalSettings = current._generalSettings;
-            config._floatingWindows = current._floatingWindows;
-            config._tabGrid = current._tabGrid;
             return config;
         }
 
@@ -386,6 +411,7 @@ namespace MainProgram
             GoOffBus();
             foreach (ICANDataGUIInterface view in _views)
                 view.KillAllSendingThreads();
+            _floatManager.DockAllForShutdown();
             DisposePlaybackDevice();
             _statusTimer.Stop();
             base.OnFormClosed(e);
@@ -406,9 +432,149 @@ namespace MainProgram
             Control control = (Control)view;
             control.Dock = DockStyle.Fill;
             page.Controls.Add(control);
-            _tabs.TabPages.Add(page);
+            _grid.InsertTab(page, 0, false);
+            _pages.Add(page);
             _mainMenu.Items.Add(view.GetMainMenuItem());
             _views.Add(view);
+            ToolStripMenuItem showItem = new ToolStripMenuItem(title, null, (s, e) => SetTabShown(page, !IsTabShown(page)));
+            _showTabItems[page] = showItem;
+            _viewMenu.DropDownItems.Add(showItem);
+        }
+
+        public TabGrid Grid
+        {
+            get { return _grid; }
+        }
+
+        public TabFloatManager FloatManager
+        {
+            get { return _floatManager; }
+        }
+
+        public IList<TabPage> TabPages
+        {
+            get { return _pages; }
+        }
+
+        public void SetGridMode(TabGridMode mode)
+        {
+            _grid.Mode = mode;
+        }
+
+        /// <summary>
+        /// The docked page last selected, or the first docked one.
+        /// </summary>
+        private TabPage CurrentDockedPage()
+        {
+            if (_currentPage != null && _grid.SectionIndexOf(_currentPage) >= 0)
+                return _currentPage;
+            return _grid.DockedPages.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The page of the active floating window, or the first floating one.
+        /// </summary>
+        private TabPage CurrentFloatingPage()
+        {
+            FloatingTabForm active = Form.ActiveForm as FloatingTabForm;
+            return active != null ? active.Page : _floatManager.FloatingPages.FirstOrDefault();
+        }
+
+        public bool IsTabShown(TabPage page)
+        {
+            return _grid.SectionIndexOf(page) >= 0 || _floatManager.IsFloating(page);
+        }
+
+        /// <summary>
+        /// Shows a page in its section or hides it (a floating page's window closes).
+        /// </summary>
+        public void SetTabShown(TabPage page, bool show)
+        {
+            if (show && !IsTabShown(page))
+                _grid.InsertTab(page, 0, true);
+            else if (!show && _floatManager.IsFloating(page))
+                _floatManager.Release(page);
+            else if (!show)
+                _grid.RemoveTab(page);
+        }
+
+        private void UpdateViewMenu()
+        {
+            for (int i = 0; i < _gridModeItems.Length; i++)
+                _gridModeItems[i].Checked = (int)_grid.Mode == i + 1;
+            foreach (KeyValuePair<TabPage, ToolStripMenuItem> item in _showTabItems)
+                item.Value.Checked = IsTabShown(item.Key);
+        }
+
+        /// <summary>
+        /// The ShowTabs flag of a view's page.
+        /// </summary>
+        private static bool ShownInConfiguration(ShowTabs showTabs, TabPage page)
+        {
+            switch (page.Name)
+            {
+                case "Trace": return showTabs.TRACETAB;
+                default: return true;
+            }
+        }
+
+        private void SetShownInConfiguration(ShowTabs showTabs, TabPage page, bool shown)
+        {
+            switch (page.Name)
+            {
+                case "Trace": showTabs.TRACETAB = shown; break;
+            }
+        }
+
+        /// <summary>
+        /// Puts the pages where a configuration keeps them: grid mode and splits, each shown
+        /// page in its section, the floating windows.
+        /// </summary>
+        private void ApplyTabLayout(cantrace_config config)
+        {
+            _floatManager.DockAll();
+            _grid.BeginUpdate();
+            _grid.Mode = (TabGridMode)Math.Max(1, Math.Min(4, config._tabGrid.MODE));
+            _grid.SplitX = config._tabGrid.SPLITX;
+            _grid.SplitY = config._tabGrid.SPLITY;
+            foreach (TabPage page in _pages)
+            {
+                int section;
+                if (!ShownInConfiguration(config._showTabs, page))
+                    _grid.RemoveTab(page);
+                else
+                    _grid.InsertTab(page, config._tabGrid.SECTIONS.TryGetValue(page.Name, out section) ? section : 0, false);
+            }
+            _grid.EndUpdate();
+            _floatManager.ApplyLayout(config._floatingWindows.WINDOWS.Select(w => new FloatingLayoutEntry(w.PAGENAME, w.BOUNDS, w.MAXIMIZED, w.FLOATING)).ToList());
+        }
+
+        /// <summary>
+        /// Writes the shown tabs, the grid and the floating windows into a configuration.
+        /// </summary>
+        private void CollectTabLayout(cantrace_config current, cantrace_config config)
+        {
+            ShowTabs showTabs = config._showTabs;
+            showTabs.SCRIPTINGTAB = current._showTabs.SCRIPTINGTAB;
+            showTabs.CANOPENNODESCANNER = current._showTabs.CANOPENNODESCANNER;
+            showTabs.STATISTICTAB = current._showTabs.STATISTICTAB;
+            showTabs.DATATAB = current._showTabs.DATATAB;
+            showTabs.GRAPHTAB = current._showTabs.GRAPHTAB;
+            showTabs.CANOPENEMCYTAB = current._showTabs.CANOPENEMCYTAB;
+            showTabs.TRACETAB = current._showTabs.TRACETAB;
+            showTabs.SENDTAB = current._showTabs.SENDTAB;
+            config._tabGrid.MODE = (int)_grid.Mode;
+            config._tabGrid.SPLITX = _grid.SplitX;
+            config._tabGrid.SPLITY = _grid.SplitY;
+            foreach (TabPage page in _pages)
+            {
+                SetShownInConfiguration(showTabs, page, IsTabShown(page));
+                int section = _floatManager.IsFloating(page) ? _floatManager.GetDockSection(page) : _grid.SectionIndexOf(page);
+                if (section >= 0)
+                    config._tabGrid.SECTIONS[page.Name] = section;
+            }
+            foreach (FloatingLayoutEntry entry in _floatManager.GetLayout())
+                config._floatingWindows.WINDOWS.Add(new floating_window(entry.PageName, entry.Bounds, entry.Maximized, entry.Floating));
         }
 
         public CTraceListView TraceView
