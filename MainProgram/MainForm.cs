@@ -7,6 +7,7 @@ using CANLib;
 using CanCommon;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
+using GUILib.NSDataListView;
 using GUILib.NSTraceListView;
 using LoadLogFileCANLib;
 
@@ -53,6 +54,7 @@ namespace MainProgram
         // The views, each on a tab page; every frame is handed to each of them.
         private readonly List<ICANDataGUIInterface> _views = new List<ICANDataGUIInterface>();
         private CTraceListView _traceView;
+        private DataListView _dataView;
 
         // The devices on bus, indexed by nothing in particular; the playback device also stays
         // after going off bus so its final progress can still be shown.
@@ -141,6 +143,8 @@ namespace MainProgram
                 section.Selected += (s, e) => _currentPage = e.TabPage;
             _traceView = new CTraceListView();
             AddView(_traceView, "Trace");
+            _dataView = new DataListView();
+            AddView(_dataView, "Data");
             SetNumberBase(16);
             Controls.Add(_grid);
             _floatManager = new TabFloatManager(_grid, _pages, this);
@@ -258,13 +262,11 @@ namespace MainProgram
                 database.ASSIGNEDCHANNEL = Convert.ToInt32(row.SoftwareChannel);
                 config._cantraceDatabase.associateDatabaseList.Add(database);
             }
-            config._cantraceDatabase.signalsInUseList = current._cantraceDatabase.signalsInUseList;
             CollectTabLayout(current, config);
             // The views write their own sections into the fresh configuration.
             foreach (ICANDataGUIInterface view in _views)
                 view.GetControlConfigurationToSave(ref config);
             config._sendtabframe = current._sendtabframe;
-            config._dataTabConfig = current._dataTabConfig;
             config._graphTabConfig = current._graphTabConfig;
             config._canopenNodeScannerTabConfig = current._canopenNodeScannerTabConfig;
             config._scriptingTabConfig = current._scriptingTabConfig;
@@ -436,6 +438,7 @@ namespace MainProgram
             _pages.Add(page);
             _mainMenu.Items.Add(view.GetMainMenuItem());
             _views.Add(view);
+            view.NewCopySignalsEvent += OnCopySignals;
             ToolStripMenuItem showItem = new ToolStripMenuItem(title, null, (s, e) => SetTabShown(page, !IsTabShown(page)));
             _showTabItems[page] = showItem;
             _viewMenu.DropDownItems.Add(showItem);
@@ -514,6 +517,7 @@ namespace MainProgram
             switch (page.Name)
             {
                 case "Trace": return showTabs.TRACETAB;
+                case "Data": return showTabs.DATATAB;
                 default: return true;
             }
         }
@@ -523,6 +527,7 @@ namespace MainProgram
             switch (page.Name)
             {
                 case "Trace": showTabs.TRACETAB = shown; break;
+                case "Data": showTabs.DATATAB = shown; break;
             }
         }
 
@@ -580,6 +585,25 @@ namespace MainProgram
         public CTraceListView TraceView
         {
             get { return _traceView; }
+        }
+
+        public DataListView DataView
+        {
+            get { return _dataView; }
+        }
+
+        /// <summary>
+        /// A view asks for signals of the other views that hold some: the chosen ones are
+        /// added to targetList.
+        /// </summary>
+        private void OnCopySignals(object sender, List<DBCSignal> targetList)
+        {
+            List<DBCSignal> source = new List<DBCSignal>();
+            foreach (ICANDataGUIInterface view in _views)
+                if (view != sender && view.IsContainingDBCSignalList() && view.GetDBCSignalList() != null)
+                    source.AddRange(view.GetDBCSignalList());
+            using (CopySignalsForm form = new CopySignalsForm(source, ref targetList))
+                form.ShowDialog(this);
         }
 
         /// <summary>

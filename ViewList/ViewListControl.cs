@@ -92,6 +92,7 @@ namespace ViewList
         private bool _showGrids;
         private bool _showColor;
         private readonly Timer _refreshTimer = new Timer();
+        private volatile bool _linesAdded;
 
         public ViewListControl()
         {
@@ -119,14 +120,11 @@ namespace ViewList
 
         private void RefreshTimer_Tick(object sender, EventArgs e)
         {
-            bool newLines;
-            lock (_viewListBuffer)
+            if (_linesAdded && (_bUpdate || _fixedView))
             {
-                newLines = _viewListBuffer.NewMessage;
-                _viewListBuffer.NewMessage = false;
-            }
-            if (newLines && (_bUpdate || _fixedView))
+                _linesAdded = false;
                 Invalidate();
+            }
         }
 
         #region Properties
@@ -241,6 +239,7 @@ namespace ViewList
         {
             lock (_viewListBuffer)
                 _viewListBuffer.AddLine(key, data, count);
+            _linesAdded = true;
         }
 
         public void ClearDataValues()

@@ -912,7 +912,8 @@ namespace CanCommon
             // 
             // DatabaseImageList
             // 
-            this.DatabaseImageList.ImageStream = (ImageListStreamer)resources.GetObject("DatabaseImageList.ImageStream");
+            // The three tree images are blank placeholders: database, message and signal.
+            this.DatabaseImageList.Images.AddRange(new Image[] { new Bitmap(16, 16), new Bitmap(16, 16), new Bitmap(16, 16) });
             this.DatabaseImageList.TransparentColor = Color.Transparent;
             this.DatabaseImageList.Images.SetKeyName(0, "database.png");
             this.DatabaseImageList.Images.SetKeyName(1, "email.png");

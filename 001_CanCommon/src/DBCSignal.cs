@@ -30,6 +30,10 @@ namespace CanCommon
             MessageName = message.STRMESSAGE;
             MessageCanIdentifier = message.ICANID_32bit;
             SourceNode = message.STRTRANSMITTER;
+            // A signal a saved configuration names may be gone from its database; it keeps only
+            // the names given here.
+            if (signal == null)
+                return;
             SignalName = signal.SignalName;
             SignalShortName = signal.SignalName;
             SignalFullName = databaseName + "." + message.STRMESSAGE + "." + signal.SignalName;
@@ -80,6 +84,7 @@ namespace CanCommon
             MultiplexorValue = other.MultiplexorValue;
             MultiplexorSignal = other.MultiplexorSignal;
             SignalValueDesc = other.SignalValueDesc;
+            ValueFormat = other.ValueFormat;
             DataValidityTime = other.DataValidityTime;
             SignalColor = other.SignalColor;
             YAxisMinimumValue = other.YAxisMinimumValue;
@@ -138,6 +143,10 @@ namespace CanCommon
         public bool YAxisDragZoomEnabled { get; set; }
         public bool VisibleInSingleGraphView { get; set; }
         public bool VisibleInMultiGraphView { get; set; }
+        /// <summary>
+        /// How the Data view shows the value.
+        /// </summary>
+        public ValueFormats ValueFormat { get; set; }
         public SignalPlotStyle SinglePlotStyle { get; set; }
         public SignalPlotStyle MultiPlotStyle { get; set; }
         public double? CurrentValue { get; set; }

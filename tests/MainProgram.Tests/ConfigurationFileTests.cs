@@ -31,7 +31,6 @@ namespace MainProgram.Tests
                 config._canopenNodeScannerTabConfig._headerColumnList.Add("Node", new HeaderColumn("Node", 2, 77));
                 config.log.UserSelectedFileName = @"C:\logs\bus.asc";
                 config._generalSettings.PAUSEBUFFERSIZE = 1234;
-                config._cantraceDatabase.signalsInUseList.Add(new ConfiguredSignalXml { SignalName = "Speed", DataValidityTime = 250 });
                 form.SaveConfiguration(file);
                 Assert.EndsWith(file, form.Text);
             }
@@ -42,9 +41,6 @@ namespace MainProgram.Tests
                 Assert.Equal(77, config._canopenNodeScannerTabConfig._headerColumnList["Node"].COLUMNWIDTH);
                 Assert.Equal(@"C:\logs\bus.asc", config.log.UserSelectedFileName);
                 Assert.Equal(1234, config._generalSettings.PAUSEBUFFERSIZE);
-                ConfiguredSignalXml signal = (ConfiguredSignalXml)config._cantraceDatabase.signalsInUseList[0];
-                Assert.Equal("Speed", signal.SignalName);
-                Assert.Equal(250, signal.DataValidityTime);
                 Assert.EndsWith(file, form.Text);
                 Assert.False(form.IsModified);
             }

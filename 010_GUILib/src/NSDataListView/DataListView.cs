@@ -226,12 +226,13 @@ namespace GUILib.NSDataListView
 
         private string GetFormattedPhysicalValue(CDataSignalItem data)
         {
+            // Value descriptions are keyed by the raw value.
+            data.DisplayType = ValueFormats.Decimal;
+            string rawValue = data.GetPrintableValue();
             data.DisplayType = ValueFormats.Physical;
             string StringValue = data.GetPrintableValue();
             long longResult;
-            // Only a physical value that parses as a whole number can match a value description,
-            // so a value such as "12.5" always falls through to number plus unit.
-            if (Int64.TryParse(StringValue, out longResult))
+            if (Int64.TryParse(rawValue, out longResult))
             {
                 if (data.SignalValueDesc.ContainsKey(longResult))
                 {

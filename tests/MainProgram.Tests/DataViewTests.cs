@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using CanCommon;
+using ConfXMLFileDef;
+using DBCReader;
+using GUILib.NSDataListView;
+using MainProgram;
+using Xunit;
+
+namespace MainProgram.Tests
+{
+    public class DataViewTests : IDisposable
+    {
+        // The last frame keeps the bus on a while after the signal frames.
+        private const string Asc =
+            "base hex  timestamps absolute\n" +
+            "   1.000000 1  100             Rx   d 8 40 1F F6 03 3E 80 00 00\n" +
+            "   1.010000 1  18FF0001x       Rx   d 8 01 34 12 00 00 00 00 00\n" +
+            "   2.500000 2  705             Rx   d 1 05\n";
+
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "data" + Guid.NewGuid().ToString("N"));
+
+        public DataViewTests()
+        {
+            Directory.CreateDirectory(_folder);
+            File.WriteAllText(Path.Combine(_folder, "bus.asc"), Asc);
+            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc);
+        }
+
+        public void Dispose()
+        {
+            DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj>());
+            Directory.Delete(_folder, true);
+        }
+
+        private static DBCSignal Signal(uint id, string name, int validity)
+        {
+            CCanMessageObject message = DataBasesManager.Instance.GetMessageFromMessageList(id, 1);
+            DBCSignal signal = new DBCSignal("engine", 1, message, message.SIGNALOBJLIST.Find(s => s.SignalName == name));
+            signal.DataValidityTime = validity;
+            return signal;
+        }
+
+        private static DataGridViewRow Row(DataListView view, string name)
+        {
+            DataGridView grid = (DataGridView)view.Controls[0];
+            return grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Name"].Value == name);
+        }
+
+        private static string Cell(DataListView view, string name, string column)
+        {
+            return Convert.ToString(Row(view, name).Cells[column].Value);
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        private void Play(MainForm form)
+        {
+            hardware_interfaces hardware = new hardware_interfaces();
+            hardware.SOFTWARECHANNELCOUNT = 2;
+            active_can_interface entry = new active_can_interface();
+            entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
+            entry.CHANNELACTIVE = true;
+            entry.LOGFILENAME = Path.Combine(_folder, "bus.asc");
+            entry.PLAYBACKCHANNEL = -1;
+            entry.REALTIMELOGPLAYBACK = true;
+            hardware.activeCanInterfaseList.Add(entry);
+            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+            form.GoOnBus();
+        }
+
+        [Fact]
+        public void PlayedFramesShowDecodedValuesThatExpire()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                Associate(form);
+                DataListView view = form.DataView;
+                // As the signal dialog hands the list back.
+                view.UpdateSignalList(new List<DBCSignal> {
+                    Signal(0x100, "EngineSpeed", 0), Signal(0x100, "CoolantTemp", 300), Signal(0x100, "GearState", 0),
+                    Signal(0x98FF0001, "ValueA", 0), Signal(0x98FF0001, "ValueB", 0) });
+                Play(form);
+                Pump(() => Cell(view, "EngineSpeed", "PhysicalValue").EndsWith("rpm"));
+                Assert.Equal("2000.00 rpm", Cell(view, "EngineSpeed", "PhysicalValue"));
+                Assert.Equal("0x1F40", Cell(view, "EngineSpeed", "RawValue"));
+                Assert.Equal("Drive", Cell(view, "GearState", "PhysicalValue"));
+                Assert.Equal("4660 ", Cell(view, "ValueA", "PhysicalValue"));
+                // ValueB belongs to multiplexor value 2, which no frame carried: still blank.
+                Assert.Equal("", Cell(view, "ValueB", "PhysicalValue"));
+                Assert.Equal("", Cell(view, "ValueB", "RawValue"));
+                Assert.Equal("1", Cell(view, "EngineSpeed", "Channel"));
+
+                Pump(() => Cell(view, "CoolantTemp", "RawValue") == "--");
+                Assert.Equal("--", Cell(view, "CoolantTemp", "RawValue"));
+                Assert.Equal("2000.00 rpm", Cell(view, "EngineSpeed", "PhysicalValue"));
+                form.GoOffBus();
+            }
+        }
+
+        [Fact]
+        public void ChosenSignalsSurviveSaveAndOpen()
+        {
+            string config = Path.Combine(_folder, "data.cantrace");
+            using (MainForm form = new MainForm())
+            {
+                Associate(form);
+                DBCSignal speed = Signal(0x100, "EngineSpeed", 750);
+                speed.SignalShortName = "Speed";
+                form.DataView.UpdateSignalList(new List<DBCSignal> { speed, Signal(0x98FF0001, "ValueB", 0) });
+                Assert.True(form.IsModified);
+                form.SaveConfiguration(config);
+            }
+            using (MainForm form = new MainForm(config))
+            {
+                List<DBCSignal> signals = form.DataView.GetDBCSignalList();
+                Assert.Equal(2, signals.Count);
+                Assert.Equal("EngineSpeed", signals[0].SignalName);
+                Assert.Equal("Speed", signals[0].SignalShortName);
+                Assert.Equal(750, signals[0].DataValidityTime);
+                Assert.Equal("ValueB", signals[1].SignalName);
+                Assert.True(signals[1].isMultiplexed);
+                Assert.Equal("--", Cell(form.DataView, "Speed", "RawValue"));
+                Assert.False(form.IsModified);
+            }
+        }
+
+        private void Associate(MainForm form)
+        {
+            // The configuration keeps the association the dialog made.
+            DatabaseGridObj row = new DatabaseGridObj();
+            row.DatabaseFilename = Path.Combine(_folder, "engine.dbc");
+            row.DatabaseName = "engine";
+            row.SoftwareChannel = "1";
+            DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj> { row });
+        }
+    }
+}
