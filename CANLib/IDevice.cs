@@ -77,6 +77,58 @@ namespace CANLib
         public abstract void Close();
         public abstract int ThreadsRunning { get; }
 
+        #region Bus timing
+
+        /// <summary>
+        /// Time quanta per bit for a sample point (percent, "87,5" or "87.5"): the fewest from 8
+        /// to 25 that put the sample point on a quantum with at least two quanta after it. For
+        /// example 87,5 % gives 16 (tseg1 13, tseg2 2) and 68 % gives 25 (16, 8).
+        /// </summary>
+        private static void SplitBit(string samplePoint, out uint tseg1, out uint tseg2)
+        {
+            double percent = double.Parse(samplePoint.Trim().TrimEnd('%').Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
+            for (uint quanta = 8; quanta <= 25; quanta++)
+            {
+                double sample = quanta * percent / 100;
+                if (Math.Abs(sample - Math.Round(sample)) < 1e-9 && quanta - (uint)Math.Round(sample) >= 2)
+                {
+                    tseg1 = (uint)Math.Round(sample) - 1;
+                    tseg2 = quanta - tseg1 - 1;
+                    return;
+                }
+            }
+            throw new CANHardwareException("Sample point " + samplePoint + " cannot be set.");
+        }
+
+        /// <summary>
+        /// Time segments for a classic bit rate and sample point, one sample, SJW 1.
+        /// </summary>
+        protected void CalculateBusParams(string samplePoint, uint bitrate, ref uint tseg1, ref uint tseg2, ref uint noSamp, ref uint sjw)
+        {
+            SplitBit(samplePoint, out tseg1, out tseg2);
+            noSamp = 1;
+            sjw = 1;
+        }
+
+        /// <summary>
+        /// Time segments for the CAN FD arbitration phase, sampled at 80 %.
+        /// </summary>
+        protected void CalculateBusParamsFdNominal(uint bitrate, ref uint tseg1, ref uint tseg2, ref uint noSamp, ref uint sjw)
+        {
+            CalculateBusParams("80", bitrate, ref tseg1, ref tseg2, ref noSamp, ref sjw);
+        }
+
+        /// <summary>
+        /// Time segments for the CAN FD data phase.
+        /// </summary>
+        protected void CalculateBusParamsFdData(string samplePoint, uint bitrateBitPerS, ref uint tseg1, ref uint tseg2, ref uint sjw)
+        {
+            SplitBit(samplePoint, out tseg1, out tseg2);
+            sjw = 1;
+        }
+
+        #endregion
+
         public override bool Equals(object obj)
         {
             IDevice other = obj as IDevice;

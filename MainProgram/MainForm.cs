@@ -39,6 +39,7 @@ namespace MainProgram
         private StatusStrip _statusStrip;
         private ToolStripStatusLabel _busStatusLabel;
         private ToolStripStatusLabel _playbackStatusLabel;
+        private ToolStripStatusLabel _chipStateLabel;
         private Timer _statusTimer;
         private ToolStripMenuItem _hexadecimalItem;
         private ToolStripMenuItem _decimalItem;
@@ -152,7 +153,8 @@ namespace MainProgram
             _statusStrip = new StatusStrip();
             _busStatusLabel = new ToolStripStatusLabel();
             _playbackStatusLabel = new ToolStripStatusLabel();
-            _statusStrip.Items.AddRange(new ToolStripItem[] { _busStatusLabel, _playbackStatusLabel });
+            _chipStateLabel = new ToolStripStatusLabel();
+            _statusStrip.Items.AddRange(new ToolStripItem[] { _busStatusLabel, _playbackStatusLabel, _chipStateLabel });
             _statusTimer = new Timer();
             _statusTimer.Interval = 250;
             _statusTimer.Tick += (s, e) => UpdateStatus();
@@ -439,6 +441,7 @@ namespace MainProgram
             _mainMenu.Items.Add(view.GetMainMenuItem());
             _views.Add(view);
             view.NewCopySignalsEvent += OnCopySignals;
+            view.NewCanFrameToSendEvent += SendToChannel;
             ToolStripMenuItem showItem = new ToolStripMenuItem(title, null, (s, e) => SetTabShown(page, !IsTabShown(page)));
             _showTabItems[page] = showItem;
             _viewMenu.DropDownItems.Add(showItem);
@@ -653,6 +656,18 @@ namespace MainProgram
             if (_isOnBus)
                 return;
             DisposePlaybackDevice();
+            foreach (active_can_interface entry in _parser.m_XMLConfigurations._hardwareInterfases.activeCanInterfaseList)
+            {
+                IDevice device = entry.CHANNELACTIVE ? ChannelSetupForm.CreateDevice(entry) : null;
+                if (device == null)
+                    continue;
+                device.SoftwareChannel = entry.APPLICATIONCHANNEL;
+                device.Bitrate = (uint)entry.CANBUSSPEED;
+                device.SamplePoint = entry.SAMPLINGPOINT;
+                device.isSilent = entry.SILENT;
+                lock (_devices)
+                    _devices.Add(device);
+            }
             active_can_interface playback = ChannelSetupForm.FindPlayback(_parser.m_XMLConfigurations._hardwareInterfases);
             if (playback != null && playback.CHANNELACTIVE && !string.IsNullOrEmpty(playback.LOGFILENAME))
             {
@@ -669,14 +684,29 @@ namespace MainProgram
             _isPaused = false;
             foreach (ICANDataGUIInterface view in _views)
                 view.SetCtrlOnOffBusState(true);
-            foreach (IDevice device in _devices)
+            _chipStateLabel.Text = "";
+            List<string> failures = new List<string>();
+            foreach (IDevice device in _devices.ToList())
             {
                 device.CanMessageEvent += OnCanFrame;
                 device.forceCANtraceToGoOffBusHandle += OnDeviceRequestsOffBus;
-                device.OpenChannel();
-                device.GoOnBus();
-                device.StartListening();
+                device.onCANChipStateChange += OnChipStateChange;
+                device.onDeviceUnplugged += OnDeviceUnplugged;
+                try
+                {
+                    device.OpenChannel();
+                    device.GoOnBus();
+                    device.StartListening();
+                    if (device.HasWarnings)
+                        failures.Add("Channel " + device.SoftwareChannel + ": " + device.Warnings);
+                }
+                catch (CANHardwareException ex)
+                {
+                    failures.Add("Channel " + device.SoftwareChannel + " (" + device.Name + "): " + ex.Message);
+                }
             }
+            if (failures.Count > 0)
+                _chipStateLabel.Text = string.Join("; ", failures);
             if (_playbackDevice != null)
                 _playbackDevice.PauseThread(false);
             UpdateBusState();
@@ -692,11 +722,19 @@ namespace MainProgram
             _isOnBus = false;
             foreach (IDevice device in _devices)
             {
-                device.StopListening();
-                device.GoOffBus();
+                try
+                {
+                    device.StopListening();
+                    device.GoOffBus();
+                }
+                catch (CANHardwareException)
+                {
+                }
                 device.Close();
                 device.CanMessageEvent -= OnCanFrame;
                 device.forceCANtraceToGoOffBusHandle -= OnDeviceRequestsOffBus;
+                device.onCANChipStateChange -= OnChipStateChange;
+                device.onDeviceUnplugged -= OnDeviceUnplugged;
                 if (device != _playbackDevice)
                     device.Dispose();
             }
@@ -731,6 +769,22 @@ namespace MainProgram
         }
 
         /// <summary>
+        /// A controller reports its state, on the device's thread.
+        /// </summary>
+        private void OnChipStateChange(ChipInfo chipInfo)
+        {
+            string text = "Ch" + chipInfo.CHANNEL + ": " + chipInfo.CHIPSTATE;
+            if (IsHandleCreated && !IsDisposed)
+                BeginInvoke(new MethodInvoker(() => _chipStateLabel.Text = text));
+        }
+
+        private void OnDeviceUnplugged(IDevice device)
+        {
+            if (IsHandleCreated && !IsDisposed)
+                BeginInvoke(new MethodInvoker(() => { _chipStateLabel.Text = device.Name + " unplugged"; GoOffBus(); }));
+        }
+
+        /// <summary>
         /// A device asks to go off bus, on a thread of its own.
         /// </summary>
         private void OnDeviceRequestsOffBus()
@@ -758,7 +812,7 @@ namespace MainProgram
         /// Sends a frame on the device of its software channel; a failure is reported to the
         /// frame's producer.
         /// </summary>
-        private void SendToChannel(CanMessageData msg)
+        public void SendToChannel(CanMessageData msg)
         {
             IDevice device = null;
             lock (_devices)
