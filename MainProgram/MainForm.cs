@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using CANLib;
+using CANopenLibrary;
 using CanCommon;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
@@ -56,6 +57,7 @@ namespace MainProgram
         private readonly List<ICANDataGUIInterface> _views = new List<ICANDataGUIInterface>();
         private CTraceListView _traceView;
         private DataListView _dataView;
+        private CANopenNodeScanner _nodeScanner;
 
         // The devices on bus, indexed by nothing in particular; the playback device also stays
         // after going off bus so its final progress can still be shown.
@@ -146,6 +148,8 @@ namespace MainProgram
             AddView(_traceView, "Trace");
             _dataView = new DataListView();
             AddView(_dataView, "Data");
+            _nodeScanner = new CANopenNodeScanner();
+            AddView(_nodeScanner, "CANopen Node Scanner");
             SetNumberBase(16);
             Controls.Add(_grid);
             _floatManager = new TabFloatManager(_grid, _pages, this);
@@ -270,7 +274,6 @@ namespace MainProgram
                 view.GetControlConfigurationToSave(ref config);
             config._sendtabframe = current._sendtabframe;
             config._graphTabConfig = current._graphTabConfig;
-            config._canopenNodeScannerTabConfig = current._canopenNodeScannerTabConfig;
             config._scriptingTabConfig = current._scriptingTabConfig;
             config._DBCLogger = current._DBCLogger;
             config._Statistic = current._Statistic;
@@ -432,8 +435,10 @@ namespace MainProgram
         private void AddView(ICANDataGUIInterface view, string title)
         {
             TabPage page = new TabPage(title);
-            page.Name = title;
+            page.Name = title.Replace(" ", "");
             Control control = (Control)view;
+            // A view's threads may post to it while its tab is hidden.
+            IntPtr handle = control.Handle;
             control.Dock = DockStyle.Fill;
             page.Controls.Add(control);
             _grid.InsertTab(page, 0, false);
@@ -521,6 +526,7 @@ namespace MainProgram
             {
                 case "Trace": return showTabs.TRACETAB;
                 case "Data": return showTabs.DATATAB;
+                case "CANopenNodeScanner": return showTabs.CANOPENNODESCANNER;
                 default: return true;
             }
         }
@@ -531,6 +537,7 @@ namespace MainProgram
             {
                 case "Trace": showTabs.TRACETAB = shown; break;
                 case "Data": showTabs.DATATAB = shown; break;
+                case "CANopenNodeScanner": showTabs.CANOPENNODESCANNER = shown; break;
             }
         }
 
@@ -593,6 +600,11 @@ namespace MainProgram
         public DataListView DataView
         {
             get { return _dataView; }
+        }
+
+        public CANopenNodeScanner NodeScanner
+        {
+            get { return _nodeScanner; }
         }
 
         /// <summary>
@@ -682,8 +694,10 @@ namespace MainProgram
             }
             _isOnBus = true;
             _isPaused = false;
-            foreach (ICANDataGUIInterface view in _views)
-                view.SetCtrlOnOffBusState(true);
+            // Views on hidden tabs stay off bus.
+            for (int i = 0; i < _views.Count; i++)
+                if (IsTabShown(_pages[i]))
+                    _views[i].SetCtrlOnOffBusState(true);
             _chipStateLabel.Text = "";
             List<string> failures = new List<string>();
             foreach (IDevice device in _devices.ToList())

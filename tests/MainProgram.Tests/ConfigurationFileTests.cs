@@ -28,7 +28,6 @@ namespace MainProgram.Tests
             using (MainForm form = new MainForm())
             {
                 cantrace_config config = form.Parser.m_XMLConfigurations;
-                config._canopenNodeScannerTabConfig._headerColumnList.Add("Node", new HeaderColumn("Node", 2, 77));
                 config.log.UserSelectedFileName = @"C:\logs\bus.asc";
                 config._generalSettings.PAUSEBUFFERSIZE = 1234;
                 form.SaveConfiguration(file);
@@ -38,7 +37,6 @@ namespace MainProgram.Tests
             using (MainForm form = new MainForm(file))
             {
                 cantrace_config config = form.Parser.m_XMLConfigurations;
-                Assert.Equal(77, config._canopenNodeScannerTabConfig._headerColumnList["Node"].COLUMNWIDTH);
                 Assert.Equal(@"C:\logs\bus.asc", config.log.UserSelectedFileName);
                 Assert.Equal(1234, config._generalSettings.PAUSEBUFFERSIZE);
                 Assert.EndsWith(file, form.Text);

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CANLib;
+using CANopenLibrary;
+using ConfXMLFileDef;
+using MainProgram;
+using Xunit;
+
+namespace MainProgram.Tests
+{
+    public class CANopenScannerTests : IDisposable
+    {
+        // Node 5 on channel 1 goes from pre-operational to operational; node 127 on channel 2 is
+        // stopped; 0x700 and 0x780 are not heartbeats. The last frame keeps the bus on.
+        private const string Asc =
+            "base hex  timestamps absolute\n" +
+            "   1.000000 1  705             Rx   d 1 7F\n" +
+            "   1.010000 2  77F             Rx   d 1 04\n" +
+            "   1.020000 1  700             Rx   d 1 05\n" +
+            "   1.030000 1  780             Rx   d 1 05\n" +
+            "   1.100000 1  705             Rx   d 1 05\n" +
+            "   4.000000 1  123             Rx   d 1 00\n";
+
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "canopen" + Guid.NewGuid().ToString("N"));
+        private readonly List<CanMessageData> _frames = new List<CanMessageData>();
+
+        public CANopenScannerTests()
+        {
+            Directory.CreateDirectory(_folder);
+            File.WriteAllText(Path.Combine(_folder, "bus.asc"), Asc);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        private static void Pump(Func<bool> done, int timeoutMs = 10000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        private static DataGridView Grid(CANopenNodeScanner scanner)
+        {
+            return scanner.Controls.OfType<DataGridView>().First();
+        }
+
+        private static List<CANopenNodeScannerGridViewItem> Rows(CANopenNodeScanner scanner)
+        {
+            return Grid(scanner).Rows.Cast<DataGridViewRow>().Select(r => (CANopenNodeScannerGridViewItem)r.DataBoundItem).ToList();
+        }
+
+        private static active_can_interface Softing(int channel)
+        {
+            active_can_interface entry = new active_can_interface();
+            entry.VENDORNAME = ChannelSetupForm.SoftingVendor;
+            entry.INSTANCENAME = "VCAN (Channel " + channel + ")";
+            entry.SERIALNUMBER = "10001";
+            entry.APPLICATIONCHANNEL = channel;
+            entry.CANBUSSPEED = 250000;
+            entry.SAMPLINGPOINT = "87,5";
+            entry.CHANNELACTIVE = true;
+            return entry;
+        }
+
+        [Fact]
+        public void HeartbeatsListTheNodesWithStateTimeoutAndNmtCommands()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                form.SetTabShown(form.TabPages.First(p => p.Name == "CANopenNodeScanner"), true);
+                hardware_interfaces hardware = new hardware_interfaces();
+                hardware.SOFTWARECHANNELCOUNT = 2;
+                hardware.activeCanInterfaseList.Add(Softing(1));
+                hardware.activeCanInterfaseList.Add(Softing(2));
+                active_can_interface playback = new active_can_interface();
+                playback.VENDORNAME = ChannelSetupForm.LogFileVendor;
+                playback.CHANNELACTIVE = true;
+                playback.LOGFILENAME = Path.Combine(_folder, "bus.asc");
+                playback.PLAYBACKCHANNEL = -1;
+                playback.REALTIMELOGPLAYBACK = true;
+                hardware.activeCanInterfaseList.Add(playback);
+                form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+                form.FrameReceived += msg => { lock (_frames) _frames.Add(new CanMessageData(msg)); };
+                form.GoOnBus();
+
+                CANopenNodeScanner scanner = form.NodeScanner;
+                Pump(() => Rows(scanner).Any(r => r.State == "Operational"));
+                List<CANopenNodeScannerGridViewItem> rows = Rows(scanner);
+                Assert.Equal(2, rows.Count);
+                CANopenNodeScannerGridViewItem node5 = rows.Single(r => r.SoftwareChannel == 1);
+                Assert.Equal(5u, node5.Id);
+                Assert.Equal("Operational", node5.State);
+                CANopenNodeScannerGridViewItem node127 = rows.Single(r => r.SoftwareChannel == 2);
+                Assert.Equal(127u, node127.Id);
+                Assert.Equal("Stopped", node127.State);
+
+                node127.StateTimeOut = 200;
+                Pump(() => node127.IsTimedOut, 3000);
+                Assert.Equal("Stopped [Timed out]", node127.State);
+
+                // "Set Operational" on node 5's row goes out as NMT 0x01 on channel 1.
+                DataGridView grid = Grid(scanner);
+                int column = grid.Columns["ui_setOperationalColumn"].Index;
+                int row = grid.Rows.Cast<DataGridViewRow>().First(r => r.DataBoundItem == node5).Index;
+                typeof(CANopenNodeScanner).GetMethod("ui_canOpenNodeScannerGridView_CellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(scanner, new object[] { grid, new DataGridViewCellEventArgs(column, row) });
+                Pump(() => { lock (_frames) return _frames.Any(f => f.CanId_32bit == 0 && f.SoftwareChannel == 2); });
+                form.GoOffBus();
+                CanMessageData nmt = _frames.First(f => f.CanId_32bit == 0 && f.SoftwareChannel == 1);
+                Assert.True(nmt.IsTx);
+                Assert.Equal(2u, nmt.Dlc);
+                Assert.Equal(new byte[] { 0x01, 0x05 }, nmt.CanData.Take(2).ToArray());
+            }
+        }
+
+        [Fact]
+        public void ColumnWidthsAndTheShownTabSurviveSaveAndOpen()
+        {
+            string config = Path.Combine(_folder, "scanner.cantrace");
+            using (MainForm form = new MainForm())
+            {
+                form.SetTabShown(form.TabPages.First(p => p.Name == "CANopenNodeScanner"), true);
+                Grid(form.NodeScanner).Columns["ui_canOpenNodeScannerStateColumn"].Width = 222;
+                form.SaveConfiguration(config);
+            }
+            using (MainForm form = new MainForm(config))
+            {
+                Assert.True(form.IsTabShown(form.TabPages.First(p => p.Name == "CANopenNodeScanner")));
+                Assert.Equal(222, Grid(form.NodeScanner).Columns["ui_canOpenNodeScannerStateColumn"].Width);
+                Assert.False(form.IsModified);
+            }
+        }
+    }
+}
