@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using CANLib;
 using ConfXMLFileDef;
+using KvaserCANLib;
 using LoadLogFileCANLib;
 using SoftingCANLib;
 
@@ -20,6 +21,7 @@ namespace MainProgram
         public const string LogFileVendor = "Log File";
         public const string LogFileInstance = "Log File Playback";
         public const string SoftingVendor = "Softing";
+        public const string KvaserVendor = "Kvaser";
         public const int MaxSoftwareChannels = 16;
 
         /// <summary>
@@ -31,6 +33,8 @@ namespace MainProgram
             public ComboBox Bitrate;
             public ComboBox SamplePoint;
             public CheckBox Silent;
+            public CheckBox CanFd;
+            public ComboBox FdDataRate;
             public Panel Panel;
         }
 
@@ -47,7 +51,7 @@ namespace MainProgram
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = false;
             StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(560, 520);
+            ClientSize = new Size(700, 520);
 
             _devices = AvailableDevices(hardware);
 
@@ -57,7 +61,7 @@ namespace MainProgram
             _channelCount.Maximum = MaxSoftwareChannels;
             _channelCount.Value = Math.Max(1, Math.Min(MaxSoftwareChannels, hardware.SOFTWARECHANNELCOUNT));
             _channelPanel.Location = new Point(10, 40);
-            _channelPanel.Size = new Size(540, 200);
+            _channelPanel.Size = new Size(680, 200);
             _channelPanel.AutoScroll = true;
             _channelPanel.BorderStyle = BorderStyle.FixedSingle;
             for (int channel = 1; channel <= MaxSoftwareChannels; channel++)
@@ -98,6 +102,8 @@ namespace MainProgram
             List<IDevice> devices = new List<IDevice>();
             if (SoftingDriver.Instance.InitializeBool())
                 devices.AddRange(SoftingDriver.Instance.getDeviceList());
+            if (KvaserDriver.Instance.InitializeBool())
+                devices.AddRange(KvaserDriver.Instance.getDeviceList());
             foreach (active_can_interface entry in hardware.activeCanInterfaseList)
             {
                 IDevice saved = CreateDevice(entry);
@@ -113,9 +119,7 @@ namespace MainProgram
         /// </summary>
         public static IDevice CreateDevice(active_can_interface entry)
         {
-            IDevice device = null;
-            if (entry.VENDORNAME == SoftingVendor)
-                device = new SoftingDevice(entry.SERIALNUMBER, entry.INSTANCENAME);
+            IDevice device = CreateDeviceKey(entry);
             if (device != null)
                 device.CheckPluggedIn();
             return device;
@@ -143,27 +147,32 @@ namespace MainProgram
         private ChannelRow CreateRow(int channel, active_can_interface entry)
         {
             ChannelRow row = new ChannelRow();
-            row.Panel = new Panel { Size = new Size(510, 28), Location = new Point(0, (channel - 1) * 28) };
+            row.Panel = new Panel { Size = new Size(660, 28), Location = new Point(0, (channel - 1) * 28) };
             Label label = new Label { Text = "Channel " + channel, Location = new Point(4, 6), Size = new Size(70, 16) };
             row.Device = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(76, 2), Size = new Size(200, 22) };
             row.Bitrate = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(282, 2), Size = new Size(90, 22) };
             row.SamplePoint = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(378, 2), Size = new Size(60, 22) };
-            row.Silent = new CheckBox { Text = "Silent", Location = new Point(444, 4), Size = new Size(64, 20) };
+            row.Silent = new CheckBox { Text = "Silent", Location = new Point(444, 4), Size = new Size(60, 20) };
+            row.CanFd = new CheckBox { Text = "FD", Location = new Point(506, 4), Size = new Size(44, 20) };
+            row.FdDataRate = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(552, 2), Size = new Size(104, 22) };
             row.Device.Items.Add("Not assigned");
             foreach (IDevice device in _devices)
                 row.Device.Items.Add(device);
             row.Bitrate.SelectedIndexChanged += (s, e) => FillSamplePoints(row);
+            row.CanFd.CheckedChanged += (s, e) => FillBitrates(row);
             IDevice assigned = entry == null ? null : _devices.FirstOrDefault(d => d.Equals(CreateDeviceKey(entry)));
             row.Device.SelectedItem = assigned != null ? (object)assigned : "Not assigned";
             FillBitrates(row);
             row.Device.SelectedIndexChanged += (s, e) => { FillBitrates(row); ShowPlaybackChannels(_playback.PLAYBACKCHANNEL); };
             if (assigned != null)
             {
+                row.CanFd.Checked = entry.CANFDACTIVE;
                 row.Bitrate.SelectedItem = entry.CANBUSSPEED.ToString();
                 row.SamplePoint.SelectedItem = entry.SAMPLINGPOINT;
+                row.FdDataRate.SelectedItem = entry.SAMPLINGPOINTFD;
                 row.Silent.Checked = entry.SILENT;
             }
-            row.Panel.Controls.AddRange(new Control[] { label, row.Device, row.Bitrate, row.SamplePoint, row.Silent });
+            row.Panel.Controls.AddRange(new Control[] { label, row.Device, row.Bitrate, row.SamplePoint, row.Silent, row.CanFd, row.FdDataRate });
             return row;
         }
 
@@ -172,7 +181,11 @@ namespace MainProgram
         /// </summary>
         private static IDevice CreateDeviceKey(active_can_interface entry)
         {
-            return entry.VENDORNAME == SoftingVendor ? new SoftingDevice(entry.SERIALNUMBER, entry.INSTANCENAME) : null;
+            if (entry.VENDORNAME == SoftingVendor)
+                return new SoftingDevice(entry.SERIALNUMBER, entry.INSTANCENAME);
+            if (entry.VENDORNAME == KvaserVendor)
+                return new CKvaserDevice(entry.SERIALNUMBER, entry.INSTANCENAME);
+            return null;
         }
 
         private static IDevice DeviceOf(ChannelRow row)
@@ -180,15 +193,30 @@ namespace MainProgram
             return row.Device.SelectedItem as IDevice;
         }
 
+        /// <summary>
+        /// The bit rates the row's device offers: classic, or with FD the arbitration rates and
+        /// the data rates (as "8 Mbit/s, 60%").
+        /// </summary>
         private static void FillBitrates(ChannelRow row)
         {
             row.Bitrate.Items.Clear();
+            row.FdDataRate.Items.Clear();
             IDevice device = DeviceOf(row);
             row.Bitrate.Enabled = row.SamplePoint.Enabled = device != null;
             row.Silent.Enabled = device != null && device.SupportsSilentMode;
+            row.CanFd.Enabled = device != null && device.isPluggedIn && device.SupportsCanFD;
+            if (!row.CanFd.Enabled)
+                row.CanFd.Checked = false;
+            row.FdDataRate.Enabled = row.CanFd.Checked;
             if (device == null)
                 return;
-            row.Bitrate.Items.AddRange(device.PossibleBitrates);
+            if (row.CanFd.Checked)
+            {
+                row.FdDataRate.Items.AddRange(device.PossibleCanFdDataBitrates);
+                if (row.FdDataRate.Items.Count > 0)
+                    row.FdDataRate.SelectedIndex = 0;
+            }
+            row.Bitrate.Items.AddRange(row.CanFd.Checked ? device.PossibleCanFdNominalBitrates : device.PossibleBitrates);
             row.Bitrate.SelectedItem = "500000";
             if (row.Bitrate.SelectedIndex < 0 && row.Bitrate.Items.Count > 0)
                 row.Bitrate.SelectedIndex = 0;
@@ -246,12 +274,15 @@ namespace MainProgram
                 IDevice device = DeviceOf(_rows[i]);
                 if (device == null)
                     continue;
-                active_can_interface entry = NewEntry(SoftingVendor, device.Name);
+                active_can_interface entry = NewEntry(device is CKvaserDevice ? KvaserVendor : SoftingVendor, device.Name);
                 entry.SERIALNUMBER = device.SerialNumber;
                 entry.APPLICATIONCHANNEL = i + 1;
                 entry.CANBUSSPEED = Convert.ToInt32(_rows[i].Bitrate.SelectedItem ?? "0");
                 entry.SAMPLINGPOINT = (string)_rows[i].SamplePoint.SelectedItem ?? "";
                 entry.SILENT = _rows[i].Silent.Checked;
+                entry.CANFDACTIVE = _rows[i].CanFd.Checked;
+                if (entry.CANFDACTIVE)
+                    entry.SAMPLINGPOINTFD = (string)_rows[i].FdDataRate.SelectedItem ?? "";
                 entry.CHANNELACTIVE = true;
                 hardware.activeCanInterfaseList.Add(entry);
             }

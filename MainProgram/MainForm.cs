@@ -65,6 +65,7 @@ namespace MainProgram
         private LoadLogFileDevice _playbackDevice;
         private bool _isOnBus;
         private bool _isPaused;
+        private bool _shutDown;
 
         /// <summary>
         /// Raised for every frame a device delivers, on the device's thread.
@@ -415,13 +416,31 @@ namespace MainProgram
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
+            ShutDown();
+            base.OnFormClosed(e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                ShutDown();
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// Goes off bus and ends the views' threads before the window goes away.
+        /// </summary>
+        private void ShutDown()
+        {
+            if (_shutDown)
+                return;
+            _shutDown = true;
             GoOffBus();
             foreach (ICANDataGUIInterface view in _views)
                 view.KillAllSendingThreads();
             _floatManager.DockAllForShutdown();
             DisposePlaybackDevice();
             _statusTimer.Stop();
-            base.OnFormClosed(e);
         }
 
         #endregion
@@ -677,6 +696,9 @@ namespace MainProgram
                 device.Bitrate = (uint)entry.CANBUSSPEED;
                 device.SamplePoint = entry.SAMPLINGPOINT;
                 device.isSilent = entry.SILENT;
+                device.isCanFd = entry.CANFDACTIVE;
+                if (entry.CANFDACTIVE)
+                    SetFdRates(device, entry);
                 lock (_devices)
                     _devices.Add(device);
             }
@@ -724,6 +746,22 @@ namespace MainProgram
             if (_playbackDevice != null)
                 _playbackDevice.PauseThread(false);
             UpdateBusState();
+        }
+
+        /// <summary>
+        /// CAN FD: the arbitration rate is the bus speed; the data rate and its sample point come
+        /// from the offered text such as "8 Mbit/s, 60%".
+        /// </summary>
+        private static void SetFdRates(IDevice device, active_can_interface entry)
+        {
+            device.CanFdNominalBitrate = (uint)entry.CANBUSSPEED;
+            string[] parts = (entry.SAMPLINGPOINTFD ?? "").Split(',');
+            uint rate;
+            if (parts.Length >= 2 && uint.TryParse(parts[0].Replace("Mbit/s", "").Trim(), out rate))
+            {
+                device.CanFdDataBitrate = rate;
+                device.SamplePointFdData = string.Join(",", parts, 1, parts.Length - 1).Replace("%", "").Trim();
+            }
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace KvaserCANLib
     /// One instance stands for one CANlib channel. The expected order is OpenChannel, GoOnBus,
     /// StartListening, then StopListening or Close.
     /// </summary>
-    public class CKvaserDevice : IDevice
+    public partial class CKvaserDevice : IDevice
     {
         private enum WaitResults
         {
@@ -19,7 +19,7 @@ namespace KvaserCANLib
             WAIT_ABANDONED = 0x00000080,
             WAIT_TIMEOUT = 0x00000102,//258 int.
             INFINITE = 0xFFFF,
-            WAIT_FAILED = 0x0FFFFFFF,
+            WAIT_FAILED = -1,
         }
         [DllImport("kernel32.dll", SetLastError = true)]
         static extern int WaitForSingleObject(int handle, int timeOut);
