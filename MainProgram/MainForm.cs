@@ -526,6 +526,16 @@ namespace MainProgram
                 _floatManager.Release(page);
             else if (!show)
                 _grid.RemoveTab(page);
+            UpdateViewMenus();
+        }
+
+        /// <summary>
+        /// A view's menu shows while its tab does.
+        /// </summary>
+        private void UpdateViewMenus()
+        {
+            for (int i = 0; i < _views.Count; i++)
+                _views[i].SetMenuItemVisible(IsTabShown(_pages[i]));
         }
 
         private void UpdateViewMenu()
@@ -580,6 +590,7 @@ namespace MainProgram
                     _grid.InsertTab(page, config._tabGrid.SECTIONS.TryGetValue(page.Name, out section) ? section : 0, false);
             }
             _grid.EndUpdate();
+            UpdateViewMenus();
             _floatManager.ApplyLayout(config._floatingWindows.WINDOWS.Select(w => new FloatingLayoutEntry(w.PAGENAME, w.BOUNDS, w.MAXIMIZED, w.FLOATING)).ToList());
         }
 
