@@ -8,6 +8,7 @@ using CANopenLibrary;
 using CanCommon;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
+using GUILib;
 using GUILib.NSDataListView;
 using GUILib.NSTraceListView;
 using LoadLogFileCANLib;
@@ -58,6 +59,7 @@ namespace MainProgram
         private CTraceListView _traceView;
         private DataListView _dataView;
         private CANopenNodeScanner _nodeScanner;
+        private SendGridView _sendView;
 
         // The devices on bus, indexed by nothing in particular; the playback device also stays
         // after going off bus so its final progress can still be shown.
@@ -149,6 +151,8 @@ namespace MainProgram
             AddView(_traceView, "Trace");
             _dataView = new DataListView();
             AddView(_dataView, "Data");
+            _sendView = new SendGridView();
+            AddView(_sendView, "Send");
             _nodeScanner = new CANopenNodeScanner();
             AddView(_nodeScanner, "CANopen Node Scanner");
             SetNumberBase(16);
@@ -241,7 +245,10 @@ namespace MainProgram
             ApplyTabLayout(config);
             foreach (ICANDataGUIInterface view in _views)
             {
-                view.SetAvailableChannels(channels);
+                if (view == _sendView)
+                    SetSendChannels();
+                else
+                    view.SetAvailableChannels(channels);
                 // A new configuration leaves the views as ClearData set them.
                 if (_configFileName != null)
                     view.SetLoadedConfigurationToControl(ref config);
@@ -273,7 +280,6 @@ namespace MainProgram
             // The views write their own sections into the fresh configuration.
             foreach (ICANDataGUIInterface view in _views)
                 view.GetControlConfigurationToSave(ref config);
-            config._sendtabframe = current._sendtabframe;
             config._graphTabConfig = current._graphTabConfig;
             config._scriptingTabConfig = current._scriptingTabConfig;
             config._DBCLogger = current._DBCLogger;
@@ -556,6 +562,7 @@ namespace MainProgram
                 case "Trace": return showTabs.TRACETAB;
                 case "Data": return showTabs.DATATAB;
                 case "CANopenNodeScanner": return showTabs.CANOPENNODESCANNER;
+                case "Send": return showTabs.SENDTAB;
                 default: return true;
             }
         }
@@ -567,6 +574,7 @@ namespace MainProgram
                 case "Trace": showTabs.TRACETAB = shown; break;
                 case "Data": showTabs.DATATAB = shown; break;
                 case "CANopenNodeScanner": showTabs.CANOPENNODESCANNER = shown; break;
+                case "Send": showTabs.SENDTAB = shown; break;
             }
         }
 
@@ -637,6 +645,11 @@ namespace MainProgram
             get { return _nodeScanner; }
         }
 
+        public SendGridView SendView
+        {
+            get { return _sendView; }
+        }
+
         /// <summary>
         /// A view asks for signals of the other views that hold some: the chosen ones are
         /// added to targetList.
@@ -673,8 +686,36 @@ namespace MainProgram
                 // The section is replaced, never changed in place, so the saved snapshot keeps
                 // the old values to compare against.
                 if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
                     _parser.m_XMLConfigurations._hardwareInterfases = dialog.GetHardwareInterfaces();
+                    SetSendChannels();
+                }
             }
+        }
+
+        /// <summary>
+        /// Gives the Send tab the FD capability and the active devices of each bus from the
+        /// channel table, then the buses it can send on.
+        /// </summary>
+        private void SetSendChannels()
+        {
+            hardware_interfaces hardware = _parser.m_XMLConfigurations._hardwareInterfases;
+            string[] channels = ChannelNames();
+            bool[] canFd = new bool[channels.Length];
+            bool[] active = new bool[channels.Length];
+            active_can_interface playback = ChannelSetupForm.FindPlayback(hardware);
+            foreach (active_can_interface entry in hardware.activeCanInterfaseList)
+            {
+                int channel = entry.APPLICATIONCHANNEL;
+                if (entry == playback || channel < 0 || channel >= channels.Length)
+                    continue;
+                active[channel] |= entry.CHANNELACTIVE;
+                canFd[channel] |= entry.CHANNELACTIVE && entry.CANFDACTIVE;
+            }
+            _sendView.SetFDFormatindicator(canFd);
+            _sendView.SetActiveDevices(active);
+            // A frame goes to one bus, so "-1" (all) is not offered.
+            _sendView.SetAvailableChannels(channels.Skip(1).ToArray());
         }
 
         public bool IsOnBus
@@ -888,8 +929,9 @@ namespace MainProgram
                     throw new CANHardwareException("No device on channel " + msg.SoftwareChannel + ".");
                 device.SendCan(msg);
             }
-            catch (CANHardwareException)
+            catch (CANHardwareException ex)
             {
+                BeginInvoke(new MethodInvoker(() => _chipStateLabel.Text = ex.Message));
                 msg.NotifySendFailed();
             }
         }

@@ -5,13 +5,17 @@ using System.Windows.Forms;
 /// <summary>
 /// Data grid with a flat look: no row headers, light grid lines and a soft selection colour.
 /// A click on the empty area below the rows clears the selection unless
-/// ClearSelectionOnOutsideClick is false.
+/// ClearSelectionOnOutsideClick is false, or ClearSelectionOnEmptyAreaClick is true.
 /// </summary>
 public class ModernDataGridView : DataGridView
 {
     [Category("Modern Behavior")]
     [DefaultValue(true)]
     public bool ClearSelectionOnOutsideClick { get; set; } = true;
+
+    [Category("Modern Behavior")]
+    [DefaultValue(false)]
+    public bool ClearSelectionOnEmptyAreaClick { get; set; }
 
     public ModernDataGridView()
     {
@@ -26,7 +30,7 @@ public class ModernDataGridView : DataGridView
 
     protected override void OnMouseDown(MouseEventArgs e)
     {
-        if (ClearSelectionOnOutsideClick && HitTest(e.X, e.Y).Type == DataGridViewHitTestType.None)
+        if ((ClearSelectionOnOutsideClick || ClearSelectionOnEmptyAreaClick) && HitTest(e.X, e.Y).Type == DataGridViewHitTestType.None)
             ClearSelection();
         base.OnMouseDown(e);
     }

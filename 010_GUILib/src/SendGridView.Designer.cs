@@ -406,11 +406,11 @@ namespace GUILib
             // 
             // softwareChannelsListBindingSource
             // 
-            this.softwareChannelsListBindingSource.DataSource = typeof(CanCommon.SoftwareChannelsList);
+            this.softwareChannelsListBindingSource.DataSource = new CanCommon.SoftwareChannelsList();
             // 
             // dlcListBindingSource
             // 
-            this.dlcListBindingSource.DataSource = typeof(CanCommon.DlcList);
+            this.dlcListBindingSource.DataSource = new CanCommon.DlcList();
             // 
             // SendGridView
             // 

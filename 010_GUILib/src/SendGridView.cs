@@ -352,7 +352,7 @@ namespace GUILib
                 tempSendFrame.DLC = Convert.ToByte(sendMsg.Dlc);
                 tempSendFrame.Extended = sendMsg.isExtended;
                 tempSendFrame.RTR = sendMsg.isRemoteFrame;
-                tempSendFrame.FDF = sendMsg.isFDFormatindicator;
+                tempSendFrame.FDF = sendMsg.isFDFormatIndicator;
                 tempSendFrame.BRS = sendMsg.isBitRateSwitch;
                 tempSendFrame.Burst = sendMsg.Burst;
                 tempSendFrame.Comment = sendMsg.Comments;
@@ -411,6 +411,8 @@ namespace GUILib
             {
             }
 
+            // As in AddMessage, the grid is detached while the list changes.
+            ui_senddataGridView.DataSource = null;
             for (int i = 0; conf._sendtabframe.cansendframeList.Count > i; i++)
             {
                 IProtocolEngine transportProtocol = new J1939.J1939ProtocolEngine();
@@ -430,7 +432,7 @@ namespace GUILib
                 tempMessage.CanData[7] = tempSendFrame._data.DATA_7;
                 tempMessage.isExtended = tempSendFrame.Extended;
                 tempMessage.isRemoteFrame = tempSendFrame.RTR;
-                tempMessage.isFDFormatindicator = tempSendFrame.FDF;
+                tempMessage.isFDFormatIndicator = tempSendFrame.FDF;
                 tempMessage.isBitRateSwitch = tempSendFrame.BRS;
                 tempMessage.Burst = tempSendFrame.Burst;
                 tempMessage.Comments = tempSendFrame.Comment;
@@ -451,6 +453,7 @@ namespace GUILib
                 tempMessage.UpdateData();
                 _sendCanMessageList.Add(tempMessage);
             }
+            ui_senddataGridView.DataSource = _sendCanMessageList;
             MultiplexorIndicator(ui_senddataGridView.RowCount);
             CheckFDFandRTR();
             TextBoxGreyOut();

@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CanCommon;
+using CANLib;
+using ConfXMLFileDef;
+using GUILib;
+using Xunit;
+
+namespace MainProgram.Tests
+{
+    public class SendViewTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "send" + Guid.NewGuid().ToString("N"));
+        private readonly List<CanMessageData> _frames = new List<CanMessageData>();
+
+        public SendViewTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj>());
+            Directory.Delete(_folder, true);
+        }
+
+        private static active_can_interface Softing(int channel)
+        {
+            active_can_interface entry = new active_can_interface();
+            entry.VENDORNAME = ChannelSetupForm.SoftingVendor;
+            entry.INSTANCENAME = "VCAN (Channel " + channel + ")";
+            entry.SERIALNUMBER = "10001";
+            entry.APPLICATIONCHANNEL = channel;
+            entry.CANBUSSPEED = 500000;
+            entry.SAMPLINGPOINT = "87,5";
+            entry.CHANNELACTIVE = true;
+            return entry;
+        }
+
+        private MainForm OnBusForm()
+        {
+            MainForm form = new MainForm();
+            form.Show();
+            form.SetTabShown(form.TabPages.First(p => p.Name == "Send"), true);
+            form.FrameReceived += msg => { lock (_frames) _frames.Add(new CanMessageData(msg)); };
+            return form;
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        private int Received(uint id)
+        {
+            lock (_frames) return _frames.Count(f => f.SoftwareChannel == 2 && f.CanId_29bit == id);
+        }
+
+        private static DataGridView Grid(SendGridView view)
+        {
+            return (DataGridView)typeof(SendGridView).GetField("ui_senddataGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+        }
+
+        private static BindingList<SendCanMessageDataGridItem> Rows(SendGridView view)
+        {
+            return (BindingList<SendCanMessageDataGridItem>)typeof(SendGridView).GetField("_sendCanMessageList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+        }
+
+        private static void ClickSend(SendGridView view, int row)
+        {
+            DataGridView grid = Grid(view);
+            grid.CurrentCell = grid.Rows[row].Cells["ui_MessageNameColumn"];
+            typeof(SendGridView).GetMethod("ui_senddataGridView_CellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(view, new object[] { grid, new DataGridViewCellEventArgs(grid.Columns["ui_sendButtonColumn"].Index, row) });
+        }
+
+        [Fact]
+        public void RowIsSentOnceThenCyclicallyAndSurvivesSaveAndOpen()
+        {
+            string config = Path.Combine(_folder, "send.cantrace");
+            using (MainForm form = OnBusForm())
+            {
+                hardware_interfaces hardware = new hardware_interfaces();
+                hardware.SOFTWARECHANNELCOUNT = 2;
+                hardware.activeCanInterfaseList.Add(Softing(1));
+                hardware.activeCanInterfaseList.Add(Softing(2));
+                form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+                form.SaveConfiguration(config);
+                form.OpenConfiguration(config);
+                form.GoOnBus();
+
+                SendCanMessageDataGridItem item = new SendCanMessageDataGridItem();
+                item.SoftwareChannel = 1;
+                item.CanId_32bit = 0x321;
+                item.Dlc = 2;
+                item.CanData[0] = 0xAB;
+                item.CanData[1] = 0xCD;
+                // As Add Message does, the list changes while the grid is detached.
+                Grid(form.SendView).DataSource = null;
+                Rows(form.SendView).Add(item);
+                Grid(form.SendView).DataSource = Rows(form.SendView);
+                form.SendView.SetCtrlOnOffBusState(true);
+
+                ClickSend(form.SendView, 0);
+                Pump(() => Received(0x321) >= 1 && !item.SendingActivated);
+                Assert.Equal("Send", Grid(form.SendView).Rows[0].Cells["ui_sendButtonColumn"].Value);
+                CanMessageData rx;
+                lock (_frames) rx = _frames.Single(f => f.SoftwareChannel == 2);
+                Assert.Equal(new byte[] { 0xAB, 0xCD }, rx.CanData.Take(2).ToArray());
+
+                item.Intervall = 50;
+                ClickSend(form.SendView, 0);
+                Pump(() => Received(0x321) >= 4);
+                Assert.True(item.SendingActivated);
+                ClickSend(form.SendView, 0);
+                Pump(() => !item.SendingActivated);
+                int count = Received(0x321);
+                Thread.Sleep(200);
+                Assert.Equal(count, Received(0x321));
+                form.GoOffBus();
+                form.SaveConfiguration(config);
+            }
+            using (MainForm form = new MainForm(config))
+            {
+                SendCanMessageDataGridItem item = Rows(form.SendView).Single();
+                Assert.Equal(0x321u, item.CanId_32bit);
+                Assert.Equal(1, item.SoftwareChannel);
+                Assert.Equal(50, item.Intervall);
+                Assert.Equal(0xCD, item.Data1);
+            }
+        }
+
+        [Fact]
+        public void PhysicalSignalValueIsEncodedIntoTheDataBytes()
+        {
+            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc);
+            DatabaseGridObj row = new DatabaseGridObj();
+            row.DatabaseFilename = Path.Combine(_folder, "engine.dbc");
+            row.DatabaseName = "engine";
+            row.SoftwareChannel = "1";
+            DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj> { row });
+
+            SendCanMessageDataGridItem item = new SendCanMessageDataGridItem();
+            item.SoftwareChannel = 1;
+            item.CanId_32bit = 256;
+            item.Dlc = 8;
+            item.CreateSignalList();
+            Assert.Equal(new[] { "EngineSpeed", "CoolantTemp", "GearState", "Pressure" }, item.SignalList.Select(s => s.SignalName));
+
+            item.SignalList[0].PhysValueString = "1000";
+            item.SignalList[1].PhysValueString = "-50";
+            item.SignalList[3].RawValue = (UInt64)0xABC;
+            // 4000 = 0x0FA0 little endian; -10 in 8 bits; 0xABC big endian from bit 39.
+            Assert.Equal(new byte[] { 0xA0, 0x0F, 0xF6, 0x00, 0xAB, 0xC0 }, item.CanData.Take(6).ToArray());
+            Assert.Equal((UInt64)0xF6, item.SignalList[1].RawValue);
+            Assert.Equal("kPa", item.SignalList[3].Unit);
+        }
+
+        [Fact]
+        public void J1939MessageLongerThanEightBytesGoesOutAsBroadcastTransport()
+        {
+            List<CanMessageData> sent = new List<CanMessageData>();
+            CanMessageData msg = new CanMessageData();
+            msg.CanId_32bit = 0x98FECA05;
+            msg.Dlc = 10;
+            for (int i = 0; i < 10; i++)
+                msg.CanData[i] = (byte)(i + 1);
+            new J1939.J1939ProtocolEngine().Send(msg, sent.Add);
+
+            Assert.Equal(new uint[] { 0x18ECFF05, 0x18EBFF05, 0x18EBFF05 }, sent.Select(f => f.CanId_29bit));
+            Assert.Equal(new byte[] { 32, 10, 0, 2, 0xFF, 0xCA, 0xFE, 0x00 }, sent[0].CanData.Take(8).ToArray());
+            Assert.Equal(new byte[] { 1, 1, 2, 3, 4, 5, 6, 7 }, sent[1].CanData.Take(8).ToArray());
+            Assert.Equal(new byte[] { 2, 8, 9, 10, 0xFF, 0xFF, 0xFF, 0xFF }, sent[2].CanData.Take(8).ToArray());
+            Assert.All(sent, f => Assert.Equal(8u, f.Dlc));
+
+            sent.Clear();
+            msg.Dlc = 8;
+            new J1939.J1939ProtocolEngine().Send(msg, sent.Add);
+            Assert.Same(msg, sent.Single());
+        }
+    }
+}
