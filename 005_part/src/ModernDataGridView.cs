@@ -36,6 +36,20 @@ public class ModernDataGridView : DataGridView
     }
 
     /// <summary>
+    /// Enter on the row above the new-row placeholder ends the edit and stays: Mono's grid,
+    /// bound to a list, breaks when Enter moves the current cell onto the placeholder.
+    /// </summary>
+    protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+    {
+        if (e.KeyCode == Keys.Enter && DataSource != null && CurrentCell != null && CurrentCell.RowIndex + 1 == NewRowIndex)
+        {
+            EndEdit();
+            return true;
+        }
+        return base.ProcessDataGridViewKey(e);
+    }
+
+    /// <summary>
     /// Editing starts on a key or F2 in place of on entering a cell: Mono's grid, bound to a
     /// list, commits its new-row placeholder each time editing starts on it, and entering it
     /// with EditOnEnter breaks the grid.

@@ -852,7 +852,7 @@ namespace GUILib
                 SetBRSEnabled(e.RowIndex, false);
                 ui_senddataGridView.InvalidateCell(ui_senddataGridView["ui_FDFormatIndicator", e.RowIndex]);
 
-                bool isInt = int.TryParse(ui_senddataGridView[0, e.RowIndex].Value.ToString(), out int channel);
+                bool isInt = int.TryParse(ui_senddataGridView[0, e.RowIndex].Value?.ToString(), out int channel);
                 // If the parse fails, channel is 0. The short-circuit then stops before
                 // _isActiveDevices is indexed, so channel 0 never enables sending.
                 bool buttonState = _isOnBus && channel != 0 && _isActiveDevices[channel] && isInt;
