@@ -36,14 +36,18 @@ public class ModernDataGridView : DataGridView
     }
 
     /// <summary>
-    /// Enter on the row above the new-row placeholder ends the edit and stays: Mono's grid,
-    /// bound to a list, breaks when Enter moves the current cell onto the placeholder.
+    /// Enter on the row above the new-row placeholder ends the edit and stays, and on the
+    /// placeholder itself cancels it: Mono's grid, bound to a list, breaks when Enter moves
+    /// the current cell onto the placeholder or commits an edit on it.
     /// </summary>
     protected override bool ProcessDataGridViewKey(KeyEventArgs e)
     {
-        if (e.KeyCode == Keys.Enter && DataSource != null && CurrentCell != null && CurrentCell.RowIndex + 1 == NewRowIndex)
+        if (e.KeyCode == Keys.Enter && DataSource != null && CurrentCell != null && CurrentCell.RowIndex + 1 >= NewRowIndex)
         {
-            EndEdit();
+            if (CurrentCell.RowIndex == NewRowIndex)
+                CancelEdit();
+            else
+                EndEdit();
             return true;
         }
         return base.ProcessDataGridViewKey(e);
