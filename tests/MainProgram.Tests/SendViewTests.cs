@@ -169,6 +169,45 @@ namespace MainProgram.Tests
         }
 
         [Fact]
+        public void FlagDlcAndSendButtonRulesFollowTheChannelTable()
+        {
+            using (Form form = new Form())
+            {
+                SendGridView view = new SendGridView();
+                form.Controls.Add(view);
+                form.Show();
+                view.SetFDFormatindicator(new[] { false, false, true });
+                view.SetActiveDevices(new[] { false, true, true });
+                Grid(view).DataSource = null;
+                foreach (int channel in new[] { 1, 2, 0 })
+                {
+                    SendCanMessageDataGridItem item = new SendCanMessageDataGridItem();
+                    item.SoftwareChannel = channel;
+                    item.Dlc = 2;
+                    item.isFDFormatIndicator = true;
+                    Rows(view).Add(item);
+                }
+                view.SetAvailableChannels(new[] { "0", "1", "2" });
+                DataGridView grid = Grid(view);
+
+                // FDF only on an FD channel; with FDF set, RTR is locked and BRS allowed.
+                Assert.False(Rows(view)[0].isFDFormatIndicator);
+                Assert.True(grid.Rows[0].Cells["ui_FDFormatIndicator"].ReadOnly);
+                Assert.True(Rows(view)[1].isFDFormatIndicator);
+                Assert.True(grid.Rows[1].Cells["ui_remoteFrame"].ReadOnly);
+                Assert.False(grid.Rows[1].Cells["ui_BitRateSwitch"].ReadOnly);
+                // Bytes beyond the DLC are locked.
+                Assert.False(grid.Rows[0].Cells["ui_data01Column"].ReadOnly);
+                Assert.True(grid.Rows[0].Cells["ui_data02Column"].ReadOnly);
+                // Send only on bus, on an active channel other than 0.
+                Assert.True(grid.Rows[0].Cells["ui_sendButtonColumn"].ReadOnly);
+                view.SetCtrlOnOffBusState(true);
+                Assert.False(grid.Rows[0].Cells["ui_sendButtonColumn"].ReadOnly);
+                Assert.True(grid.Rows[2].Cells["ui_sendButtonColumn"].ReadOnly);
+            }
+        }
+
+        [Fact]
         public void J1939MessageLongerThanEightBytesGoesOutAsBroadcastTransport()
         {
             List<CanMessageData> sent = new List<CanMessageData>();
