@@ -10,6 +10,7 @@ using CANLib;
 using ConfXMLFileDef;
 using MainProgram;
 using Xunit;
+using static MainProgram.Tests.Ui;
 
 namespace MainProgram.Tests
 {
@@ -144,15 +145,6 @@ namespace MainProgram.Tests
             return form;
         }
 
-        private static void Pump(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
 
         [Fact]
         public void BlfFilePlaysBackEveryFrameOfBothContainers()

@@ -11,6 +11,7 @@ using CANopenLibrary;
 using ConfXMLFileDef;
 using MainProgram;
 using Xunit;
+using static MainProgram.Tests.Ui;
 
 namespace MainProgram.Tests
 {
@@ -41,15 +42,6 @@ namespace MainProgram.Tests
             Directory.Delete(_folder, true);
         }
 
-        private static void Pump(Func<bool> done, int timeoutMs = 10000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
 
         private static DataGridView Grid(CANopenNodeScanner scanner)
         {

@@ -11,6 +11,7 @@ using DBCReader;
 using GUILib.NSDataListView;
 using MainProgram;
 using Xunit;
+using static MainProgram.Tests.Ui;
 
 namespace MainProgram.Tests
 {
@@ -57,15 +58,6 @@ namespace MainProgram.Tests
             return Convert.ToString(Row(view, name).Cells[column].Value);
         }
 
-        private static void Pump(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
 
         private void Play(MainForm form)
         {

@@ -10,6 +10,7 @@ using ConfXMLFileDef;
 using KvaserCANLib;
 using MainProgram;
 using Xunit;
+using static MainProgram.Tests.Ui;
 
 namespace MainProgram.Tests
 {
@@ -53,15 +54,6 @@ namespace MainProgram.Tests
             get { lock (_frames) return _frames.ToList(); }
         }
 
-        private static void Pump(Func<bool> done, int timeoutMs = 5000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
 
         private static CanMessageData Frame(int channel, uint id32, bool fd, params byte[] data)
         {
@@ -82,7 +74,7 @@ namespace MainProgram.Tests
             {
                 form.SendToChannel(Frame(1, 0x123, false, 1, 2, 3));
                 form.SendToChannel(Frame(1, 0x98FEF100, true, Enumerable.Range(0, 12).Select(i => (byte)i).ToArray()));
-                Pump(() => Frames.Count >= 4);
+                Pump(() => Frames.Count >= 4, 5000);
                 form.GoOffBus();
                 List<CanMessageData> frames = Frames;
                 CanMessageData classic = frames.Single(f => f.SoftwareChannel == 2 && f.CanId_29bit == 0x123);
@@ -110,7 +102,7 @@ namespace MainProgram.Tests
             {
                 form.SendToChannel(Frame(2, 0x200, false, 9));
                 form.SendToChannel(Frame(1, 0x100, false, 8));
-                Pump(() => Frames.Any(f => f.SoftwareChannel == 2));
+                Pump(() => Frames.Any(f => f.SoftwareChannel == 2), 5000);
                 Thread.Sleep(200);
                 form.GoOffBus();
                 Assert.Equal(0x100u, Frames.Single(f => f.SoftwareChannel == 2).CanId_29bit);

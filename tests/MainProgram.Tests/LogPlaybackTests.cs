@@ -9,6 +9,7 @@ using ConfXMLFileDef;
 using LoadLogFileCANLib;
 using MainProgram;
 using Xunit;
+using static MainProgram.Tests.Ui;
 
 namespace MainProgram.Tests
 {
@@ -56,15 +57,6 @@ namespace MainProgram.Tests
             get { lock (_frames) return _frames.Count; }
         }
 
-        private static void Pump(Func<bool> done, int timeoutMs = 10000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < timeoutMs)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
 
         private MainForm StartForm(int playbackChannel, bool realTime, bool loop)
         {

@@ -12,6 +12,7 @@ using CANLib;
 using ConfXMLFileDef;
 using GUILib;
 using Xunit;
+using static MainProgram.Tests.Ui;
 
 namespace MainProgram.Tests
 {
@@ -31,18 +32,6 @@ namespace MainProgram.Tests
             Directory.Delete(_folder, true);
         }
 
-        private static active_can_interface Softing(int channel)
-        {
-            active_can_interface entry = new active_can_interface();
-            entry.VENDORNAME = ChannelSetupForm.SoftingVendor;
-            entry.INSTANCENAME = "VCAN (Channel " + channel + ")";
-            entry.SERIALNUMBER = "10001";
-            entry.APPLICATIONCHANNEL = channel;
-            entry.CANBUSSPEED = 500000;
-            entry.SAMPLINGPOINT = "87,5";
-            entry.CHANNELACTIVE = true;
-            return entry;
-        }
 
         private MainForm OnBusForm()
         {
@@ -53,15 +42,6 @@ namespace MainProgram.Tests
             return form;
         }
 
-        private static void Pump(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
 
         private int Received(uint id)
         {
@@ -94,8 +74,8 @@ namespace MainProgram.Tests
             {
                 hardware_interfaces hardware = new hardware_interfaces();
                 hardware.SOFTWARECHANNELCOUNT = 2;
-                hardware.activeCanInterfaseList.Add(Softing(1));
-                hardware.activeCanInterfaseList.Add(Softing(2));
+                hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(1));
+                hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(2));
                 form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
                 form.SaveConfiguration(config);
                 form.OpenConfiguration(config);

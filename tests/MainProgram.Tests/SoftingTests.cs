@@ -11,6 +11,7 @@ using ConfXMLFileDef;
 using MainProgram;
 using SoftingCANLib;
 using Xunit;
+using static MainProgram.Tests.Ui;
 
 namespace MainProgram.Tests
 {
@@ -29,7 +30,7 @@ namespace MainProgram.Tests
             Directory.Delete(_folder, true);
         }
 
-        private static active_can_interface Assigned(int channel)
+        internal static active_can_interface Assigned(int channel)
         {
             // As the channel setup keeps an assigned virtual channel.
             active_can_interface entry = new active_can_interface();
@@ -65,15 +66,6 @@ namespace MainProgram.Tests
             get { lock (_frames) return _frames.Count; }
         }
 
-        private static void Pump(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
 
         [Fact]
         public void FrameSentOnOneChannelIsReceivedOnTheOtherAndConfirmed()

@@ -15,6 +15,7 @@ using MainProgram;
 using NSDataPresenter;
 using ViewList;
 using Xunit;
+using static MainProgram.Tests.Ui;
 
 namespace MainProgram.Tests
 {
@@ -42,15 +43,6 @@ namespace MainProgram.Tests
             Directory.Delete(_folder, true);
         }
 
-        private static void Pump(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
 
         private static string[] Line(CTraceListView trace, int index, int numberBase)
         {
