@@ -9,6 +9,7 @@ using CanCommon;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
 using GUILib;
+using GraphControl;
 using GUILib.NSDataListView;
 using GUILib.NSTraceListView;
 using LoadLogFileCANLib;
@@ -60,6 +61,7 @@ namespace MainProgram
         private DataListView _dataView;
         private CANopenNodeScanner _nodeScanner;
         private SendGridView _sendView;
+        private PlotControl _graphView;
 
         // The devices on bus, indexed by nothing in particular; the playback device also stays
         // after going off bus so its final progress can still be shown.
@@ -155,6 +157,8 @@ namespace MainProgram
             AddView(_sendView, "Send");
             _nodeScanner = new CANopenNodeScanner();
             AddView(_nodeScanner, "CANopen Node Scanner");
+            _graphView = new PlotControl();
+            AddView(_graphView, "Graph");
             SetNumberBase(16);
             Controls.Add(_grid);
             _floatManager = new TabFloatManager(_grid, _pages, this);
@@ -280,7 +284,6 @@ namespace MainProgram
             // The views write their own sections into the fresh configuration.
             foreach (ICANDataGUIInterface view in _views)
                 view.GetControlConfigurationToSave(ref config);
-            config._graphTabConfig = current._graphTabConfig;
             config._scriptingTabConfig = current._scriptingTabConfig;
             config._DBCLogger = current._DBCLogger;
             config._Statistic = current._Statistic;
@@ -563,6 +566,7 @@ namespace MainProgram
                 case "Data": return showTabs.DATATAB;
                 case "CANopenNodeScanner": return showTabs.CANOPENNODESCANNER;
                 case "Send": return showTabs.SENDTAB;
+                case "Graph": return showTabs.GRAPHTAB;
                 default: return true;
             }
         }
@@ -575,6 +579,7 @@ namespace MainProgram
                 case "Data": showTabs.DATATAB = shown; break;
                 case "CANopenNodeScanner": showTabs.CANOPENNODESCANNER = shown; break;
                 case "Send": showTabs.SENDTAB = shown; break;
+                case "Graph": showTabs.GRAPHTAB = shown; break;
             }
         }
 
@@ -648,6 +653,11 @@ namespace MainProgram
         public SendGridView SendView
         {
             get { return _sendView; }
+        }
+
+        public PlotControl GraphView
+        {
+            get { return _graphView; }
         }
 
         /// <summary>

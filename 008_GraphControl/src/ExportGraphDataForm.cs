@@ -27,6 +27,17 @@ namespace GraphControl
             public bool CompressLogDataBLF;
         };
 
+        /// <summary>
+        /// The export formats, as the format check boxes set them and as the log library numbers
+        /// them.
+        /// </summary>
+        public enum ExportMode
+        {
+            Vector = 1,
+            CSV = 2,
+            Vector_BLF = 3
+        }
+
         public delegate void UpdateXaxisDelegate(int lowerValue, int higherValue);
 
         public ExportGraphDataForm()

@@ -146,13 +146,13 @@ namespace GraphControl
         private int _pendingLegendWidth = -1;
 
         /// <summary>
-        /// The legend is the right panel, so splitter distance = container width - legend width;
-        /// for example 803 - 454 = 349. A legend wider than the container is kept pending and
-        /// applied on the next resize.
+        /// The legend is the right panel, so splitter distance = container width - legend width -
+        /// splitter width; for example 803 - 454 - 5 = 344. A legend wider than the container is
+        /// kept pending and applied on the next resize.
         /// </summary>
         private void SetLegendWidth(int legendWidth)
         {
-            int splitterDistance = ui_plotSplitContainer.Width - legendWidth;
+            int splitterDistance = ui_plotSplitContainer.Width - legendWidth - ui_plotSplitContainer.SplitterWidth;
 
             if (splitterDistance < 0)
             {
@@ -221,13 +221,15 @@ namespace GraphControl
         }
 
         /// <summary>
-        /// Relies on the preview dialog's own layout: its second control is the toolstrip, and that
-        /// toolstrip's second item is the zoom button. The zoom button is kept and re-added after
-        /// the other items are replaced.
+        /// Relies on the preview dialog's own layout: its toolstrip's second item is the zoom
+        /// button. The zoom button is kept and re-added after the other items are replaced. A
+        /// preview without a toolstrip (Mono's has a tool bar with its own Print button) stays as
+        /// it is.
         /// </summary>
         private void SetPrintPreviewMenuItems()
         {
-            var toolStrip = (ToolStrip)PrintPreviewDialog.Controls[1];
+            var toolStrip = PrintPreviewDialog.Controls.OfType<ToolStrip>().FirstOrDefault();
+            if (toolStrip == null) { return; }
             var zoomMenu = toolStrip.Items[1];
             zoomMenu.Text = "Zoom";
             zoomMenu.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;

@@ -255,7 +255,7 @@ namespace ConfXMLFileDef
 		/// </summary>
 		public bool Collapsedstate = true;
 		public int Legendwidth = 454;
-		public int LegendNameColumnWidth;
+		public int LegendNameColumnWidth = 180;
 		public int TargetMultiViewScrollSize = 34;
 
 		/// <summary>
