@@ -148,10 +148,13 @@ namespace GraphControl
         /// <summary>
         /// The legend is the right panel, so splitter distance = container width - legend width -
         /// splitter width; for example 803 - 454 - 5 = 344. A legend wider than the container is
-        /// kept pending and applied on the next resize.
+        /// kept pending and applied on the next resize. The width is remembered as the legend
+        /// width, as a move of the splitter is, also over the move it makes itself (Mono tells
+        /// that move with the width 0 while the tab is hidden).
         /// </summary>
         private void SetLegendWidth(int legendWidth)
         {
+            _panel2Width = legendWidth;
             int splitterDistance = ui_plotSplitContainer.Width - legendWidth - ui_plotSplitContainer.SplitterWidth;
 
             if (splitterDistance < 0)
@@ -163,6 +166,7 @@ namespace GraphControl
             _pendingLegendWidth = -1;
 
             ui_plotSplitContainer.SplitterDistance = splitterDistance;
+            _panel2Width = legendWidth;
         }
 
         private void Ui_plotSplitContainer_SizeChanged(object sender, EventArgs e)
@@ -1968,8 +1972,7 @@ namespace GraphControl
 
             XMLConfigurations._graphTabConfig.VIEWSTATE = (int)_currentViewState;
             XMLConfigurations._graphTabConfig.COLLAPSEDSTATE = ui_plotSplitContainer.Panel2Collapsed;
-            // This is the width last set by moving the splitter. It stays 0 until the splitter has
-            // been moved.
+            // This is the width last set by moving the splitter or by SetLegendWidth.
             XMLConfigurations._graphTabConfig.LEGENDWIDTH = _panel2Width;
             XMLConfigurations._graphTabConfig.LEGENDNAMECOLUMNWIDTH = ui_legendGridView.Columns["ui_legendColumnSignalName"].Width;
             XMLConfigurations._graphTabConfig.TARGET_MULTIVIEW_SCROLLSIZE = _targetMultiViewScrollSize;

@@ -41,7 +41,7 @@ namespace MainProgram.Tests
             Directory.Delete(_folder, true);
         }
 
-        private void Associate(MainForm form)
+        private void Associate()
         {
             DatabaseGridObj row = new DatabaseGridObj();
             row.DatabaseFilename = Path.Combine(_folder, "engine.dbc");
@@ -61,7 +61,51 @@ namespace MainProgram.Tests
         /// </summary>
         internal static void Configure(PlotControl view, params DBCSignal[] signals)
         {
-            typeof(PlotControl).GetMethod("UpdateSignalList", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { signals.ToList() });
+            Call(view, "UpdateSignalList", signals.ToList());
+        }
+
+        /// <summary>
+        /// A private member of a view, as its own buttons and dialogs reach it.
+        /// </summary>
+        private static object Call(object target, string method, params object[] arguments)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, arguments);
+        }
+
+        private static FieldInfo Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        }
+
+        private static void Play(MainForm form, string file, bool realTime)
+        {
+            hardware_interfaces hardware = new hardware_interfaces();
+            hardware.SOFTWARECHANNELCOUNT = 2;
+            active_can_interface entry = new active_can_interface();
+            entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
+            entry.CHANNELACTIVE = true;
+            entry.LOGFILENAME = file;
+            entry.PLAYBACKCHANNEL = -1;
+            entry.REALTIMELOGPLAYBACK = realTime;
+            hardware.activeCanInterfaseList.Add(entry);
+            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+            form.GoOnBus();
+        }
+
+        /// <summary>
+        /// The frames of a log file as the log-file device plays them.
+        /// </summary>
+        private static List<CanMessageData> PlayBack(string file)
+        {
+            List<CanMessageData> frames = new List<CanMessageData>();
+            using (MainForm form = new MainForm())
+            {
+                IntPtr handle = form.Handle;
+                form.FrameReceived += frame => { lock (frames) frames.Add(new CanMessageData(frame)); };
+                Play(form, file, false);
+                Pump(() => !form.IsOnBus);
+            }
+            return frames;
         }
 
         internal static T Find<T>(Control parent) where T : class
@@ -96,22 +140,12 @@ namespace MainProgram.Tests
             using (MainForm form = new MainForm())
             {
                 form.Show();
-                Associate(form);
+                Associate();
                 PlotControl view = form.GraphView;
                 DBCSignal speed = Signal(0x100, "EngineSpeed");
                 DBCSignal temperature = Signal(0x100, "CoolantTemp");
                 Configure(view, speed, temperature);
-                hardware_interfaces hardware = new hardware_interfaces();
-                hardware.SOFTWARECHANNELCOUNT = 2;
-                active_can_interface entry = new active_can_interface();
-                entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
-                entry.CHANNELACTIVE = true;
-                entry.LOGFILENAME = Path.Combine(_folder, "bus.asc");
-                entry.PLAYBACKCHANNEL = -1;
-                entry.REALTIMELOGPLAYBACK = true;
-                hardware.activeCanInterfaseList.Add(entry);
-                form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
-                form.GoOnBus();
+                Play(form, Path.Combine(_folder, "bus.asc"), true);
 
                 Plot plot = Find<Plot>(view);
                 Pump(() => Legend(view, "CoolantTemp", 6) == "0");
@@ -148,7 +182,7 @@ namespace MainProgram.Tests
         {
             using (MainForm form = new MainForm())
             {
-                Associate(form);
+                Associate();
                 PlotControl view = form.GraphView;
                 DBCSignal valueA = Signal(0x98FF0001, "ValueA");
                 DBCSignal valueB = Signal(0x98FF0001, "ValueB");
@@ -169,7 +203,7 @@ namespace MainProgram.Tests
         {
             using (MainForm form = new MainForm())
             {
-                Associate(form);
+                Associate();
                 PlotControl view = form.GraphView;
                 Configure(view, Signal(0x100, "EngineSpeed"));
                 PlotXAxis axis = Find<Plot>(view).XAxes[0];
@@ -195,7 +229,7 @@ namespace MainProgram.Tests
             using (MainForm form = new MainForm())
             {
                 form.Show();
-                Associate(form);
+                Associate();
                 PlotControl view = form.GraphView;
                 speed = Signal(0x100, "EngineSpeed");
                 speed.SignalShortName = "Speed";
@@ -230,6 +264,119 @@ namespace MainProgram.Tests
                 SplitContainer split = Find<ModernSplitContainer>(view);
                 Assert.Equal(300, split.Width - split.SplitterWidth - split.SplitterDistance);
                 Assert.False(form.IsModified);
+            }
+        }
+
+        [Fact]
+        public void ExportedSpanPlaysBackAsAscAndCompressedBlfAndItsPlottedValuesGoToCsv()
+        {
+            File.WriteAllText(Path.Combine(_folder, "export.asc"),
+                "base hex  timestamps absolute\n" +
+                "   0.400000 1  100             Rx   d 8 40 1F F6 00 00 00 00 00\n" +
+                "   1.500000 1  100             Rx   d 8 80 3E 0A 00 00 00 00 00\n" +
+                "   2.500000 1  100             Rx   d 8 20 03 28 00 00 00 00 00\n" +
+                "   3.600000 1  100             Rx   d 8 00 00 00 00 00 00 00 00\n");
+            using (MainForm form = new MainForm())
+            {
+                IntPtr handle = form.Handle;
+                Associate();
+                PlotControl view = form.GraphView;
+                Configure(view, Signal(0x100, "EngineSpeed"));
+                Play(form, Path.Combine(_folder, "export.asc"), false);
+                Pump(() => !form.IsOnBus);
+
+                // The export button: the dialog opens on the buffered span, and its sliders choose
+                // 1 s to 3 s, which they hand to the time axis.
+                ExportGraphDataForm dialog = (ExportGraphDataForm)Field(view, "_exportGraphDataView").GetValue(view);
+                CanMessageData[] buffer = (CanMessageData[])Field(view, "_canMessageBuffer").GetValue(view);
+                int pointer = (int)Field(view, "_bufferPointer").GetValue(view);
+                PlotXAxis axis = Find<Plot>(view).XAxes[0];
+                Call(view, "SetValuesToExportGraphData", axis, buffer, pointer, false);
+                TrackBar[] sliders = Controls<TrackBar>(dialog).OrderBy(t => t.Top).ToArray();
+                sliders[0].Value = 1;
+                sliders[1].Value = 3;
+                Assert.Equal(new[] { 1.0, 3.0 }, new[] { axis.Min, axis.Max });
+
+                foreach (string format in new[] { "Export CAN messages (.asc / .txt)", "Export CAN messages (.blf)" })
+                {
+                    Controls<CheckBox>(dialog).First(c => c.Text == format).Checked = true;
+                    Controls<CheckBox>(dialog).First(c => c.Text == "Compress log data (BLF)").Checked = true;
+                    string file = Path.Combine(_folder, dialog.LogSettings.ExportMode == 1 ? "exported.asc" : "exported.blf");
+                    Field(view, "_progressDialogue").SetValue(view, new ProgressDialogue());
+                    Call(view, "ExportChannelDataToLog", axis.Min, axis.Max, file, buffer, pointer, false, dialog.LogSettings.ExportMode);
+
+                    List<CanMessageData> frames = PlayBack(file);
+                    Assert.Equal(new[] { 1.5, 2.5 }, frames.Select(f => Math.Round(f.Time, 6)));
+                    Assert.All(frames, f => Assert.Equal(0x100u, f.CanId_32bit));
+                    Assert.Equal(new byte[] { 0x80, 0x3E, 0x0A, 0, 0, 0, 0, 0 }, frames[0].CanData.Take(8));
+                    Assert.Equal(new byte[] { 0x20, 0x03, 0x28, 0, 0, 0, 0, 0 }, frames[1].CanData.Take(8));
+                }
+                Assert.True(dialog.LogSettings.CompressLogDataBLF);
+
+                string csv = Path.Combine(_folder, "exported.csv");
+                using (Plot values = (Plot)Call(view, "FormatChannelDataToCSV", axis.Min, axis.Max))
+                    values.SaveDataToFile(csv);
+                string id = view.GetDBCSignalList()[0].SignalUniqueIdentifier;
+                Assert.Equal(new[] { "Name,X,Y", id + ",1.5,4000", id + ",2.5,200" }, File.ReadAllLines(csv));
+            }
+        }
+
+        [Fact]
+        public void ExportDialogKeepsTheSpanInsideTheDataAndTheLowerEndBelowTheHigher()
+        {
+            using (ExportGraphDataForm dialog = new ExportGraphDataForm())
+            {
+                List<int[]> axis = new List<int[]>();
+                dialog.UpdateXaxis = (lower, higher) => axis.Add(new[] { lower, higher });
+                TrackBar[] sliders = Controls<TrackBar>(dialog).OrderBy(t => t.Top).ToArray();
+                ExportGraphDataSpanBar bar = Controls<ExportGraphDataSpanBar>(dialog).Single();
+
+                dialog.SetValuesFromGraph(-5, 50, 0, 20);
+                Assert.Equal(new[] { 0, 20 }, new[] { sliders[0].Value, sliders[1].Value });
+                Assert.Equal(new[] { 0m, 20m }, new[] { bar.StartPoint, bar.StopPoint });
+                Assert.Equal(new[] { 0, 20 }, axis.Last());
+
+                sliders[0].Value = 20;
+                Assert.Equal(19, sliders[0].Value);
+                Assert.Equal(19m, bar.StartPoint);
+                Assert.Equal(new[] { 19, 20 }, axis.Last());
+                Assert.Equal(bar.SpanRectangle.Right, bar.Width - 1);
+            }
+        }
+
+        [Fact]
+        public void MessageAndSignalNamesGoIntoAscLinesThatStillPlayBack()
+        {
+            Associate();
+            string file = Path.Combine(_folder, "names.asc");
+            LoggingSettings settings = new LoggingSettings(_folder);
+            settings.UseDatabase = true;
+            settings.MessageNamesInClearText = true;
+            settings.SignalsInClearText = true;
+            settings.Handle = LogWrapper.LogWrapper.CML_OpenFile(file.ToCharArray(), 1, 2);
+            DBCMessageLogger.FileLogger logger = new DBCMessageLogger.FileLogger();
+            logger.LogMessage(Frame(0x100, 1.25, 0x40, 0x1F, 0xF6, 3, 0, 0, 0, 0), settings);
+            logger.LogMessage(Frame(0x123, 1.5, 1, 2), settings);
+            LogWrapper.LogWrapper.CML_CloseFile(settings.Handle);
+
+            string[] lines = File.ReadAllLines(file).Where(line => line.StartsWith("   ")).ToArray();
+            Assert.Contains(" EngineData ", lines[0]);
+            Assert.Contains("EngineSpeed=2000.00 rpm CoolantTemp=-50 degC", lines[0]);
+            Assert.DoesNotContain("=", lines[1]);
+            List<CanMessageData> frames = PlayBack(file);
+            Assert.Equal(new[] { 0x100u, 0x123u }, frames.Select(f => f.CanId_32bit));
+            Assert.Equal(new byte[] { 0x40, 0x1F, 0xF6, 3, 0, 0, 0, 0 }, frames[0].CanData.Take(8));
+            Assert.Equal(new[] { 1.25, 1.5 }, frames.Select(f => Math.Round(f.Time, 6)));
+        }
+
+        private static IEnumerable<T> Controls<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T)
+                    yield return (T)child;
+                foreach (T inner in Controls<T>(child))
+                    yield return inner;
             }
         }
     }
