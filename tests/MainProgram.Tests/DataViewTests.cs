@@ -59,34 +59,19 @@ namespace MainProgram.Tests
         }
 
 
-        private void Play(MainForm form)
-        {
-            hardware_interfaces hardware = new hardware_interfaces();
-            hardware.SOFTWARECHANNELCOUNT = 2;
-            active_can_interface entry = new active_can_interface();
-            entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
-            entry.CHANNELACTIVE = true;
-            entry.LOGFILENAME = Path.Combine(_folder, "bus.asc");
-            entry.PLAYBACKCHANNEL = -1;
-            entry.REALTIMELOGPLAYBACK = true;
-            hardware.activeCanInterfaseList.Add(entry);
-            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
-            form.GoOnBus();
-        }
-
         [Fact]
         public void PlayedFramesShowDecodedValuesThatExpire()
         {
             using (MainForm form = new MainForm())
             {
                 form.Show();
-                Associate(form);
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
                 DataListView view = form.DataView;
                 // As the signal dialog hands the list back.
                 view.UpdateSignalList(new List<DBCSignal> {
                     Signal(0x100, "EngineSpeed", 0), Signal(0x100, "CoolantTemp", 300), Signal(0x100, "GearState", 0),
                     Signal(0x98FF0001, "ValueA", 0), Signal(0x98FF0001, "ValueB", 0) });
-                Play(form);
+                PlayLogFile(form, Path.Combine(_folder, "bus.asc"), true);
                 Pump(() => Cell(view, "EngineSpeed", "PhysicalValue").EndsWith("rpm"));
                 Assert.Equal("2000.00 rpm", Cell(view, "EngineSpeed", "PhysicalValue"));
                 Assert.Equal("0x1F40", Cell(view, "EngineSpeed", "RawValue"));
@@ -110,7 +95,7 @@ namespace MainProgram.Tests
             string config = Path.Combine(_folder, "data.cantrace");
             using (MainForm form = new MainForm())
             {
-                Associate(form);
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
                 DBCSignal speed = Signal(0x100, "EngineSpeed", 750);
                 speed.SignalShortName = "Speed";
                 form.DataView.UpdateSignalList(new List<DBCSignal> { speed, Signal(0x98FF0001, "ValueB", 0) });
@@ -129,16 +114,6 @@ namespace MainProgram.Tests
                 Assert.Equal("--", Cell(form.DataView, "Speed", "RawValue"));
                 Assert.False(form.IsModified);
             }
-        }
-
-        private void Associate(MainForm form)
-        {
-            // The configuration keeps the association the dialog made.
-            DatabaseGridObj row = new DatabaseGridObj();
-            row.DatabaseFilename = Path.Combine(_folder, "engine.dbc");
-            row.DatabaseName = "engine";
-            row.SoftwareChannel = "1";
-            DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj> { row });
         }
     }
 }

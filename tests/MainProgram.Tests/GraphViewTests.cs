@@ -41,15 +41,6 @@ namespace MainProgram.Tests
             Directory.Delete(_folder, true);
         }
 
-        private void Associate()
-        {
-            DatabaseGridObj row = new DatabaseGridObj();
-            row.DatabaseFilename = Path.Combine(_folder, "engine.dbc");
-            row.DatabaseName = "engine";
-            row.SoftwareChannel = "1";
-            DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj> { row });
-        }
-
         private static DBCSignal Signal(uint id, string name)
         {
             CCanMessageObject message = DataBasesManager.Instance.GetMessageFromMessageList(id, 1);
@@ -77,21 +68,6 @@ namespace MainProgram.Tests
             return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
         }
 
-        private static void Play(MainForm form, string file, bool realTime)
-        {
-            hardware_interfaces hardware = new hardware_interfaces();
-            hardware.SOFTWARECHANNELCOUNT = 2;
-            active_can_interface entry = new active_can_interface();
-            entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
-            entry.CHANNELACTIVE = true;
-            entry.LOGFILENAME = file;
-            entry.PLAYBACKCHANNEL = -1;
-            entry.REALTIMELOGPLAYBACK = realTime;
-            hardware.activeCanInterfaseList.Add(entry);
-            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
-            form.GoOnBus();
-        }
-
         /// <summary>
         /// The frames of a log file as the log-file device plays them.
         /// </summary>
@@ -102,7 +78,7 @@ namespace MainProgram.Tests
             {
                 IntPtr handle = form.Handle;
                 form.FrameReceived += frame => { lock (frames) frames.Add(new CanMessageData(frame)); };
-                Play(form, file, false);
+                PlayLogFile(form, file, false);
                 Pump(() => !form.IsOnBus);
             }
             return frames;
@@ -140,12 +116,12 @@ namespace MainProgram.Tests
             using (MainForm form = new MainForm())
             {
                 form.Show();
-                Associate();
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
                 PlotControl view = form.GraphView;
                 DBCSignal speed = Signal(0x100, "EngineSpeed");
                 DBCSignal temperature = Signal(0x100, "CoolantTemp");
                 Configure(view, speed, temperature);
-                Play(form, Path.Combine(_folder, "bus.asc"), true);
+                PlayLogFile(form, Path.Combine(_folder, "bus.asc"), true);
 
                 Plot plot = Find<Plot>(view);
                 Pump(() => Legend(view, "CoolantTemp", 6) == "0");
@@ -182,7 +158,7 @@ namespace MainProgram.Tests
         {
             using (MainForm form = new MainForm())
             {
-                Associate();
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
                 PlotControl view = form.GraphView;
                 DBCSignal valueA = Signal(0x98FF0001, "ValueA");
                 DBCSignal valueB = Signal(0x98FF0001, "ValueB");
@@ -203,7 +179,7 @@ namespace MainProgram.Tests
         {
             using (MainForm form = new MainForm())
             {
-                Associate();
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
                 PlotControl view = form.GraphView;
                 Configure(view, Signal(0x100, "EngineSpeed"));
                 PlotXAxis axis = Find<Plot>(view).XAxes[0];
@@ -229,7 +205,7 @@ namespace MainProgram.Tests
             using (MainForm form = new MainForm())
             {
                 form.Show();
-                Associate();
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
                 PlotControl view = form.GraphView;
                 speed = Signal(0x100, "EngineSpeed");
                 speed.SignalShortName = "Speed";
@@ -279,10 +255,10 @@ namespace MainProgram.Tests
             using (MainForm form = new MainForm())
             {
                 IntPtr handle = form.Handle;
-                Associate();
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
                 PlotControl view = form.GraphView;
                 Configure(view, Signal(0x100, "EngineSpeed"));
-                Play(form, Path.Combine(_folder, "export.asc"), false);
+                PlayLogFile(form, Path.Combine(_folder, "export.asc"), false);
                 Pump(() => !form.IsOnBus);
 
                 // The export button: the dialog opens on the buffered span, and its sliders choose
@@ -347,7 +323,7 @@ namespace MainProgram.Tests
         [Fact]
         public void MessageAndSignalNamesGoIntoAscLinesThatStillPlayBack()
         {
-            Associate();
+            AssociateEngine(Path.Combine(_folder, "engine.dbc"));
             string file = Path.Combine(_folder, "names.asc");
             LoggingSettings settings = new LoggingSettings(_folder);
             settings.UseDatabase = true;

@@ -69,21 +69,8 @@ namespace MainProgram.Tests
         {
             MainForm form = new MainForm();
             form.Show();
-            DatabaseGridObj row = new DatabaseGridObj();
-            row.DatabaseFilename = Path.Combine(_folder, "engine.dbc");
-            row.DatabaseName = "engine";
-            row.SoftwareChannel = "1";
-            DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj> { row });
-            hardware_interfaces hardware = new hardware_interfaces();
-            hardware.SOFTWARECHANNELCOUNT = 2;
-            active_can_interface entry = new active_can_interface();
-            entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
-            entry.CHANNELACTIVE = true;
-            entry.LOGFILENAME = Path.Combine(_folder, "bus.asc");
-            entry.PLAYBACKCHANNEL = -1;
-            hardware.activeCanInterfaseList.Add(entry);
-            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
-            form.GoOnBus();
+            AssociateEngine(Path.Combine(_folder, "engine.dbc"));
+            PlayLogFile(form, Path.Combine(_folder, "bus.asc"), false);
             Pump(() => !form.IsOnBus);
             return form;
         }

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
+using CanCommon;
+using ConfXMLFileDef;
 
 namespace MainProgram.Tests
 {
@@ -18,6 +21,36 @@ namespace MainProgram.Tests
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
+        }
+
+        /// <summary>
+        /// Associates a database file, named "engine", with channel 1.
+        /// </summary>
+        public static void AssociateEngine(string dbcFile)
+        {
+            DatabaseGridObj row = new DatabaseGridObj();
+            row.DatabaseFilename = dbcFile;
+            row.DatabaseName = "engine";
+            row.SoftwareChannel = "1";
+            DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj> { row });
+        }
+
+        /// <summary>
+        /// Goes on bus with a log file played on the channels it names.
+        /// </summary>
+        public static void PlayLogFile(MainForm form, string file, bool realTime)
+        {
+            hardware_interfaces hardware = new hardware_interfaces();
+            hardware.SOFTWARECHANNELCOUNT = 2;
+            active_can_interface entry = new active_can_interface();
+            entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
+            entry.CHANNELACTIVE = true;
+            entry.LOGFILENAME = file;
+            entry.PLAYBACKCHANNEL = -1;
+            entry.REALTIMELOGPLAYBACK = realTime;
+            hardware.activeCanInterfaseList.Add(entry);
+            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+            form.GoOnBus();
         }
     }
 }
