@@ -66,6 +66,11 @@ namespace GraphControl
             if (lowerValue <= minimum) lowerValue = minimum;
             if (higherValue >= maximum) higherValue = maximum;
             
+            // The handlers that keep lower below higher are detached while both sliders move to
+            // the new range, because either may still hold the previous export's value.
+            ui_exportGraphDataLowerSpanTrackbar.ValueChanged -= Ui_exportGraphDataLowerSpanTrackbar_ValueChanged;
+            ui_exportGraphDataHigherSpanTrackBar.ValueChanged -= Ui_exportGraphDataHigherSpanTrackBar_ValueChanged;
+
             // This gives about 20 ticks across the range. For example, a 600 second range puts a
             // tick every 30 seconds.
             ui_exportGraphDataLowerSpanTrackbar.TickFrequency = (maximum - minimum) / 20;
@@ -81,10 +86,11 @@ namespace GraphControl
             ui_exportGraphDataSpanBar.StartPoint = lowerValue;
             ui_exportGraphDataSpanBar.StopPoint = higherValue;
 
-            // Higher is set before lower so that the lower handler's clamp compares against the
-            // new upper value.
             ui_exportGraphDataHigherSpanTrackBar.Value = higherValue;
             ui_exportGraphDataLowerSpanTrackbar.Value = lowerValue;
+            ui_exportGraphDataLowerSpanTrackbar.ValueChanged += Ui_exportGraphDataLowerSpanTrackbar_ValueChanged;
+            ui_exportGraphDataHigherSpanTrackBar.ValueChanged += Ui_exportGraphDataHigherSpanTrackBar_ValueChanged;
+            UpdateXaxis(lowerValue, higherValue);
 
             // Seconds are shown as dd:hh:mm:ss, so 93784 becomes "01:02:03:04".
             ui_exportGraphDataLowerSpanTextBox.Text =

@@ -307,16 +307,22 @@ namespace MainProgram.Tests
                 TrackBar[] sliders = Controls<TrackBar>(dialog).OrderBy(t => t.Top).ToArray();
                 ExportGraphDataSpanBar bar = Controls<ExportGraphDataSpanBar>(dialog).Single();
 
-                dialog.SetValuesFromGraph(-5, 50, 0, 20);
-                Assert.Equal(new[] { 0, 20 }, new[] { sliders[0].Value, sliders[1].Value });
-                Assert.Equal(new[] { 0m, 20m }, new[] { bar.StartPoint, bar.StopPoint });
-                Assert.Equal(new[] { 0, 20 }, axis.Last());
+                dialog.SetValuesFromGraph(95, 250, 100, 200);
+                Assert.Equal(new[] { 100, 200 }, new[] { sliders[0].Value, sliders[1].Value });
+                Assert.Equal(new[] { 100m, 200m }, new[] { bar.StartPoint, bar.StopPoint });
+                Assert.Equal(new[] { 100, 200 }, axis.Last());
 
-                sliders[0].Value = 20;
-                Assert.Equal(19, sliders[0].Value);
-                Assert.Equal(19m, bar.StartPoint);
-                Assert.Equal(new[] { 19, 20 }, axis.Last());
+                sliders[0].Value = 200;
+                Assert.Equal(199, sliders[0].Value);
+                Assert.Equal(199m, bar.StartPoint);
+                Assert.Equal(new[] { 199, 200 }, axis.Last());
                 Assert.Equal(bar.SpanRectangle.Right, bar.Width - 1);
+
+                // The next export's data lie before the span chosen last.
+                dialog.SetValuesFromGraph(5, 10, 0, 30);
+                Assert.Equal(new[] { 5, 10 }, new[] { sliders[0].Value, sliders[1].Value });
+                Assert.Equal(new[] { 5m, 10m }, new[] { bar.StartPoint, bar.StopPoint });
+                Assert.Equal(new[] { 5, 10 }, axis.Last());
             }
         }
 
