@@ -69,11 +69,6 @@ namespace GraphControl
             }
         }
 
-        public override string ToString()
-        {
-            return _name;
-        }
-
         public void AddSignalComponent(DBCSignal signal, PlotControl.ViewState viewState, MouseEventHandler yAxisClick, MouseEventHandler datacursorClick)
         {
             string id = signal.SignalUniqueIdentifier;

@@ -385,7 +385,7 @@ namespace Iocomp.Instrumentation.Plotting
         /// The readout of a cursor: the point nearest each pointer, and between two pointers their
         /// distance in X, its inverse, or the span of the values.
         /// </summary>
-        public static string CursorText(PlotDataCursorChannel cursor)
+        private static string CursorText(PlotDataCursorChannel cursor)
         {
             PlotChannelTrace channel = cursor.Channel;
             PlotXAxis axis = channel.XAxis;

@@ -410,7 +410,7 @@ namespace Iocomp.Instrumentation.Plotting
         public PlotDataCursorPointer Pointer1 { get; private set; }
         public PlotDataCursorPointer Pointer2 { get; private set; }
 
-        public bool UsesTwoPointers
+        internal bool UsesTwoPointers
         {
             get { return (int)Style >= (int)PlotDataCursorMultipleStyle.Period; }
         }
