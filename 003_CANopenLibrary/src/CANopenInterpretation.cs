@@ -38,7 +38,7 @@ namespace CANopenLibrary
                 case 0xE:
                     if (node == 0)
                         return "";
-                    return msg.Dlc >= 1 && !msg.isRemoteFrame ? "Heartbeat node " + node + ": " + NodeState(msg.CanData[0]) : "Node guarding node " + node;
+                    return msg.Dlc >= 1 && !msg.isRemoteFrame ? "Heartbeat node " + node + ": " + CANopenNodeScannerGridViewItem.StateText(msg.CanData[0]) : "Node guarding node " + node;
                 default:
                     return "";
             }
@@ -60,18 +60,6 @@ namespace CANopenLibrary
         private static string NmtTarget(byte node)
         {
             return node == 0 ? "all nodes" : "node " + node;
-        }
-
-        private static string NodeState(byte state)
-        {
-            switch (state & 0x7F)
-            {
-                case 0x00: return "Boot-up";
-                case 0x04: return "Stopped";
-                case 0x05: return "Operational";
-                case 0x7F: return "Pre-operational";
-                default: return "Unknown (0x" + state.ToString("X2") + ")";
-            }
         }
     }
 }
