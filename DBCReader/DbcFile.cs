@@ -161,18 +161,7 @@ namespace DBCReader
         /// </summary>
         private static int StatementEnd(string text, int pos)
         {
-            bool quoted = false;
-            for (int i = pos; i < text.Length; i++)
-            {
-                char c = text[i];
-                if (quoted && c == '\\')
-                    i++;
-                else if (c == '"')
-                    quoted = !quoted;
-                else if (c == ';' && !quoted)
-                    return i;
-            }
-            return text.Length;
+            return FindUnquoted(text, pos, ';');
         }
 
         /// <summary>
@@ -181,16 +170,23 @@ namespace DBCReader
         /// </summary>
         private static int SkipLine(string text, int pos)
         {
+            return Math.Min(FindUnquoted(text, pos, '\n') + 1, text.Length);
+        }
+
+        /// <summary>
+        /// Index of the first c from pos outside quoted text (with \-escapes), or the text length.
+        /// </summary>
+        private static int FindUnquoted(string text, int pos, char c)
+        {
             bool quoted = false;
             for (int i = pos; i < text.Length; i++)
             {
-                char c = text[i];
-                if (quoted && c == '\\')
+                if (quoted && text[i] == '\\')
                     i++;
-                else if (c == '"')
+                else if (text[i] == '"')
                     quoted = !quoted;
-                else if (c == '\n' && !quoted)
-                    return i + 1;
+                else if (text[i] == c && !quoted)
+                    return i;
             }
             return text.Length;
         }
