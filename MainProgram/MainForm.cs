@@ -614,13 +614,8 @@ namespace MainProgram
         {
             ShowTabs showTabs = config._showTabs;
             showTabs.SCRIPTINGTAB = current._showTabs.SCRIPTINGTAB;
-            showTabs.CANOPENNODESCANNER = current._showTabs.CANOPENNODESCANNER;
             showTabs.STATISTICTAB = current._showTabs.STATISTICTAB;
-            showTabs.DATATAB = current._showTabs.DATATAB;
-            showTabs.GRAPHTAB = current._showTabs.GRAPHTAB;
             showTabs.CANOPENEMCYTAB = current._showTabs.CANOPENEMCYTAB;
-            showTabs.TRACETAB = current._showTabs.TRACETAB;
-            showTabs.SENDTAB = current._showTabs.SENDTAB;
             config._tabGrid.MODE = (int)_grid.Mode;
             config._tabGrid.SPLITX = _grid.SplitX;
             config._tabGrid.SPLITY = _grid.SplitY;
