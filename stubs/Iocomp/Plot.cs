@@ -126,11 +126,6 @@ namespace Iocomp.Instrumentation.Plotting
             _changed = true;
         }
 
-        internal void MarkChanged()
-        {
-            _changed = true;
-        }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing)
@@ -313,10 +308,18 @@ namespace Iocomp.Instrumentation.Plotting
                 int end = start;
                 while (end + 1 < pixels.Length && (int)pixels[end + 1].X == (int)pixels[start].X)
                     end++;
-                IEnumerable<PointF> column = new ArraySegment<PointF>(pixels, start, end - start + 1);
+                int lowest = start;
+                int highest = start;
+                for (int i = start + 1; i <= end; i++)
+                {
+                    if (pixels[i].Y < pixels[lowest].Y)
+                        lowest = i;
+                    if (pixels[i].Y > pixels[highest].Y)
+                        highest = i;
+                }
                 kept.Add(pixels[start]);
-                kept.Add(column.OrderBy(p => p.Y).First());
-                kept.Add(column.OrderBy(p => p.Y).Last());
+                kept.Add(pixels[lowest]);
+                kept.Add(pixels[highest]);
                 kept.Add(pixels[end]);
                 start = end + 1;
             }

@@ -326,8 +326,7 @@ namespace Iocomp.Instrumentation.Plotting
         public void AddXY(double x, double y)
         {
             lock (_points) _points.Add(new PlotDataPoint(x, y));
-            if (Plot != null)
-                Plot.MarkChanged();
+            Repaint();
         }
 
         public void Clear()

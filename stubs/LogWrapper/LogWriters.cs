@@ -105,6 +105,7 @@ namespace LogWrapper
         private readonly Stream _file;
         private readonly bool _compress;
         private readonly MemoryStream _pending = new MemoryStream();
+        private readonly BinaryWriter _pendingWriter;
         private readonly DateTime _started = DateTime.Now;
         private long _uncompressedSize = FileHeaderSize;
         private uint _objectCount;
@@ -115,12 +116,13 @@ namespace LogWrapper
         {
             _file = file;
             _compress = compress;
+            _pendingWriter = new BinaryWriter(_pending);
             _file.Write(new byte[FileHeaderSize], 0, FileHeaderSize);
         }
 
         public void Write(LogMessage msg, string messageName, string signalText)
         {
-            BinaryWriter w = new BinaryWriter(_pending);
+            BinaryWriter w = _pendingWriter;
             uint type = msg.IsError ? 73u : msg.IsFDChannel ? 100u : 1u;
             int bodySize = msg.IsError ? 32 : msg.IsFDChannel ? 84 : 16;
             w.Write(ObjectSignature);
