@@ -132,15 +132,7 @@ namespace MainProgram.Tests
         {
             MainForm form = new MainForm();
             IntPtr handle = form.Handle;
-            hardware_interfaces hardware = new hardware_interfaces();
-            hardware.SOFTWARECHANNELCOUNT = 2;
-            active_can_interface entry = new active_can_interface();
-            entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
-            entry.CHANNELACTIVE = true;
-            entry.LOGFILENAME = _file;
-            entry.PLAYBACKCHANNEL = -1;
-            hardware.activeCanInterfaseList.Add(entry);
-            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+            UseLogFile(form, _file, -1, false, false);
             form.FrameReceived += msg => { lock (_frames) _frames.Add(new CanMessageData(msg)); };
             return form;
         }

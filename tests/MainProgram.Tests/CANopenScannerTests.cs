@@ -53,19 +53,6 @@ namespace MainProgram.Tests
             return Grid(scanner).Rows.Cast<DataGridViewRow>().Select(r => (CANopenNodeScannerGridViewItem)r.DataBoundItem).ToList();
         }
 
-        private static active_can_interface Softing(int channel)
-        {
-            active_can_interface entry = new active_can_interface();
-            entry.VENDORNAME = ChannelSetupForm.SoftingVendor;
-            entry.INSTANCENAME = "VCAN (Channel " + channel + ")";
-            entry.SERIALNUMBER = "10001";
-            entry.APPLICATIONCHANNEL = channel;
-            entry.CANBUSSPEED = 250000;
-            entry.SAMPLINGPOINT = "87,5";
-            entry.CHANNELACTIVE = true;
-            return entry;
-        }
-
         [Fact]
         public void HeartbeatsListTheNodesWithStateTimeoutAndNmtCommands()
         {
@@ -75,8 +62,8 @@ namespace MainProgram.Tests
                 form.SetTabShown(form.TabPages.First(p => p.Name == "CANopenNodeScanner"), true);
                 hardware_interfaces hardware = new hardware_interfaces();
                 hardware.SOFTWARECHANNELCOUNT = 2;
-                hardware.activeCanInterfaseList.Add(Softing(1));
-                hardware.activeCanInterfaseList.Add(Softing(2));
+                hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(1));
+                hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(2));
                 active_can_interface playback = new active_can_interface();
                 playback.VENDORNAME = ChannelSetupForm.LogFileVendor;
                 playback.CHANNELACTIVE = true;

@@ -84,15 +84,9 @@ namespace MainProgram.Tests
             return frames;
         }
 
-        internal static T Find<T>(Control parent) where T : class
+        private static T Find<T>(Control parent) where T : Control
         {
-            foreach (Control child in parent.Controls)
-            {
-                T found = child as T ?? Find<T>(child);
-                if (found != null)
-                    return found;
-            }
-            return null;
+            return Controls<T>(parent).FirstOrDefault();
         }
 
         /// <summary>

@@ -62,17 +62,7 @@ namespace MainProgram.Tests
         {
             MainForm form = new MainForm();
             IntPtr handle = form.Handle;
-            hardware_interfaces hardware = new hardware_interfaces();
-            hardware.SOFTWARECHANNELCOUNT = 2;
-            active_can_interface entry = new active_can_interface();
-            entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
-            entry.CHANNELACTIVE = true;
-            entry.LOGFILENAME = _file;
-            entry.PLAYBACKCHANNEL = playbackChannel;
-            entry.REALTIMELOGPLAYBACK = realTime;
-            entry.LOOPPLAYBACK = loop;
-            hardware.activeCanInterfaseList.Add(entry);
-            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+            UseLogFile(form, _file, playbackChannel, realTime, loop);
             form.FrameReceived += Collect;
             return form;
         }

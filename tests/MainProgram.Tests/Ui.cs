@@ -36,9 +36,10 @@ namespace MainProgram.Tests
         }
 
         /// <summary>
-        /// Goes on bus with a log file played on the channels it names.
+        /// Makes a log file, played on the given channel (-1: the channels it names), the
+        /// hardware of a form.
         /// </summary>
-        public static void PlayLogFile(MainForm form, string file, bool realTime)
+        public static void UseLogFile(MainForm form, string file, int playbackChannel, bool realTime, bool loop)
         {
             hardware_interfaces hardware = new hardware_interfaces();
             hardware.SOFTWARECHANNELCOUNT = 2;
@@ -46,10 +47,19 @@ namespace MainProgram.Tests
             entry.VENDORNAME = ChannelSetupForm.LogFileVendor;
             entry.CHANNELACTIVE = true;
             entry.LOGFILENAME = file;
-            entry.PLAYBACKCHANNEL = -1;
+            entry.PLAYBACKCHANNEL = playbackChannel;
             entry.REALTIMELOGPLAYBACK = realTime;
+            entry.LOOPPLAYBACK = loop;
             hardware.activeCanInterfaseList.Add(entry);
             form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+        }
+
+        /// <summary>
+        /// Goes on bus with a log file played on the channels it names.
+        /// </summary>
+        public static void PlayLogFile(MainForm form, string file, bool realTime)
+        {
+            UseLogFile(form, file, -1, realTime, false);
             form.GoOnBus();
         }
     }
