@@ -53,6 +53,9 @@ public class FloatingTabForm : Form {
 	public Func<Keys, bool> CommandKeyHandler { get; set; }
 	public void AttachPage() {
 		if (!_pageHost.TabPages.Contains(Page)) {
+			// Under Mono a page added to a host without a window keeps its window where it was and
+			// stays blank here, so the host's window is made first.
+			_ = _pageHost.Handle;
 			_pageHost.TabPages.Add(Page);
 		}
 	}

@@ -80,7 +80,7 @@ public class TabGrid : Control
     {
         foreach (TabPage page in _sections[from].TabPages.Cast<TabPage>().ToList())
         {
-            _sections[from].TabPages.Remove(page);
+            RemovePage(_sections[from], page);
             _sections[to].TabPages.Add(page);
         }
     }
@@ -140,7 +140,18 @@ public class TabGrid : Control
     {
         int index = SectionIndexOf(page);
         if (index >= 0)
-            _sections[index].TabPages.Remove(page);
+            RemovePage(_sections[index], page);
+    }
+
+    /// <summary>
+    /// Under Mono a section keeps its selected index when the selected page goes, and the page
+    /// that takes the index stays hidden until the index changes; it is shown here.
+    /// </summary>
+    private static void RemovePage(TabControl section, TabPage page)
+    {
+        section.TabPages.Remove(page);
+        if (section.SelectedTab != null)
+            ((Control)section.SelectedTab).Visible = true;
     }
 
     /// <summary>

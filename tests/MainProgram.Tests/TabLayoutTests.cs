@@ -24,6 +24,15 @@ namespace MainProgram.Tests
             return page;
         }
 
+        private static void AssertSelectedPagesShown(MainForm form)
+        {
+            Application.DoEvents();
+            foreach (TabControl section in form.Grid.Sections)
+                Assert.True(section.SelectedTab == null || section.SelectedTab.Visible, section.SelectedTab + " hidden");
+            foreach (TabPage page in form.TabPages)
+                Assert.True(!form.FloatManager.IsFloating(page) || page.Visible, page + " hidden");
+        }
+
         [Fact]
         public void LayoutOfSectionsAndFloatingWindowsSurvivesSaveAndOpen()
         {
@@ -50,8 +59,10 @@ namespace MainProgram.Tests
                 Assert.True(form.FloatManager.IsFloating(trace));
                 Assert.Equal(0, form.FloatManager.GetDockSection(trace));
                 Assert.False(form.IsModified);
+                AssertSelectedPagesShown(form);
                 form.FloatManager.DockAll();
                 Assert.Equal(0, form.Grid.SectionIndexOf(trace));
+                AssertSelectedPagesShown(form);
             }
         }
 
