@@ -2321,6 +2321,9 @@ namespace GraphControl
         /// </summary>
         public void SetCtrlOnOffBusState(bool isOnBus)
         {
+            // The legend shows what arrived since the timer's last tick before the timer stops.
+            if (!isOnBus)
+                Timer_Tick(this, EventArgs.Empty);
             ui_trackingResumeButton.Enabled = false;
             if (isOnBus == true)
             {

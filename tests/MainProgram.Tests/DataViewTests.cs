@@ -90,6 +90,21 @@ namespace MainProgram.Tests
         }
 
         [Fact]
+        public void FramesOfAPlaybackAtMaximumRateShowWhenItGoesOffBus()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
+                form.DataView.UpdateSignalList(new List<DBCSignal> { Signal(0x100, "EngineSpeed", 0) });
+                PlayLogFile(form, Path.Combine(_folder, "bus.asc"), false);
+                Pump(() => !form.IsOnBus);
+                Assert.False(form.IsOnBus);
+                Assert.Equal("2000.00 rpm", Cell(form.DataView, "EngineSpeed", "PhysicalValue"));
+            }
+        }
+
+        [Fact]
         public void ChosenSignalsSurviveSaveAndOpen()
         {
             string config = Path.Combine(_folder, "data.cantrace");

@@ -686,7 +686,8 @@ namespace GUILib.NSDataListView
 
         public void SetCtrlOnOffBusState(bool isOnBus)
         {
-            // _bUpdate gates the UI timer, so the grid is only refreshed while on the bus.
+            // _bUpdate gates the UI timer, so the grid is refreshed while on the bus and once more
+            // when it goes off, with what arrived since the last tick.
             _bUpdate = isOnBus;
             _onBus = isOnBus;
             if (isOnBus)
@@ -699,6 +700,9 @@ namespace GUILib.NSDataListView
             else
             {
                 KillAllSendingThreads();
+                // A clear asked for when going on bus comes before the frames shown here.
+                isclearMessages = false;
+                RefreshGridData();
             }
         }
 
