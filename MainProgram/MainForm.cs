@@ -474,7 +474,7 @@ namespace MainProgram
             _mainMenu.Items.Add(view.GetMainMenuItem());
             _views.Add(view);
             view.NewCopySignalsEvent += OnCopySignals;
-            view.NewCanFrameToSendEvent += SendToChannel;
+            view.NewCanFrameToSendEvent += msg => SendToChannel(msg);
             ToolStripMenuItem showItem = new ToolStripMenuItem(title, null, (s, e) => SetTabShown(page, !IsTabShown(page)));
             _showTabItems[page] = showItem;
             _viewMenu.DropDownItems.Add(showItem);
@@ -908,8 +908,9 @@ namespace MainProgram
         private void OnCanFrame(CanMessageData msg)
         {
             msg.ArriveTime = Environment.TickCount;
-            if (msg.IsPlayback)
-                SendToChannel(msg);
+            // A played frame that goes out on a device shows as that device's send confirmation.
+            if (msg.IsPlayback && SendToChannel(msg))
+                return;
             foreach (ICANDataGUIInterface view in _views)
                 view.SendCANFrame(msg);
             NewCanMsgDelegate handler = FrameReceived;
@@ -919,9 +920,9 @@ namespace MainProgram
 
         /// <summary>
         /// Sends a frame on the device of its software channel; a failure is reported to the
-        /// frame's producer.
+        /// frame's producer, and false returned.
         /// </summary>
-        public void SendToChannel(CanMessageData msg)
+        public bool SendToChannel(CanMessageData msg)
         {
             IDevice device = null;
             lock (_devices)
@@ -933,11 +934,13 @@ namespace MainProgram
                 if (device == null)
                     throw new CANHardwareException("No device on channel " + msg.SoftwareChannel + ".");
                 device.SendCan(msg);
+                return true;
             }
             catch (CANHardwareException ex)
             {
                 BeginInvoke(new MethodInvoker(() => _chipStateLabel.Text = ex.Message));
                 msg.NotifySendFailed();
+                return false;
             }
         }
 

@@ -154,10 +154,12 @@ namespace MainProgram.Tests
             playback.PLAYBACKCHANNEL = 1;
             using (MainForm form = OnBusForm(playback))
             {
-                Pump(() => Count >= 3);
+                Pump(() => Count >= 2);
+                Thread.Sleep(300);
                 form.GoOffBus();
-                // The recorded frame, sent on channel 1, its confirmation, and channel 2's copy.
-                Assert.Equal(2, _frames.Count(f => f.SoftwareChannel == 1 && f.IsTx));
+                Assert.Equal(2, Count);
+                // The recorded frame shows once, as channel 1's confirmation, and as channel 2's copy.
+                Assert.Equal(1, _frames.Count(f => f.SoftwareChannel == 1 && f.IsTx));
                 CanMessageData rx = _frames.Single(f => f.SoftwareChannel == 2);
                 Assert.False(rx.IsTx);
                 Assert.Equal(0x123u, rx.CanId_29bit);
