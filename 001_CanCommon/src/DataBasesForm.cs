@@ -146,7 +146,10 @@ namespace CanCommon
                     try
                     {
                         // Button cells still raise CellContentClick when read-only, so this check
-                        // is what actually disables Edit on new rows and rows without a file.
+                        // is what actually disables Edit on new rows and rows without a file. Under
+                        // Mono bound rows can get that state before their file name, so it is taken
+                        // again here.
+                        UpdateEditButtonState(ui_AssocDatabases.Rows[e.RowIndex]);
                         if (ui_AssocDatabases.Rows[e.RowIndex].Cells[e.ColumnIndex].ReadOnly) { return; }
 
                         //Solution 2 Get Kvaser Database Editor Path as keyvalue.
