@@ -1131,10 +1131,10 @@ namespace GUILib
                     }
 
                     // Values are set through the cells so the bound item receives them as edits.
-                    ui_senddataGridView["ui_ExtendedIdentifierColumn", rowIndex].Value = message.IsExtendedId;
-                    ui_senddataGridView["ui_MessageNameColumn", rowIndex].Value = message.STRMESSAGE;
-                    ui_senddataGridView["ui_CommentsColumn", rowIndex].Value = message.STRCOMMENT;
-                    ui_senddataGridView["ui_dlcColumn", rowIndex].Value = message.Dlc;
+                    SetCellValue(ui_senddataGridView["ui_ExtendedIdentifierColumn", rowIndex], message.IsExtendedId);
+                    SetCellValue(ui_senddataGridView["ui_MessageNameColumn", rowIndex], message.STRMESSAGE);
+                    SetCellValue(ui_senddataGridView["ui_CommentsColumn", rowIndex], message.STRCOMMENT);
+                    SetCellValue(ui_senddataGridView["ui_dlcColumn", rowIndex], message.Dlc);
                     tempCANObject.CreateSignalList();
                     tempCANObject.UpdateData();
                     MultiplexorIndicator(ui_senddataGridView.RowCount);
@@ -1213,6 +1213,16 @@ namespace GUILib
             (e.Row.DataBoundItem as SendCanMessageDataGridItem).StopSend();
         }
 
+        /// <summary>
+        /// Writes a cell only when its value differs: Mono raises CellValueChanged for every
+        /// write, and the handler's own writes of an equal value would start it again.
+        /// </summary>
+        private static void SetCellValue(DataGridViewCell cell, object value)
+        {
+            if (!Equals(cell.Value, value))
+                cell.Value = value;
+        }
+
         private void SetFDFEnabled(int row, bool enabled)
         {
             if (enabled)
@@ -1222,7 +1232,7 @@ namespace GUILib
             else
             {
                 // Disabling a flag also clears it, so a locked check box is never left set.
-                ui_senddataGridView.Rows[row].Cells["ui_FDFormatIndicator"].Value = false;
+                SetCellValue(ui_senddataGridView.Rows[row].Cells["ui_FDFormatIndicator"], false);
                 ui_senddataGridView.Rows[row].Cells["ui_FDFormatIndicator"].ReadOnly = true;
             }
         }
@@ -1235,7 +1245,7 @@ namespace GUILib
             }
             else
             {
-                ui_senddataGridView.Rows[row].Cells["ui_remoteFrame"].Value = false;
+                SetCellValue(ui_senddataGridView.Rows[row].Cells["ui_remoteFrame"], false);
                 ui_senddataGridView.Rows[row].Cells["ui_remoteFrame"].ReadOnly = true;
             }
         }
@@ -1248,7 +1258,7 @@ namespace GUILib
             }
             else
             {
-                ui_senddataGridView.Rows[row].Cells["ui_BitRateSwitch"].Value = false;
+                SetCellValue(ui_senddataGridView.Rows[row].Cells["ui_BitRateSwitch"], false);
                 ui_senddataGridView.Rows[row].Cells["ui_BitRateSwitch"].ReadOnly = true;
             }
         }

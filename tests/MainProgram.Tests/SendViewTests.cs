@@ -43,6 +43,21 @@ namespace MainProgram.Tests
         }
 
 
+        /// <summary>
+        /// Goes on bus with two Softing channels, kept in the configuration file and opened again.
+        /// </summary>
+        private static void OnTwoChannels(MainForm form, string config)
+        {
+            hardware_interfaces hardware = new hardware_interfaces();
+            hardware.SOFTWARECHANNELCOUNT = 2;
+            hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(1));
+            hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(2));
+            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+            form.SaveConfiguration(config);
+            form.OpenConfiguration(config);
+            form.GoOnBus();
+        }
+
         private int Received(uint id)
         {
             lock (_frames) return _frames.Count(f => f.SoftwareChannel == 2 && f.CanId_29bit == id);
@@ -72,14 +87,7 @@ namespace MainProgram.Tests
             string config = Path.Combine(_folder, "send.cantrace");
             using (MainForm form = OnBusForm())
             {
-                hardware_interfaces hardware = new hardware_interfaces();
-                hardware.SOFTWARECHANNELCOUNT = 2;
-                hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(1));
-                hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(2));
-                form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
-                form.SaveConfiguration(config);
-                form.OpenConfiguration(config);
-                form.GoOnBus();
+                OnTwoChannels(form, config);
 
                 SendCanMessageDataGridItem item = new SendCanMessageDataGridItem();
                 item.SoftwareChannel = 1;
@@ -94,7 +102,9 @@ namespace MainProgram.Tests
                 form.SendView.SetCtrlOnOffBusState(true);
 
                 ClickSend(form.SendView, 0);
-                Pump(() => Received(0x321) >= 1 && !item.SendingActivated);
+                // The button turns back when the sender's end reaches the grid's thread.
+                Pump(() => Received(0x321) >= 1 && "Send".Equals(Grid(form.SendView).Rows[0].Cells["ui_sendButtonColumn"].Value));
+                Assert.False(item.SendingActivated);
                 Assert.Equal("Send", Grid(form.SendView).Rows[0].Cells["ui_sendButtonColumn"].Value);
                 CanMessageData rx;
                 lock (_frames) rx = _frames.Single(f => f.SoftwareChannel == 2);
@@ -184,6 +194,56 @@ namespace MainProgram.Tests
                 view.SetCtrlOnOffBusState(true);
                 Assert.False(grid.Rows[0].Cells["ui_sendButtonColumn"].ReadOnly);
                 Assert.True(grid.Rows[2].Cells["ui_sendButtonColumn"].ReadOnly);
+            }
+        }
+
+        [Fact]
+        public void AddedDatabaseMessageSendsAtOnceAndWarnsOnlyOnTheUsersChange()
+        {
+            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc);
+            using (MainForm form = OnBusForm())
+            {
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
+                OnTwoChannels(form, Path.Combine(_folder, "send.cantrace"));
+                DataGridView grid = Grid(form.SendView);
+                // A counter ahead of the grid's own handler ends an endless chain of cell writes.
+                int changes = 0;
+                DataGridViewCellEventHandler handler = (DataGridViewCellEventHandler)Delegate.CreateDelegate(typeof(DataGridViewCellEventHandler), form.SendView, "ui_senddataGridView_CellValueChanged");
+                grid.CellValueChanged -= handler;
+                grid.CellValueChanged += (s, e) => { if (++changes > 50) throw new InvalidOperationException("Cell writes without end"); };
+                grid.CellValueChanged += handler;
+                // Picks message 256 of channel 1 in the Add Message dialog and closes the warnings.
+                int warnings = 0;
+                System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 20 };
+                user.Tick += (s, e) =>
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (open is AddSignalDBCForm)
+                        {
+                            List<DBCMessage> chosen = (List<DBCMessage>)typeof(AddSignalDBCForm).GetField("_messageList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(open);
+                            chosen.Add(new DBCMessage(DataBasesManager.Instance.GetMessageFromMessageList(256, 1)) { SoftwareChannel = 1 });
+                            open.Close();
+                        }
+                        else if (open.Text == "Database Information")
+                        {
+                            warnings++;
+                            open.Close();
+                        }
+                    }
+                };
+                user.Start();
+                form.SendView.ToolBarAddMessage();
+                Assert.Equal(0, warnings);
+                Assert.Equal("EngineData", grid.Rows[0].Cells["ui_MessageNameColumn"].Value);
+                ClickSend(form.SendView, 0);
+                Pump(() => Received(0x100) >= 1, 2000);
+                Assert.Equal(1, Received(0x100));
+
+                grid.Rows[0].Cells["ui_IdentifierColumn"].Value = 0x101u;
+                user.Dispose();
+                Assert.Equal(1, warnings);
+                form.GoOffBus();
             }
         }
 
