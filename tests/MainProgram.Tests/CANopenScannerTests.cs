@@ -60,10 +60,7 @@ namespace MainProgram.Tests
             {
                 form.Show();
                 form.SetTabShown(form.TabPages.First(p => p.Name == "CANopenNodeScanner"), true);
-                hardware_interfaces hardware = new hardware_interfaces();
-                hardware.SOFTWARECHANNELCOUNT = 2;
-                hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(1));
-                hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(2));
+                hardware_interfaces hardware = SoftingTests.TwoChannels();
                 active_can_interface playback = new active_can_interface();
                 playback.VENDORNAME = ChannelSetupForm.LogFileVendor;
                 playback.CHANNELACTIVE = true;

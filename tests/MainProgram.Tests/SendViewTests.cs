@@ -48,11 +48,7 @@ namespace MainProgram.Tests
         /// </summary>
         private static void OnTwoChannels(MainForm form, string config)
         {
-            hardware_interfaces hardware = new hardware_interfaces();
-            hardware.SOFTWARECHANNELCOUNT = 2;
-            hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(1));
-            hardware.activeCanInterfaseList.Add(SoftingTests.Assigned(2));
-            form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
+            form.Parser.m_XMLConfigurations._hardwareInterfases = SoftingTests.TwoChannels();
             form.SaveConfiguration(config);
             form.OpenConfiguration(config);
             form.GoOnBus();

@@ -45,14 +45,23 @@ namespace MainProgram.Tests
             return entry;
         }
 
-        private MainForm OnBusForm(params active_can_interface[] extra)
+        /// <summary>
+        /// Two software channels on virtual channels 1 and 2.
+        /// </summary>
+        internal static hardware_interfaces TwoChannels()
         {
-            MainForm form = new MainForm();
-            form.Show();
             hardware_interfaces hardware = new hardware_interfaces();
             hardware.SOFTWARECHANNELCOUNT = 2;
             hardware.activeCanInterfaseList.Add(Assigned(1));
             hardware.activeCanInterfaseList.Add(Assigned(2));
+            return hardware;
+        }
+
+        private MainForm OnBusForm(params active_can_interface[] extra)
+        {
+            MainForm form = new MainForm();
+            form.Show();
+            hardware_interfaces hardware = TwoChannels();
             foreach (active_can_interface entry in extra)
                 hardware.activeCanInterfaseList.Add(entry);
             form.Parser.m_XMLConfigurations._hardwareInterfases = hardware;
