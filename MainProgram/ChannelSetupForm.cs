@@ -38,7 +38,20 @@ namespace MainProgram
             public Panel Panel;
         }
 
-        private readonly NumericUpDown _channelCount = new NumericUpDown();
+        /// <summary>
+        /// Mono's box keeps its "changing text" flag when it writes back the text it already
+        /// shows, and then takes the next typed count for its own text and not as the user's.
+        /// </summary>
+        private class CountBox : NumericUpDown
+        {
+            protected override void UpdateEditText()
+            {
+                base.UpdateEditText();
+                ChangingText = false;
+            }
+        }
+
+        private readonly NumericUpDown _channelCount = new CountBox();
         private readonly Panel _channelPanel = new Panel();
         private readonly List<ChannelRow> _rows = new List<ChannelRow>();
         private readonly List<IDevice> _devices;

@@ -152,6 +152,26 @@ namespace MainProgram.Tests
         }
 
         [Fact]
+        public void ChannelCountTypedAgainIsTakenWithItsRows()
+        {
+            using (ChannelSetupForm dialog = new ChannelSetupForm(TwoChannels()))
+            {
+                dialog.Show();
+                NumericUpDown count = dialog.Controls.OfType<NumericUpDown>().Single();
+                TextBox box = count.Controls.OfType<TextBox>().Single();
+                foreach (string typed in new[] { "3", "2" })
+                {
+                    // Typed into the box, then left with Tab.
+                    box.Text = typed;
+                    typeof(UpDownBase).GetMethod("OnTextBoxLostFocus", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(count, new object[] { box, EventArgs.Empty });
+                }
+                Panel rows = (Panel)typeof(ChannelSetupForm).GetField("_channelPanel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                Assert.Equal(2, rows.Controls.Count);
+                Assert.Equal(2, dialog.GetHardwareInterfaces().SOFTWARECHANNELCOUNT);
+            }
+        }
+
+        [Fact]
         public void PlaybackOntoABusChannelGoesOutOnItsDevice()
         {
             string asc = Path.Combine(_folder, "bus.asc");
