@@ -362,6 +362,9 @@ namespace CanCommon
 
             if (currentRow != null)
             {
+                // The current cell leaves the row first: an open edit is committed to this row,
+                // and the grid does not move the current cell onto the new-row line.
+                ui_AssocDatabases.CurrentCell = null;
                 _dataGridList.Remove(currentRow);
             }
 

@@ -1,5 +1,7 @@
+using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 
 /// <summary>
@@ -32,8 +34,57 @@ public class ModernDataGridView : DataGridView
     {
         if ((ClearSelectionOnOutsideClick || ClearSelectionOnEmptyAreaClick) && HitTest(e.X, e.Y).Type == DataGridViewHitTestType.None)
             ClearSelection();
+        ParseEdit();
         base.OnMouseDown(e);
     }
+
+    protected override void OnLeave(EventArgs e)
+    {
+        ParseEdit();
+        base.OnLeave(e);
+    }
+
+    /// <summary>
+    /// Raises CellParsing for the text of an open edit before the grid commits it, as Windows
+    /// does: Mono's grid converts the text with the value type's own converter and never raises
+    /// the event (Windows raises it itself). A value the handlers parse is handed on as its
+    /// plain text.
+    /// </summary>
+    private void ParseEdit()
+    {
+        if (Type.GetType("Mono.Runtime") == null || !IsCurrentCellInEditMode || !(EditingControl is TextBox editor))
+            return;
+        DataGridViewCellParsingEventArgs parsing = new DataGridViewCellParsingEventArgs(CurrentCell.RowIndex, CurrentCell.ColumnIndex, editor.Text, CurrentCell.ValueType, CurrentCell.InheritedStyle);
+        OnCellParsing(parsing);
+        if (parsing.ParsingApplied)
+            editor.Text = Convert.ToString(parsing.Value, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// The current cell moving onto the new-row placeholder of a bound grid adds the list's new
+    /// item first, so the cell lands on a real row and the placeholder stays below it: Mono's
+    /// grid takes the placeholder away while it is current and breaks when the current cell
+    /// later moves onto or off it, or when the grid is bound again.
+    /// </summary>
+    protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+    {
+        if (rowIndex >= 0 && rowIndex == NewRowIndex && DataSource != null)
+        {
+            CurrencyManager list = (CurrencyManager)BindingContext[DataSource, DataMember];
+            // While the new item is being added, the grid has no row for it yet.
+            if (list.Count > rowIndex)
+                return false;
+            list.AddNew();
+            list.EndCurrentEdit();
+            UserAddedRow?.Invoke(this, new DataGridViewRowEventArgs(Rows[rowIndex]));
+        }
+        return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+    }
+
+    /// <summary>
+    /// Raised for a row added through the new-row placeholder of a bound grid.
+    /// </summary>
+    public new event DataGridViewRowEventHandler UserAddedRow;
 
     /// <summary>
     /// Enter on the row above the new-row placeholder ends the edit and stays, and on the
@@ -42,6 +93,8 @@ public class ModernDataGridView : DataGridView
     /// </summary>
     protected override bool ProcessDataGridViewKey(KeyEventArgs e)
     {
+        if (e.KeyCode != Keys.Escape)
+            ParseEdit();
         if (e.KeyCode == Keys.Enter && DataSource != null && CurrentCell != null && CurrentCell.RowIndex + 1 >= NewRowIndex)
         {
             if (CurrentCell.RowIndex == NewRowIndex)

@@ -229,6 +229,9 @@ namespace GUILib
                 }
             }
 
+            // The current cell leaves the rows first, so the grid does not move it onto the
+            // new-row line while they go.
+            ui_senddataGridView.CurrentCell = null;
             foreach (DataGridViewRow row in rowsToDelete)
             {
                 if (row.DataBoundItem is SendCanMessageDataGridItem message)
@@ -236,7 +239,7 @@ namespace GUILib
                     // Sending is stopped before the row is removed, so no row is left sending
                     // after its item is gone from the list.
                     message.StopSend();
-                    ui_senddataGridView.Rows.Remove(row);
+                    _sendCanMessageList.Remove(message);
                 }
             }
         }

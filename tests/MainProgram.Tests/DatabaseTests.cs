@@ -2,11 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using CanCommon;
 using DBCReader;
 using MainProgram;
 using NSDataPresenter;
 using Xunit;
+using static MainProgram.Tests.Ui;
 
 namespace MainProgram.Tests
 {
@@ -109,6 +113,38 @@ namespace MainProgram.Tests
                 Assert.Equal(-100.0, Physical(valueB, diagData));
                 Assert.False(form.IsModified);
             }
+        }
+
+        [Fact]
+        public void DatabasesDialogTakesSeveralFilesInOneGoAndRemovesExactlyTheClickedRow()
+        {
+            DataBasesForm dialog = new DataBasesForm(new[] { "-1", "0", "1" }, null);
+            dialog.Show();
+            DataGridView grid = (DataGridView)typeof(DataBasesForm).GetField("ui_AssocDatabases", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+            foreach (string name in new[] { "engine", "body", "third" })
+            {
+                // Browse on the new row; its handler then fills the row the click made.
+                int row = grid.NewRowIndex;
+                Click(grid, "ui_browse", row);
+                grid.Rows[row].Cells["ui_DatabaseName"].Value = name;
+                grid.Rows[row].Cells["ui_databaseFileName"].Value = Path.Combine(_folder, name + ".dbc");
+                grid.Rows[row].Cells["ui_ChannelAssigned"].Value = "1";
+            }
+            Assert.Equal(new[] { "engine", "body", "third" }, dialog.GetDBCList().Select(d => d.DatabaseName));
+
+            // Remove Database on the last row, then on the first one's name while it is edited.
+            Click(grid, "ui_databaseFileName", 2, MouseButtons.Right);
+            grid.ContextMenu.MenuItems[0].PerformClick();
+            Click(grid, "ui_databaseFileName", 0);
+            Click(grid, "ui_DatabaseName", 0, MouseButtons.Right);
+            grid.BeginEdit(true);
+            grid.ContextMenu.MenuItems[0].PerformClick();
+            Click(grid, "ui_databaseFileName", 0);
+            DatabaseGridObj left = dialog.GetDBCList().Single();
+            Assert.Equal("body", left.DatabaseName);
+            Assert.Equal(Path.Combine(_folder, "body.dbc"), left.DatabaseFilename);
+            Assert.Equal(2, grid.RowCount);
+            dialog.Dispose();
         }
 
         [Fact]

@@ -20,6 +20,7 @@ namespace MainProgram.Tests
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "send" + Guid.NewGuid().ToString("N"));
         private readonly List<CanMessageData> _frames = new List<CanMessageData>();
+        private int _warnings;
 
         public SendViewTests()
         {
@@ -57,6 +58,36 @@ namespace MainProgram.Tests
         private int Received(uint id)
         {
             lock (_frames) return _frames.Count(f => f.SoftwareChannel == 2 && f.CanId_29bit == id);
+        }
+
+        /// <summary>
+        /// Runs Send > Add Message... with the message of that id on channel 1 picked in its
+        /// dialog: a timer plays the user, and closes and counts the database warnings until it
+        /// is disposed.
+        /// </summary>
+        private System.Windows.Forms.Timer AddMessage(SendGridView view, uint id)
+        {
+            System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 20 };
+            user.Tick += (s, e) =>
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (open is AddSignalDBCForm)
+                    {
+                        List<DBCMessage> chosen = (List<DBCMessage>)typeof(AddSignalDBCForm).GetField("_messageList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(open);
+                        chosen.Add(new DBCMessage(DataBasesManager.Instance.GetMessageFromMessageList(id, 1)) { SoftwareChannel = 1 });
+                        open.Close();
+                    }
+                    else if (open.Text == "Database Information")
+                    {
+                        _warnings++;
+                        open.Close();
+                    }
+                }
+            };
+            user.Start();
+            view.ToolBarAddMessage();
+            return user;
         }
 
         private static DataGridView Grid(SendGridView view)
@@ -208,38 +239,84 @@ namespace MainProgram.Tests
                 grid.CellValueChanged -= handler;
                 grid.CellValueChanged += (s, e) => { if (++changes > 50) throw new InvalidOperationException("Cell writes without end"); };
                 grid.CellValueChanged += handler;
-                // Picks message 256 of channel 1 in the Add Message dialog and closes the warnings.
-                int warnings = 0;
-                System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 20 };
-                user.Tick += (s, e) =>
+                using (AddMessage(form.SendView, 256))
                 {
-                    foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        if (open is AddSignalDBCForm)
-                        {
-                            List<DBCMessage> chosen = (List<DBCMessage>)typeof(AddSignalDBCForm).GetField("_messageList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(open);
-                            chosen.Add(new DBCMessage(DataBasesManager.Instance.GetMessageFromMessageList(256, 1)) { SoftwareChannel = 1 });
-                            open.Close();
-                        }
-                        else if (open.Text == "Database Information")
-                        {
-                            warnings++;
-                            open.Close();
-                        }
-                    }
-                };
-                user.Start();
-                form.SendView.ToolBarAddMessage();
-                Assert.Equal(0, warnings);
-                Assert.Equal("EngineData", grid.Rows[0].Cells["ui_MessageNameColumn"].Value);
-                ClickSend(form.SendView, 0);
-                Pump(() => Received(0x100) >= 1, 2000);
-                Assert.Equal(1, Received(0x100));
+                    Assert.Equal(0, _warnings);
+                    Assert.Equal("EngineData", grid.Rows[0].Cells["ui_MessageNameColumn"].Value);
+                    ClickSend(form.SendView, 0);
+                    Pump(() => Received(0x100) >= 1, 2000);
+                    Assert.Equal(1, Received(0x100));
 
-                grid.Rows[0].Cells["ui_IdentifierColumn"].Value = 0x101u;
-                user.Dispose();
-                Assert.Equal(1, warnings);
+                    grid.Rows[0].Cells["ui_IdentifierColumn"].Value = 0x101u;
+                }
+                Assert.Equal(1, _warnings);
                 form.GoOffBus();
+            }
+        }
+
+        [Fact]
+        public void TypedBytesAndRawValuesAreReadInTheNumberBase()
+        {
+            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc);
+            using (MainForm form = OnBusForm())
+            {
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
+                AddMessage(form.SendView, 256).Dispose();
+                SendCanMessageDataGridItem item = Rows(form.SendView).Single();
+
+                Type(Grid(form.SendView), "ui_data3Column", 0, "12", Keys.Return);
+                DataGridView signals = (DataGridView)typeof(SendGridView).GetField("ui_dgSignalsGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form.SendView);
+                Type(signals, "ui_RawValueColumn", 1, "96", Keys.Return);
+                Assert.Equal(0x12, item.CanData[3]);
+                // CoolantTemp: raw -106 in 8 bits, offset -40.
+                Assert.Equal("-146", item.SignalList[1].PhysValueString);
+
+                form.SetNumberBase(10);
+                Type(Grid(form.SendView), "ui_data3Column", 0, "12", Keys.Return);
+                Assert.Equal(12, item.CanData[3]);
+            }
+        }
+
+        [Fact]
+        public void NewRowLineTakesTheTypedIdAndAddMessageShowsItsMessageBelow()
+        {
+            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc);
+            using (MainForm form = OnBusForm())
+            {
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
+                DataGridView grid = Grid(form.SendView);
+                Type(grid, "ui_IdentifierColumn", grid.NewRowIndex, "100", Keys.Tab);
+                // A row the user adds keeps its send button locked until it has a channel.
+                Assert.True(grid.Rows[0].Cells["ui_sendButtonColumn"].ReadOnly);
+                Type(grid, "ui_IdentifierColumn", grid.NewRowIndex, "7FF", Keys.Return);
+                Assert.Equal(new[] { 0x100u, 0x7FFu }, Rows(form.SendView).Select(m => m.CanId_32bit));
+
+                Click(grid, "ui_MessageNameColumn", grid.NewRowIndex);
+                AddMessage(form.SendView, 256).Dispose();
+                Assert.Equal(4, Rows(form.SendView).Count);
+                Assert.Equal(4, grid.NewRowIndex);
+                Assert.Equal("EngineData", grid.Rows[3].Cells["ui_MessageNameColumn"].Value);
+            }
+        }
+
+        [Fact]
+        public void RemoveTakesOutExactlyTheSelectedMessage()
+        {
+            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc);
+            using (MainForm form = OnBusForm())
+            {
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
+                foreach (uint id in new uint[] { 256, 0x98FF0001, 256 })
+                    AddMessage(form.SendView, id).Dispose();
+                DataGridView grid = Grid(form.SendView);
+
+                Click(grid, "ui_MessageNameColumn", 1);
+                form.SendView.ToolBarRemoveMessage();
+                Assert.Equal(new[] { 256u, 256u }, Rows(form.SendView).Select(m => m.CanId_32bit));
+                Click(grid, "ui_MessageNameColumn", 1);
+                form.SendView.ToolBarRemoveMessage();
+                Assert.Equal(2, grid.RowCount);
+                Assert.Equal("EngineData", grid.Rows[0].Cells["ui_MessageNameColumn"].Value);
             }
         }
 

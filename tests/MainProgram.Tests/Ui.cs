@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CanCommon;
@@ -61,6 +63,28 @@ namespace MainProgram.Tests
         {
             UseLogFile(form, file, -1, realTime, false);
             form.GoOnBus();
+        }
+
+        /// <summary>
+        /// A mouse press on a cell of a grid, as the grid gets it from its window.
+        /// </summary>
+        public static void Click(DataGridView grid, string column, int row, MouseButtons button = MouseButtons.Left)
+        {
+            Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns[column].Index, row, false);
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new MouseEventArgs(button, 1, cell.X + 5, cell.Y + 5, 0) });
+        }
+
+        /// <summary>
+        /// Clicks a cell, types the text into its editor and presses the key that ends the edit.
+        /// </summary>
+        public static void Type(DataGridView grid, string column, int row, string text, Keys key)
+        {
+            Click(grid, column, row);
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            typeof(DataGridView).GetMethod("ProcessDataGridViewKey", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new KeyEventArgs(key) });
         }
     }
 }
