@@ -133,6 +133,24 @@ namespace MainProgram.Tests
         }
 
         [Fact]
+        public void LeavingFixedViewByEitherMenuTurnsDeltaTimeOff()
+        {
+            using (CTraceListView trace = new CTraceListView())
+            {
+                ToolStripItemCollection items = trace.GetMainMenuItem().DropDownItems;
+                foreach (Action leave in new Action[] { () => items[1].PerformClick(), () => trace.ContextMenu.MenuItems[1].PerformClick() })
+                {
+                    items[1].PerformClick();
+                    items[2].PerformClick();
+                    Assert.True(trace.FindColumnByText("\u0394t") >= 0);
+                    leave();
+                    Assert.False(trace.DeltaTime);
+                    Assert.True(trace.FindColumnByText("Time") >= 0);
+                }
+            }
+        }
+
+        [Fact]
         public void TraceSettingsSurviveSaveAndOpen()
         {
             string config = Path.Combine(_folder, "trace.cantrace");

@@ -65,7 +65,7 @@ namespace GUILib.NSTraceListView
 
             // main menu
             _showGridsMenuItem = new ToolStripMenuItem("Show Grids", null, new EventHandler(base.ShowGridsEh));
-            _fixedViewMenuItem = new ToolStripMenuItem("Fixed View", null, new EventHandler(base.FixedViewEh));
+            _fixedViewMenuItem = new ToolStripMenuItem("Fixed View", null, (s, e) => ChangeFixedView());
             _deltaTimeMenuItem = new ToolStripMenuItem("Delta Time", null, new EventHandler(base.DeltaTimeEh));
             _copyToClipboardMenuItem = new ToolStripMenuItem("Copy To Clipboard", null, new EventHandler(base.CopyToClipBoardEh));
             _showColorsMenuItem = new ToolStripMenuItem("Show Colors", null, new EventHandler(base.ShowColorsEh));
@@ -100,7 +100,7 @@ namespace GUILib.NSTraceListView
             ContextMenu contextMenu = new ContextMenu(new MenuItem[]
             {
                 new MenuItem("Show Grids", new EventHandler(base.ShowGridsEh)),
-                new MenuItem("Fixed View", new EventHandler(base.FixedViewEh)),
+                new MenuItem("Fixed View", (s, e) => ChangeFixedView()),
                 new MenuItem("Delta Time", new EventHandler(base.DeltaTimeEh)),
                 new MenuItem("Clear Data", new EventHandler(base.ClearDataEh)),
                 new MenuItem("Copy To Clipboard", new EventHandler(base.CopyToClipBoardEh)),
@@ -365,8 +365,12 @@ namespace GUILib.NSTraceListView
             if (e.Button == MouseButtons.Left && base.FixedView)
             {
                 int itemAtPoint = GetItemAtPoint(_mousePoint);
-                CanMessageData dataObj =
-                    _viewListBuffer.GetCANMessageFromFixedView(itemAtPoint);
+                CanMessageData dataObj;
+                // The frame path changes the fixed-view list under the same lock.
+                lock (_viewListBuffer)
+                {
+                    dataObj = _viewListBuffer.GetCANMessageFromFixedView(itemAtPoint);
+                }
                 // A click below the last row hits no message.
                 if (dataObj == null)
                 {
