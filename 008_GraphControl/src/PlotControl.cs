@@ -1422,6 +1422,9 @@ namespace GraphControl
 
             SetViewSate(ViewState.Single);
             PopulateLegendListView();
+            // Off bus the timer no longer fills the new rows in, so the off-bus refresh is run again.
+            if (!_timer.Enabled)
+                SetCtrlOnOffBusState(false);
 
             if (hasSelectedRows)
             {
@@ -1440,6 +1443,9 @@ namespace GraphControl
 
             SetViewSate(ViewState.Multi);
             PopulateLegendListView();
+            // Off bus the timer no longer fills the new rows in, so the off-bus refresh is run again.
+            if (!_timer.Enabled)
+                SetCtrlOnOffBusState(false);
 
             if (hasSelectedRows)
             {

@@ -127,6 +127,13 @@ namespace MainProgram.Tests
                 Assert.Equal(new[] { "200", "200", "4000" }, new[] { 4, 5, 6 }.Select(column => Legend(view, "EngineSpeed", column)));
                 Assert.Equal(new[] { "0", "-50", "0" }, new[] { 4, 5, 6 }.Select(column => Legend(view, "CoolantTemp", column)));
                 form.GoOffBus();
+
+                // Off bus, a view switch keeps the figures of the finished recording.
+                foreach (string button in new[] { "ui_multiViewButton", "ui_singleViewButton" })
+                {
+                    ((ToolStripButton)Field(view, button).GetValue(view)).PerformClick();
+                    Assert.Equal(new[] { "200", "200", "4000" }, new[] { 4, 5, 6 }.Select(column => Legend(view, "EngineSpeed", column)));
+                }
             }
         }
 
