@@ -148,7 +148,12 @@ namespace MainProgram
             _grid = new TabGrid();
             _grid.Dock = DockStyle.Fill;
             foreach (TabControl section in _grid.Sections)
+            {
                 section.Selected += (s, e) => _currentPage = e.TabPage;
+                // A click on a heading or into a page also makes an already selected tab current.
+                section.MouseDown += (s, e) => _currentPage = section.SelectedTab;
+                section.Enter += (s, e) => _currentPage = section.SelectedTab;
+            }
             _traceView = new CTraceListView();
             AddView(_traceView, "Trace");
             _dataView = new DataListView();

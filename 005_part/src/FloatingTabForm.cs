@@ -61,6 +61,9 @@ public class FloatingTabForm : Form {
 	}
 
 	public void ReleasePage() {
+		// Under Mono, when the page that holds the focus goes, the focus moves to the host while it
+		// still reads the removed page's index, so the host takes the focus first.
+		ActiveControl = _pageHost;
 		_pageHost.TabPages.Remove(Page);
 	}
 

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MainProgram;
 using Xunit;
@@ -134,6 +136,53 @@ namespace MainProgram.Tests
                 Assert.False(form.IsTabShown(form.TabPages[0]));
                 form.SetTabShown(form.TabPages[0], true);
                 Assert.True(form.IsTabShown(form.TabPages[0]));
+            }
+        }
+
+        /// <summary>
+        /// A View menu item, clicked.
+        /// </summary>
+        private static void ViewMenu(MainForm form, string item)
+        {
+            ToolStripMenuItem view = (ToolStripMenuItem)form.MainMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "&View");
+            view.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == item).PerformClick();
+        }
+
+        [Fact]
+        public void DockTabAfterAClickInTheFloatingWindowDocksThePage()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                TabPage send = form.TabPages.First(p => p.Name == "Send");
+                FloatingTabForm window = form.FloatManager.Float(send);
+                // A click into the window's grid leaves the focus in the page.
+                window.ActiveControl = form.SendView;
+                ViewMenu(form, "D&ock tab");
+                Assert.Equal(0, form.Grid.SectionIndexOf(send));
+            }
+        }
+
+        [Fact]
+        public void FloatTabTakesTheTabWhoseHeadingWasClickedLast()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                TabPage trace = form.TabPages[0];
+                TabPage graph = form.TabPages.First(p => p.Name == "Graph");
+                form.SetGridMode(TabGridMode.Four);
+                form.Grid.InsertTab(graph, 3, true);
+                form.SetTabShown(trace, false);
+                form.SetTabShown(trace, true);
+
+                TabControl section = form.Grid.Sections.ElementAt(3);
+                Rectangle heading = section.GetTabRect(0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(section, new object[] { new MouseEventArgs(MouseButtons.Left, 1, heading.X + 5, heading.Y + 5, 0) });
+                ViewMenu(form, "&Float tab");
+                Assert.True(form.FloatManager.IsFloating(graph));
+                Assert.False(form.FloatManager.IsFloating(trace));
             }
         }
     }
