@@ -669,7 +669,8 @@ namespace MainProgram
             List<DBCSignal> source = new List<DBCSignal>();
             foreach (ICANDataGUIInterface view in _views)
                 if (view != sender && view.IsContainingDBCSignalList() && view.GetDBCSignalList() != null)
-                    source.AddRange(view.GetDBCSignalList());
+                    // Copies, as the views give their dialogs: the dialog changes nothing before OK.
+                    source.AddRange(view.GetDBCSignalList().Select(signal => new DBCSignal(signal)));
             using (CopySignalsForm form = new CopySignalsForm(source, ref targetList))
                 form.ShowDialog(this);
         }

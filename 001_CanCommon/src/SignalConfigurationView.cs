@@ -134,7 +134,9 @@ namespace CanCommon
             _grid.Rows.Clear();
             foreach (DBCSignal signal in _signals)
             {
-                int row = _grid.Rows.Add(signal.SignalShortName, signal.MessageName, signal.DatabaseName, signal.SoftwareChannel, signal.DataValidityTime);
+                // The validity is text, so a typed value that is no number can be left and is
+                // ignored by ApplyEdits (an Int32 cell keeps such an edit open under Mono).
+                int row = _grid.Rows.Add(signal.SignalShortName, signal.MessageName, signal.DatabaseName, signal.SoftwareChannel, signal.DataValidityTime.ToString());
                 _grid.Rows[row].Tag = signal;
             }
             if (SelectedItemInLegend >= 0 && SelectedItemInLegend < _grid.Rows.Count)

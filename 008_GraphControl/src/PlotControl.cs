@@ -1354,7 +1354,7 @@ namespace GraphControl
                 _signalConfigurationView.SelectedItemInLegend = ui_legendGridView.SelectedRows[0].Index;
             }
 
-            _signalConfigurationView.ShowDialog();
+            _signalConfigurationView.ShowDialog(this);
         }
 
         private void OpenSignalConfigurationView(object sender, EventArgs e)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CanCommon;
@@ -129,6 +130,48 @@ namespace MainProgram.Tests
                 Assert.Equal("--", Cell(form.DataView, "Speed", "RawValue"));
                 Assert.False(form.IsModified);
             }
+        }
+
+        [Fact]
+        public void SignalsCopiedFromAnotherViewAreCopies()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                AssociateEngine(Path.Combine(_folder, "engine.dbc"));
+                GraphViewTests.Configure(form.GraphView, Signal(0x100, "EngineSpeed", 0));
+                List<DBCSignal> copied = new List<DBCSignal>();
+                // The user takes all signals in the Copy Signals dialog.
+                using (System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 20 })
+                {
+                    user.Tick += (s, e) => Application.OpenForms.OfType<CopySignalsForm>().FirstOrDefault()?
+                        .Controls.OfType<Button>().First(b => b.Text == "Add all").PerformClick();
+                    user.Start();
+                    typeof(MainForm).GetMethod("OnCopySignals", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form.DataView, copied });
+                }
+                copied.Single().SignalShortName = "Renamed";
+                copied.Single().DataValidityTime = 2500;
+                Assert.Equal("EngineSpeed", form.GraphView.GetDBCSignalList().Single().SignalShortName);
+                Assert.Equal(0, form.GraphView.GetDBCSignalList().Single().DataValidityTime);
+            }
+        }
+
+        [Fact]
+        public void ValidityThatIsNoNumberIsLeftAndIgnored()
+        {
+            AssociateEngine(Path.Combine(_folder, "engine.dbc"));
+            List<DBCSignal> accepted = null;
+            using (SignalConfigurationView dialog = new SignalConfigurationView(SignalConfigurationView.SourceView.Data))
+            {
+                dialog.GetSignalListFromParent = () => new List<DBCSignal> { Signal(0x100, "EngineSpeed", 100), Signal(0x100, "CoolantTemp", 100), Signal(0x100, "GearState", 100) };
+                dialog.UpdateParentSignalList = list => accepted = list;
+                dialog.Show();
+                DataGridView grid = (DataGridView)typeof(SignalConfigurationView).GetField("_grid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                Type(grid, "Validity", 1, "abc", Keys.Return);
+                Type(grid, "Validity", 2, "7000", Keys.Return);
+                dialog.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            }
+            Assert.Equal(new[] { 100, 100, 7000 }, accepted.Select(signal => signal.DataValidityTime));
         }
     }
 }
