@@ -44,6 +44,8 @@ public class ModernDataGridView : DataGridView
         base.OnLeave(e);
     }
 
+    private static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+
     /// <summary>
     /// Raises CellParsing for the text of an open edit before the grid commits it, as Windows
     /// does: Mono's grid converts the text with the value type's own converter and never raises
@@ -52,7 +54,7 @@ public class ModernDataGridView : DataGridView
     /// </summary>
     private void ParseEdit()
     {
-        if (Type.GetType("Mono.Runtime") == null || !IsCurrentCellInEditMode || !(EditingControl is TextBox editor))
+        if (!IsMono || !IsCurrentCellInEditMode || !(EditingControl is TextBox editor))
             return;
         DataGridViewCellParsingEventArgs parsing = new DataGridViewCellParsingEventArgs(CurrentCell.RowIndex, CurrentCell.ColumnIndex, editor.Text, CurrentCell.ValueType, CurrentCell.InheritedStyle);
         OnCellParsing(parsing);
@@ -87,9 +89,9 @@ public class ModernDataGridView : DataGridView
     public new event DataGridViewRowEventHandler UserAddedRow;
 
     /// <summary>
-    /// Enter on the row above the new-row placeholder ends the edit and stays, and on the
-    /// placeholder itself cancels it: Mono's grid, bound to a list, breaks when Enter moves
-    /// the current cell onto the placeholder or commits an edit on it.
+    /// Enter on the row above the new-row placeholder ends the edit and stays, so that it does
+    /// not move the current cell onto the placeholder and add a row. (The current cell of a
+    /// bound grid never rests on the placeholder: see SetCurrentCellAddressCore.)
     /// </summary>
     protected override bool ProcessDataGridViewKey(KeyEventArgs e)
     {
@@ -97,10 +99,7 @@ public class ModernDataGridView : DataGridView
             ParseEdit();
         if (e.KeyCode == Keys.Enter && DataSource != null && CurrentCell != null && CurrentCell.RowIndex + 1 >= NewRowIndex)
         {
-            if (CurrentCell.RowIndex == NewRowIndex)
-                CancelEdit();
-            else
-                EndEdit();
+            EndEdit();
             return true;
         }
         return base.ProcessDataGridViewKey(e);
