@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using MainProgram;
 using Xunit;
@@ -178,8 +177,7 @@ namespace MainProgram.Tests
 
                 TabControl section = form.Grid.Sections.ElementAt(3);
                 Rectangle heading = section.GetTabRect(0);
-                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(section, new object[] { new MouseEventArgs(MouseButtons.Left, 1, heading.X + 5, heading.Y + 5, 0) });
+                Ui.MouseDown(section, heading.X + 5, heading.Y + 5);
                 ViewMenu(form, "&Float tab");
                 Assert.True(form.FloatManager.IsFloating(graph));
                 Assert.False(form.FloatManager.IsFloating(trace));

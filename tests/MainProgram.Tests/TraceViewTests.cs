@@ -101,9 +101,8 @@ namespace MainProgram.Tests
                 Assert.Equal("44 1F F6 03 3E 80 00 00 ", engine[4]);
 
                 // A click on the database message opens it: its four signals get rows.
-                MethodInfo mouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
                 Rectangle header = trace.Controls[0].Bounds;
-                mouseDown.Invoke(trace, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 100, header.Bottom + 2, 0) });
+                MouseDown(trace, 100, header.Bottom + 2);
                 Paint(trace);
                 CanMessageData message = (CanMessageData)buffer.GetDataAt(0, true);
                 Assert.True(message.isExpanded);

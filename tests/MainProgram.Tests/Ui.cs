@@ -66,13 +66,21 @@ namespace MainProgram.Tests
         }
 
         /// <summary>
-        /// A mouse press on a cell of a grid, as the grid gets it from its window.
+        /// A mouse press on a control, as the control gets it from its window.
+        /// </summary>
+        public static void MouseDown(Control control, int x, int y, MouseButtons button = MouseButtons.Left)
+        {
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(control, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
+        }
+
+        /// <summary>
+        /// A mouse press on a cell of a grid.
         /// </summary>
         public static void Click(DataGridView grid, string column, int row, MouseButtons button = MouseButtons.Left)
         {
             Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns[column].Index, row, false);
-            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(grid, new object[] { new MouseEventArgs(button, 1, cell.X + 5, cell.Y + 5, 0) });
+            MouseDown(grid, cell.X + 5, cell.Y + 5, button);
         }
 
         /// <summary>
