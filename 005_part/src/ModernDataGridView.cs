@@ -88,14 +88,18 @@ public class ModernDataGridView : DataGridView
     /// </summary>
     public new event DataGridViewRowEventHandler UserAddedRow;
 
+    private static readonly Keys[] CommitKeys = { Keys.Enter, Keys.Tab, Keys.Up, Keys.Down, Keys.Left, Keys.Right, Keys.PageUp, Keys.PageDown, Keys.Home, Keys.End };
+
     /// <summary>
+    /// A key that ends the edit or moves the current cell parses the open edit first; a key that
+    /// types (and starts the edit) leaves its text as it is.
     /// Enter on the row above the new-row placeholder ends the edit and stays, so that it does
     /// not move the current cell onto the placeholder and add a row. (The current cell of a
     /// bound grid never rests on the placeholder: see SetCurrentCellAddressCore.)
     /// </summary>
     protected override bool ProcessDataGridViewKey(KeyEventArgs e)
     {
-        if (e.KeyCode != Keys.Escape)
+        if (Array.IndexOf(CommitKeys, e.KeyCode) >= 0)
             ParseEdit();
         if (e.KeyCode == Keys.Enter && DataSource != null && CurrentCell != null && CurrentCell.RowIndex + 1 >= NewRowIndex)
         {

@@ -268,6 +268,8 @@ namespace MainProgram.Tests
                 DataGridView signals = (DataGridView)typeof(SendGridView).GetField("ui_dgSignalsGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form.SendView);
                 Type(signals, "ui_RawValueColumn", 1, "96", Keys.Return);
                 Assert.Equal(0x12, item.CanData[3]);
+                Type(Grid(form.SendView), "ui_data3Column", 0, "5A", Keys.Return);
+                Assert.Equal(0x5A, item.CanData[3]);
                 // CoolantTemp: raw -106 in 8 bits, offset -40.
                 Assert.Equal("-146", item.SignalList[1].PhysValueString);
 

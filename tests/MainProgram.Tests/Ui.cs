@@ -84,15 +84,17 @@ namespace MainProgram.Tests
         }
 
         /// <summary>
-        /// Clicks a cell, types the text into its editor and presses the key that ends the edit.
+        /// Clicks a cell, types the text over its value as the first key opens the edit with the value
+        /// selected, and presses the key that ends the edit.
         /// </summary>
         public static void Type(DataGridView grid, string column, int row, string text, Keys key)
         {
+            MethodInfo processKey = typeof(DataGridView).GetMethod("ProcessDataGridViewKey", BindingFlags.Instance | BindingFlags.NonPublic);
             Click(grid, column, row);
             grid.BeginEdit(true);
-            grid.EditingControl.Text = text;
-            typeof(DataGridView).GetMethod("ProcessDataGridViewKey", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(grid, new object[] { new KeyEventArgs(key) });
+            processKey.Invoke(grid, new object[] { new KeyEventArgs((Keys)char.ToUpperInvariant(text[0])) });
+            ((TextBox)grid.EditingControl).SelectedText = text;
+            processKey.Invoke(grid, new object[] { new KeyEventArgs(key) });
         }
     }
 }
