@@ -28,6 +28,10 @@ public class ModernDataGridView : DataGridView
         DefaultCellStyle.SelectionForeColor = Color.FromArgb(30, 30, 30);
         EnableHeadersVisualStyles = false;
         ColumnHeadersDefaultCellStyle.BackColor = Color.FromArgb(245, 245, 245);
+        // Mono shows a scroll bar without placing it (it stays at the top-left corner over the
+        // headings until the next layout), so a scroll bar that appears lays the grid out.
+        HorizontalScrollBar.VisibleChanged += (sender, e) => PerformLayout();
+        VerticalScrollBar.VisibleChanged += (sender, e) => PerformLayout();
     }
 
     protected override void OnMouseDown(MouseEventArgs e)

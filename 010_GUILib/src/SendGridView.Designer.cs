@@ -120,6 +120,7 @@ namespace GUILib
             this.ui_senddataGridView.TabIndex = 1;
             this.ui_senddataGridView.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.ui_senddataGridView_CellContentClick);
             this.ui_senddataGridView.CellMouseDoubleClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.ui_senddataGridView_CellMouseDoubleClick);
+            this.ui_senddataGridView.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler(this.ui_senddataGridView_CellPainting);
             this.ui_senddataGridView.CellParsing += new System.Windows.Forms.DataGridViewCellParsingEventHandler(this.ui_senddataGridView_CellParsing);
             this.ui_senddataGridView.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.ui_senddataGridView_CellValueChanged);
             this.ui_senddataGridView.CellMouseDown += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.ui_senddataGridView_CellMouseDown);

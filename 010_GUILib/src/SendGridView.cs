@@ -230,8 +230,9 @@ namespace GUILib
             }
 
             // The current cell leaves the rows first, so the grid does not move it onto the
-            // new-row line while they go.
+            // new-row line while they go. No row is selected then, so the signal grid is emptied.
             ui_senddataGridView.CurrentCell = null;
+            ui_dgSignalsGridView.DataSource = null;
             foreach (DataGridViewRow row in rowsToDelete)
             {
                 if (row.DataBoundItem is SendCanMessageDataGridItem message)
@@ -1389,10 +1390,19 @@ namespace GUILib
             }
         }
 
+        private void ui_senddataGridView_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        {
+            // Row -1 is the header. Locked check boxes and send buttons are drawn greyed.
+            if (e.RowIndex < 0 || e.ColumnIndex < 0)
+                return;
+            if (ui_senddataGridView.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn)
+                e.Handled = CheckBoxPaint(e.ColumnIndex, e.RowIndex, e);
+            else if (ui_senddataGridView.Columns[e.ColumnIndex] == ui_sendButtonColumn)
+                e.Handled = ButtonPaint(e.ColumnIndex, e.RowIndex, e);
+        }
+
         private bool CheckBoxPaint(int columnIndex, int rowIndex, DataGridViewCellPaintingEventArgs e)
         {
-            VisualStyles.VisualStyleRenderer renderer = new VisualStyles.VisualStyleRenderer(VisualStyles.VisualStyleElement.Button.CheckBox.UncheckedDisabled);
-
             Rectangle cellRectangle = ui_senddataGridView.GetCellDisplayRectangle(columnIndex, rowIndex, false);
             DataGridViewCell cell = ui_senddataGridView[columnIndex, rowIndex];
 
@@ -1410,6 +1420,7 @@ namespace GUILib
                     e.Paint(Rectangle.Round(e.Graphics.ClipBounds), DataGridViewPaintParts.Background);
                     if (cell.GetType() == typeof(DataGridViewCheckBoxCell))
                     {
+                        VisualStyles.VisualStyleRenderer renderer = new VisualStyles.VisualStyleRenderer(VisualStyles.VisualStyleElement.Button.CheckBox.UncheckedDisabled);
                         renderer.DrawBackground(e.Graphics, cellRectangle);
                     }
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -106,6 +107,42 @@ namespace MainProgram.Tests
             grid.CurrentCell = grid.Rows[row].Cells["ui_MessageNameColumn"];
             typeof(SendGridView).GetMethod("ui_senddataGridView_CellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(view, new object[] { grid, new DataGridViewCellEventArgs(grid.Columns["ui_sendButtonColumn"].Index, row) });
+        }
+
+        /// <summary>
+        /// The rows of a column whose cells the grid's own painting leaves to the view (drawn
+        /// greyed).
+        /// </summary>
+        private static List<int> DrawnGreyed(DataGridView grid, string column)
+        {
+            List<int> rows = new List<int>();
+            DataGridViewCellPaintingEventHandler seen = (s, e) => { if (e.ColumnIndex == grid.Columns[column].Index && e.Handled) rows.Add(e.RowIndex); };
+            grid.CellPainting += seen;
+            using (Bitmap image = new Bitmap(grid.Width, grid.Height))
+                grid.DrawToBitmap(image, new Rectangle(Point.Empty, grid.Size));
+            grid.CellPainting -= seen;
+            return rows;
+        }
+
+        [Fact]
+        public void LockedSendButtonsAndFlagsAreDrawnGreyed()
+        {
+            using (MainForm form = OnBusForm())
+            {
+                DataGridView grid = Grid(form.SendView);
+                grid.DataSource = null;
+                Rows(form.SendView).Add(new SendCanMessageDataGridItem { SoftwareChannel = 1 });
+                grid.DataSource = Rows(form.SendView);
+                OnTwoChannels(form, Path.Combine(_folder, "send.cantrace"));
+
+                // The virtual channels have no FD: FDF is locked on the row, the new-row line
+                // has no channel to send on.
+                Assert.Equal(new[] { 1 }, DrawnGreyed(grid, "ui_sendButtonColumn"));
+                Assert.Equal(new[] { 0 }, DrawnGreyed(grid, "ui_FDFormatIndicator"));
+                Assert.Empty(DrawnGreyed(grid, "ui_ExtendedIdentifierColumn"));
+                form.GoOffBus();
+                Assert.Equal(new[] { 0, 1 }, DrawnGreyed(grid, "ui_sendButtonColumn"));
+            }
         }
 
         [Fact]
@@ -315,6 +352,8 @@ namespace MainProgram.Tests
                 Click(grid, "ui_MessageNameColumn", 1);
                 form.SendView.ToolBarRemoveMessage();
                 Assert.Equal(new[] { 256u, 256u }, Rows(form.SendView).Select(m => m.CanId_32bit));
+                DataGridView signals = (DataGridView)typeof(SendGridView).GetField("ui_dgSignalsGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form.SendView);
+                Assert.Equal(0, signals.RowCount);
                 Click(grid, "ui_MessageNameColumn", 1);
                 form.SendView.ToolBarRemoveMessage();
                 Assert.Equal(2, grid.RowCount);
