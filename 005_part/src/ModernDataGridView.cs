@@ -68,9 +68,9 @@ public class ModernDataGridView : DataGridView
 
     /// <summary>
     /// The current cell moving onto the new-row placeholder of a bound grid adds the list's new
-    /// item first, so the cell lands on a real row and the placeholder stays below it: Mono's
-    /// grid takes the placeholder away while it is current and breaks when the current cell
-    /// later moves onto or off it, or when the grid is bound again.
+    /// item first, with its default values, so the cell lands on a real row and the placeholder
+    /// stays below it: Mono's grid takes the placeholder away while it is current and breaks
+    /// when the current cell later moves onto or off it, or when the grid is bound again.
     /// </summary>
     protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
     {
@@ -81,6 +81,7 @@ public class ModernDataGridView : DataGridView
             if (list.Count > rowIndex)
                 return false;
             list.AddNew();
+            OnDefaultValuesNeeded(new DataGridViewRowEventArgs(Rows[rowIndex]));
             list.EndCurrentEdit();
             UserAddedRow?.Invoke(this, new DataGridViewRowEventArgs(Rows[rowIndex]));
         }

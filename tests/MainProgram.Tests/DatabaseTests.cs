@@ -128,9 +128,10 @@ namespace MainProgram.Tests
                 Click(grid, "ui_browse", row);
                 grid.Rows[row].Cells["ui_DatabaseName"].Value = name;
                 grid.Rows[row].Cells["ui_databaseFileName"].Value = Path.Combine(_folder, name + ".dbc");
-                grid.Rows[row].Cells["ui_ChannelAssigned"].Value = "1";
             }
             Assert.Equal(new[] { "engine", "body", "third" }, dialog.GetDBCList().Select(d => d.DatabaseName));
+            // A new row starts on channel 1.
+            Assert.Equal(new[] { "1", "1", "1" }, dialog.GetDBCList().Select(d => d.SoftwareChannel));
 
             // Remove Database on the last row, then on the first one's name while it is edited.
             Click(grid, "ui_databaseFileName", 2, MouseButtons.Right);
