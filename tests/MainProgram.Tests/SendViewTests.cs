@@ -96,6 +96,11 @@ namespace MainProgram.Tests
             return (DataGridView)typeof(SendGridView).GetField("ui_senddataGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
         }
 
+        private static DataGridView SignalGrid(SendGridView view)
+        {
+            return (DataGridView)typeof(SendGridView).GetField("ui_dgSignalsGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+        }
+
         private static BindingList<SendCanMessageDataGridItem> Rows(SendGridView view)
         {
             return (BindingList<SendCanMessageDataGridItem>)typeof(SendGridView).GetField("_sendCanMessageList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
@@ -302,7 +307,7 @@ namespace MainProgram.Tests
                 SendCanMessageDataGridItem item = Rows(form.SendView).Single();
 
                 Type(Grid(form.SendView), "ui_data3Column", 0, "12", Keys.Return);
-                DataGridView signals = (DataGridView)typeof(SendGridView).GetField("ui_dgSignalsGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form.SendView);
+                DataGridView signals = SignalGrid(form.SendView);
                 Type(signals, "ui_RawValueColumn", 1, "96", Keys.Return);
                 Assert.Equal(0x12, item.CanData[3]);
                 Type(Grid(form.SendView), "ui_data3Column", 0, "5A", Keys.Return);
@@ -352,7 +357,7 @@ namespace MainProgram.Tests
                 Click(grid, "ui_MessageNameColumn", 1);
                 form.SendView.ToolBarRemoveMessage();
                 Assert.Equal(new[] { 256u, 256u }, Rows(form.SendView).Select(m => m.CanId_32bit));
-                DataGridView signals = (DataGridView)typeof(SendGridView).GetField("ui_dgSignalsGridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form.SendView);
+                DataGridView signals = SignalGrid(form.SendView);
                 Assert.Equal(0, signals.RowCount);
                 Click(grid, "ui_MessageNameColumn", 1);
                 form.SendView.ToolBarRemoveMessage();
