@@ -608,6 +608,7 @@ namespace CanCommon
                 FillTreeView();
                 ASSDBCLICKED = true;
             }
+            openDbc.Dispose();
             // The next close attempt after managing databases is cancelled once, even when that
             // dialog was cancelled. FormClosing then resets the flag.
             _canClose = false;

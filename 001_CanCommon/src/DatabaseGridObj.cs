@@ -49,9 +49,9 @@ namespace CanCommon
 
         /// <summary>
         /// Goes through the setters, so validation runs. The name is assigned while _sFileName is
-        /// still null, which counts as non-empty, so a null or empty source name throws here.
+        /// still the default "", so a source with an empty name and filename is copied as well.
         /// </summary>
-        public DatabaseGridObj(DatabaseGridObj original)
+        public DatabaseGridObj(DatabaseGridObj original) : this()
         {
             this.DatabaseName = original.DatabaseName;
             this.DatabaseFilename = original.DatabaseFilename;
@@ -59,7 +59,7 @@ namespace CanCommon
             this.CanProtocol = original.CanProtocol;
         }
 
-        public DatabaseGridObj(Database original)
+        public DatabaseGridObj(Database original) : this()
         {
             this.DatabaseName = original.DatabaseName;
             this.DatabaseFilename = original.DatabaseFilename;

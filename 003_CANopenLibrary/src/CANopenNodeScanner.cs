@@ -316,8 +316,9 @@ namespace CANopenLibrary
         private bool IsSignalValueExpired(int ArriveTime, int LifeTime)
         {
             // ArriveTime and LifeTime are in milliseconds. With ArriveTime 10000 and LifeTime 500,
-            // the node counts as expired once TickCount passes 10500.
-            if ((ArriveTime + LifeTime) < Environment.TickCount)
+            // the node counts as expired once TickCount passes 10500. The difference stays right
+            // when the tick counter wraps.
+            if (Environment.TickCount - ArriveTime > LifeTime)
             {
                 return true;
             }
@@ -344,6 +345,9 @@ namespace CANopenLibrary
             {
                 // The flags are set before the threads start, so their loops run at once. Going
                 // off-bus only clears the flags, and each loop ends after its current sleep.
+                // Threads of an earlier on-bus period that have not yet seen their flag cleared
+                // are ended first.
+                KillAllSendingThreads();
                 _lifeTimeThreadRunning = true;
                 _updateIncommingDataRunning = true;
 
@@ -517,9 +521,10 @@ namespace CANopenLibrary
 
         private void ui_canOpenNodeScannerGridView_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
-            // State changes made during the edit raised no events, so the State column is
-            // repainted here.
+            // Nodes added and state changes made during the edit raised no events, so the grid is
+            // bound to the list again and the State column is repainted here.
             _nodeScannerList.RaiseListChangedEvents = true;
+            _nodeScannerList.ResetBindings();
             if (_dataGrid.Columns.Contains(ui_canOpenNodeScannerStateColumn.Name))
                 _dataGrid.InvalidateColumn(_dataGrid.Columns[ui_canOpenNodeScannerStateColumn.Name].Index);
         }

@@ -364,7 +364,7 @@ namespace KvaserCANLib
                         }
                         else if (res == WaitResults.WAIT_FAILED)
                         {
-                            throw new Exception("Wait Failed in Kvaser Read Thread (" + this.Name + ")");
+                            throw new KvaserHWException("Wait Failed in Kvaser Read Thread (" + this.Name + ")");
                         }
                         else
                         {
@@ -385,6 +385,8 @@ namespace KvaserCANLib
                                     {
                                         throw new KvaserHWException("Hardware error " + stat.ToString());
                                     }
+                                    else if (stat != canStatus.canOK)
+                                        break;
                                     // The status is read only after a canRead that was not NOMSG,
                                     // under the same lock, so the chip state matches the frame
                                     // just read.
@@ -427,8 +429,8 @@ namespace KvaserCANLib
                                     // so the next comparison is made against this state.
                                     chipFlags = 0;
                                 }
-                                // Only a canOK read is passed on. Any other status that is not
-                                // thrown above sends the loop round to read again.
+                                // Only a canOK read gets here; any other status has thrown or
+                                // ended the loop above.
                                 if (stat == canStatus.canOK)
                                 {
                                     if ((flags & canMSG_EXT) > 0)
@@ -484,7 +486,8 @@ namespace KvaserCANLib
             }
             catch (KvaserHWException ex)
             {
-                this.onDeviceUnplugged(this);
+                if (this.onDeviceUnplugged != null)
+                    this.onDeviceUnplugged(this);
                 return;
             }
             finally

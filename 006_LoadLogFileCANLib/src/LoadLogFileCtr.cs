@@ -138,6 +138,7 @@ namespace LoadLogFileCANLib
                     reg = Registry.CurrentUser.CreateSubKey( @"SOFTWARE\RenneRa\CANtrace", RegistryKeyPermissionCheck.ReadWriteSubTree );
                     reg.SetValue( "LogPlaybackFileType", 1 );
                 }
+                reg.Close();
             }
             catch ( Exception ex )
             {
@@ -157,8 +158,8 @@ namespace LoadLogFileCANLib
                     this.ActivatecheckBox.Enabled = true;
                     try
                     {
-                        reg = Registry.CurrentUser.CreateSubKey( @"SOFTWARE\RenneRa\CANtrace",
-                                            RegistryKeyPermissionCheck.ReadWriteSubTree );
+                        using ( reg = Registry.CurrentUser.CreateSubKey( @"SOFTWARE\RenneRa\CANtrace",
+                                            RegistryKeyPermissionCheck.ReadWriteSubTree ) )
                         // The filter the user ended on is saved so the next dialog opens with it.
                         reg.SetValue( "LogPlaybackFileType", ofd.FilterIndex );
                     }
@@ -172,6 +173,7 @@ namespace LoadLogFileCANLib
                     this.ActivatecheckBox.Enabled = false;
                 }
             }
+            ofd.Dispose();
         }
 
         #endregion

@@ -48,10 +48,11 @@ namespace LoadLogFileCANLib
 
         /// <summary>
         /// A fresh stop event is made per start, so a stop set for an earlier pass does not end the
-        /// new one at once.
+        /// new one at once. The earlier pass's event is set first, so a worker still playing stops.
         /// </summary>
         public override void StartListening()
         {
+            _EventStopThread.Set();
             _EventStopThread = new ManualResetEvent(false);
             _EventThreadStopped.Reset();
             _currentWorker = null;
@@ -105,8 +106,10 @@ namespace LoadLogFileCANLib
         private static string GetProcessorID()
         {
             string sProcessorID = string.Empty;
-            System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("SELECT ProcessorId FROM Win32_Processor");
-            foreach (System.Management.ManagementObject managementObject in searcher.Get())
+            using (System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("SELECT ProcessorId FROM Win32_Processor"))
+            using (System.Management.ManagementObjectCollection managementObjects = searcher.Get())
+            foreach (System.Management.ManagementObject managementObject in managementObjects)
+            using (managementObject)
             {
                 sProcessorID = (string)managementObject["ProcessorId"];
             }

@@ -247,10 +247,11 @@ namespace LoadLogFileCANLib
                 // No message time stamp found at the end of the file, the duration
                 // stored in the file header still gives the time span.
                 double duration;
-                // The fallback uses the start and stop times stored in the file header.
+                // The fallback uses the start and stop times stored in the file header. Message
+                // stamps count from the start, so the last one lies at about the duration.
                 if (firstFound && TryReadBlfHeaderDuration(stream, reader, out duration))
                 {
-                    last = first + duration;
+                    last = duration;
                     return true;
                 }
                 return false;

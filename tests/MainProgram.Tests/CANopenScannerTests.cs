@@ -87,8 +87,20 @@ namespace MainProgram.Tests
                 Pump(() => node127.IsTimedOut, 3000);
                 Assert.Equal("Stopped [Timed out]", node127.State);
 
-                // "Set Operational" on node 5's row goes out as NMT 0x01 on channel 1.
+                // A node whose first heartbeat comes while a timeout cell is edited gets its row
+                // once the edit ends.
                 DataGridView grid = Grid(scanner);
+                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => r.DataBoundItem == node5).Cells["ui_canOpenNodeScannerStateTimeout"];
+                grid.BeginEdit(true);
+                CanMessageData heartbeat = new CanMessageData { SoftwareChannel = 1, CanId_32bit = 0x70A, Dlc = 1 };
+                heartbeat.CanData[0] = 0x7F;
+                scanner.SendCANFrame(heartbeat);
+                IList<CANopenNodeScannerGridViewItem> list = (IList<CANopenNodeScannerGridViewItem>)typeof(CANopenNodeScanner).GetField("_nodeScannerList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scanner);
+                Pump(() => list.Count == 3);
+                grid.EndEdit();
+                Assert.Equal(new uint[] { 5, 10, 127 }, Rows(scanner).Select(r => r.Id).OrderBy(id => id));
+
+                // "Set Operational" on node 5's row goes out as NMT 0x01 on channel 1.
                 int column = grid.Columns["ui_setOperationalColumn"].Index;
                 int row = grid.Rows.Cast<DataGridViewRow>().First(r => r.DataBoundItem == node5).Index;
                 typeof(CANopenNodeScanner).GetMethod("ui_canOpenNodeScannerGridView_CellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)

@@ -149,6 +149,17 @@ namespace MainProgram.Tests
         }
 
         [Fact]
+        public void RowsWithoutANameAreListedForTheDialogAndCopied()
+        {
+            // As a configuration file with an empty name loads it.
+            DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj> { new DatabaseGridObj("", _dbcFile, 1, canProtocol.J1939) });
+            DatabaseGridObj row = DataBasesManager.Instance.GetDatabaseGridObjList().Single();
+            Assert.Equal(new[] { "", _dbcFile, "1" }, new[] { row.DatabaseName, row.DatabaseFilename, row.SoftwareChannel });
+            Assert.IsType<J1939.J1939ProtocolLayer>(DataBasesManager.Instance.DataBaseGetItem(0).CanFrameProtocolLayer);
+            Assert.Equal("", new DatabaseGridObj(new DatabaseGridObj()).DatabaseName);
+        }
+
+        [Fact]
         public void UnknownIdsAndOtherChannelsGiveTheSameEmptyMessage()
         {
             Associate("1", _dbcFile);

@@ -111,6 +111,20 @@ namespace MainProgram.Tests
         }
 
         [Fact]
+        public void ReaderThatCannotWaitEndsWithoutAnUnplugHandler()
+        {
+            // Listening before going on bus waits on the placeholder event handle, which fails.
+            IDevice device = ChannelSetupForm.CreateDevice(Assigned(1, false, false));
+            device.Bitrate = 500000;
+            device.SamplePoint = "87,5";
+            device.OpenChannel();
+            device.StartListening();
+            Thread reader = (Thread)typeof(CKvaserDevice).GetField("_receiveThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(device);
+            Assert.True(reader.Join(3000));
+            device.Close();
+        }
+
+        [Fact]
         public void BusParametersAndSavedAssignmentsAreFoundAgain()
         {
             IDevice device = ChannelSetupForm.CreateDevice(Assigned(2, false, false));

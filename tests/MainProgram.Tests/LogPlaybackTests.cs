@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CANLib;
@@ -248,6 +249,22 @@ namespace MainProgram.Tests
                 Assert.False(form.PlaybackDevice.PlaybackRunning);
                 // A frame whose wait had begun may still arrive.
                 Assert.InRange(Count, 1, 2);
+            }
+            // A second start while a looping pass plays: going off bus stops both passes.
+            using (MainForm form = StartForm(-1, true, true))
+            {
+                form.GoOnBus();
+                Pump(() => Count >= 3);
+                LoadLogFileDevice device = form.PlaybackDevice;
+                FieldInfo thread = typeof(LoadLogFileDevice).GetField("m_WorkerThread", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo stop = typeof(LoadLogFileDevice).GetField("_EventStopThread", BindingFlags.Instance | BindingFlags.NonPublic);
+                Thread first = (Thread)thread.GetValue(device);
+                ManualResetEvent firstStop = (ManualResetEvent)stop.GetValue(device);
+                device.StartListening();
+                form.GoOffBus();
+                bool ended = first.Join(3000);
+                firstStop.Set();
+                Assert.True(ended);
             }
         }
     }
