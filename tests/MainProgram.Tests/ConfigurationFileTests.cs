@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
 using MainProgram;
@@ -30,6 +31,7 @@ namespace MainProgram.Tests
                 cantrace_config config = form.Parser.m_XMLConfigurations;
                 config.log.UserSelectedFileName = @"C:\logs\bus.asc";
                 config._generalSettings.PAUSEBUFFERSIZE = 1234;
+                config._hardwareInterfases.activeCanInterfaseList.Add(new active_can_interface { OPEN_EXCLUSIVE = true });
                 form.SaveConfiguration(file);
                 Assert.EndsWith(file, form.Text);
             }
@@ -39,8 +41,22 @@ namespace MainProgram.Tests
                 cantrace_config config = form.Parser.m_XMLConfigurations;
                 Assert.Equal(@"C:\logs\bus.asc", config.log.UserSelectedFileName);
                 Assert.Equal(1234, config._generalSettings.PAUSEBUFFERSIZE);
+                Assert.True(((active_can_interface)config._hardwareInterfases.activeCanInterfaseList[0]).OPEN_EXCLUSIVE);
                 Assert.EndsWith(file, form.Text);
                 Assert.False(form.IsModified);
+            }
+
+            // A comment inside an element of the file is passed over.
+            XmlDocument document = new XmlDocument();
+            document.Load(file);
+            foreach (string element in new[] { "generalSettings", "canopenNodeScannerTabConfig", "activeCanInterfase" })
+                document.GetElementsByTagName(element)[0].PrependChild(document.CreateComment("note"));
+            document.Save(file);
+            using (MainForm form = new MainForm())
+            {
+                form.OpenConfiguration(file);
+                Assert.Equal(1234, form.Parser.m_XMLConfigurations._generalSettings.PAUSEBUFFERSIZE);
+                Assert.True(((active_can_interface)form.Parser.m_XMLConfigurations._hardwareInterfases.activeCanInterfaseList[0]).OPEN_EXCLUSIVE);
             }
         }
 
@@ -69,7 +85,25 @@ namespace MainProgram.Tests
                 Assert.True(form.IsModified);
                 form.SaveConfiguration(file);
                 Assert.False(form.IsModified);
+
+                // The channel setup hands back new channel entries; one that differs only in loop
+                // playback or in the FD bus speed is a change.
+                form.Parser.m_XMLConfigurations._hardwareInterfases = Channel(entry => { });
+                form.SaveConfiguration(file);
+                form.Parser.m_XMLConfigurations._hardwareInterfases = Channel(entry => entry.LOOPPLAYBACK = true);
+                Assert.True(form.IsModified);
+                form.Parser.m_XMLConfigurations._hardwareInterfases = Channel(entry => entry.CANFDBUSSPEED = 2000000);
+                Assert.True(form.IsModified);
             }
+        }
+
+        private static hardware_interfaces Channel(Action<active_can_interface> change)
+        {
+            hardware_interfaces hardware = new hardware_interfaces();
+            active_can_interface entry = new active_can_interface();
+            change(entry);
+            hardware.activeCanInterfaseList.Add(entry);
+            return hardware;
         }
     }
 }

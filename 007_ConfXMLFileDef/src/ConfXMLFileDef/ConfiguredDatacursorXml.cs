@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml;
 
 namespace ConfXMLFileDef
@@ -36,7 +37,7 @@ namespace ConfXMLFileDef
             if (xmlElement.Name != "datacursor")
                 return;
 
-            foreach (XmlElement childNode in xmlElement.ChildNodes)
+            foreach (XmlElement childNode in xmlElement.ChildNodes.OfType<XmlElement>())
             {
                 if (childNode.Name == "DatacursorName")
                     this.DatacursorName = childNode.InnerText;

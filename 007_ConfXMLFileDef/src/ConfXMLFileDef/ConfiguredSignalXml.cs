@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 
 namespace ConfXMLFileDef
@@ -22,7 +23,7 @@ namespace ConfXMLFileDef
         {
             if (xmlElement.Name == "signalsInUse")
             {
-            foreach (XmlElement item in xmlElement.ChildNodes)
+            foreach (XmlElement item in xmlElement.ChildNodes.OfType<XmlElement>())
             {
                 if (item.Name == "signalName")
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 
 namespace ConfXMLFileDef
@@ -173,8 +174,8 @@ namespace ConfXMLFileDef
 
             if (myXmlElement.Name == "data")
             {              
-                // Every child is cast to XmlElement, so a comment node inside "data" throws.
-                foreach (System.Xml.XmlElement elem in myXmlElement.ChildNodes)
+                // Only element children are read, so a comment node inside "data" is passed over.
+                foreach (System.Xml.XmlElement elem in myXmlElement.ChildNodes.OfType<System.Xml.XmlElement>())
                 {
                     if (elem.Name == "data_0")
                     {

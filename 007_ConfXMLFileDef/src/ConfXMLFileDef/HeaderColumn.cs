@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 
 namespace ConfXMLFileDef
@@ -107,7 +108,7 @@ namespace ConfXMLFileDef
         {
             if (myXmlElement.Name == "HeaderColumn")
             {
-                foreach (XmlElement item in myXmlElement.ChildNodes)
+                foreach (XmlElement item in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     try
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 
 namespace ConfXMLFileDef
@@ -29,6 +30,7 @@ namespace ConfXMLFileDef
         {
             _userSelectedFileNameString = settings._userSelectedFileNameString;
             _acutalWritingFileName = settings._acutalWritingFileName;
+            _loggingFilePath = settings._loggingFilePath;
             _isOverwriteFile = settings._isOverwriteFile;
             _isAutoIncrementFileName = settings._isAutoIncrementFileName;
             _isLoggingActive = settings._isLoggingActive;
@@ -299,9 +301,9 @@ namespace ConfXMLFileDef
         {
             if (myXmlElement.Name == "Logging")
             {
-                // The cast to XmlElement in foreach throws InvalidCastException if a comment or
-                // text node sits among the children.
-                foreach (XmlElement item in myXmlElement.ChildNodes)
+                // Only element children are read; a comment or text node among them is passed
+                // over.
+                foreach (XmlElement item in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (item.Name == "auto_increment_filename")
                     {

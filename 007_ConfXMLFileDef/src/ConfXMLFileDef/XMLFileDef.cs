@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Drawing.Imaging;
@@ -341,6 +342,18 @@ namespace ConfXMLFileDef
             myXmlElement.AppendChild(m_grXmlElement);
 
             //Create a new element and add it to myXmlElement.
+            m_grXmlElement = doc.CreateElement("open_exclusive");
+            if (OPEN_EXCLUSIVE)
+            {
+                m_grXmlElement.InnerText = "true";
+            }
+            else
+            {
+                m_grXmlElement.InnerText = "false";
+            }
+            myXmlElement.AppendChild(m_grXmlElement);
+
+            //Create a new element and add it to myXmlElement.
             m_grXmlElement = doc.CreateElement("silent");
             if (SILENT)
             {
@@ -461,9 +474,9 @@ namespace ConfXMLFileDef
             //Load the local elements from the passed in XmlElement.
             if (myXmlElement.Name == "activeCanInterfase")
             {
-                // Each child node is cast to XmlElement, so a comment or a whitespace text node
-                // inside the element throws InvalidCastException during loading.
-                foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes)
+                // Only element children are read; a comment or a whitespace text node is passed
+                // over.
+                foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     // Children are matched by exact, case-sensitive name. Unknown names are
                     // ignored, and if a name repeats, the last occurrence wins.
@@ -488,6 +501,8 @@ namespace ConfXMLFileDef
                         CANSPEEDCONSTANTS = Convert.ToInt32(tmpXmlElement.InnerText);
                     else if (tmpXmlElement.Name == "driverchannel")
                         DRIVERCHANNEL = Convert.ToInt32(tmpXmlElement.InnerText);
+                    else if (tmpXmlElement.Name == "open_exclusive")
+                        OPEN_EXCLUSIVE = tmpXmlElement.InnerText.ToLower() == "true";
                     else if (tmpXmlElement.Name == "silent")
                     {
                         if (tmpXmlElement.InnerText.ToLower() == "true")
@@ -570,9 +585,7 @@ namespace ConfXMLFileDef
         /// <returns>true if equal, otherwise false</returns>
         public Boolean isSameAs(active_can_interface other)
         {
-            // The loop-playback flag and the FD bus speed are not compared, so configurations that
-            // differ only in those values count as equal. A null other throws
-            // NullReferenceException.
+            // A null other throws NullReferenceException.
             if (this.channel_active != other.channel_active)
                 return false;
             if (this.hwchannel != other.hwchannel)
@@ -580,6 +593,8 @@ namespace ConfXMLFileDef
             if (this.application_channel != other.application_channel)
                 return false;
             if (this.can_bus_speed != other.can_bus_speed)
+                return false;
+            if (this.canfd_bus_speed != other.canfd_bus_speed)
                 return false;
             if (this.samplingpoint != other.samplingpoint)
                 return false;
@@ -616,6 +631,8 @@ namespace ConfXMLFileDef
             if (this.logfilename != other.logfilename)
                 return false;
             if (this.realTimeLogPlayBack != other.realTimeLogPlayBack)
+                return false;
+            if (this.LoopPlayback != other.LoopPlayback)
                 return false;
             if (this.playbackChannel != other.playbackChannel)
                 return false;
@@ -751,7 +768,7 @@ namespace ConfXMLFileDef
             {
                 // A non-element child node makes the XmlElement cast throw. A non-numeric
                 // "m_assignedchannel" makes Convert.ToInt32 throw FormatException.
-                foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes)
+                foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (tmpXmlElement.Name == "m_name")
                         NAME = tmpXmlElement.InnerText;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 using System.Collections.Generic;
 
@@ -44,7 +45,7 @@ namespace ConfXMLFileDef
             //Load the local elements from the passed in XmlElement.
             if (myXmlElement.Name == "canopenNodeScannerTabConfig")
             {
-                foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes)
+                foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                         if (tmpXmlElement.Name == "HeaderColumn")
                         {

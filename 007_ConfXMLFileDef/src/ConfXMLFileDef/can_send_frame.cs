@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 
 
@@ -368,9 +369,9 @@ namespace ConfXMLFileDef
            
             if(myXmlElement.Name == "cansendframe")
             {
-                // The foreach casts every child to XmlElement. A comment or text node directly
-                // under the frame element throws InvalidCastException.
-                foreach (System.Xml.XmlElement elem in myXmlElement.ChildNodes)
+                // Only element children are read. A comment or text node directly under the
+                // frame element is passed over.
+                foreach (System.Xml.XmlElement elem in myXmlElement.ChildNodes.OfType<System.Xml.XmlElement>())
                 {
                    if (elem.Name == "channelnumber")
                         {

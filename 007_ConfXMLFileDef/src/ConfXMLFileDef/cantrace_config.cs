@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Collections;
@@ -196,7 +197,7 @@ namespace ConfXMLFileDef
 			{
 				// Each child is offered to the sections in turn, and the first one that recognises
 				// its element name takes it. Unrecognised children are skipped without error.
-				foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes)
+				foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes.OfType<XmlElement>())
 				{
 					//read every child Element.
 
@@ -328,7 +329,7 @@ namespace ConfXMLFileDef
             {
                 // Loading appends to both lists without clearing them first, so loading twice into
                 // the same object duplicates entries.
-                foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes)
+                foreach (XmlElement tmpXmlElement in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (tmpXmlElement.Name == "associateDatabase")
                         associateDatabaseList.Add(new associate_database(tmpXmlElement));

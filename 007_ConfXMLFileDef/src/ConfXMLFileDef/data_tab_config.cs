@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 
+using System.Linq;
 using System.Xml;
 
 
@@ -45,7 +46,7 @@ namespace ConfXMLFileDef
         {
             if (myXmlElement.Name == "dataTabConfig")
             {
-                foreach (XmlElement elem in myXmlElement.ChildNodes)
+                foreach (XmlElement elem in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (elem.Name == "HeaderColumn")
                     {

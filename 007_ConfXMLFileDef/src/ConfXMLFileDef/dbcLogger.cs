@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml;
 
 
@@ -104,7 +105,7 @@ namespace ConfXMLFileDef
 
             if (myXmlElement.Name == "dbcLogger")
             {
-                foreach (XmlElement elem in myXmlElement.ChildNodes)
+                foreach (XmlElement elem in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (elem.Name == "isActivated")
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections;
 
 using System.Xml;
@@ -151,7 +152,7 @@ namespace ConfXMLFileDef
 			if (myXmlElement.Name == "graphTabConfig")
 			{
 
-				foreach (System.Xml.XmlElement elem in myXmlElement.ChildNodes)
+				foreach (System.Xml.XmlElement elem in myXmlElement.ChildNodes.OfType<System.Xml.XmlElement>())
 				{
 					if (elem.Name == "ViewState")
 					{

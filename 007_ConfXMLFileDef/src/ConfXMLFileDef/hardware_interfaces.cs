@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 
+using System.Linq;
 using System.Xml;
 
 
@@ -62,7 +63,7 @@ namespace ConfXMLFileDef
             if (myXmlElement.Name == "hardwareInterfases")
             {
 
-                foreach (XmlElement elem in myXmlElement.ChildNodes)
+                foreach (XmlElement elem in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (elem.Name == "softwareChannelCount")
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 
 namespace ConfXMLFileDef
@@ -50,7 +51,7 @@ namespace ConfXMLFileDef
         {
             if (myXmlElement.Name == "scriptingTabConfig")
             {
-                foreach (XmlElement item in myXmlElement.ChildNodes)
+                foreach (XmlElement item in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     // mainscript
                     if (item.Name == "mainscript")

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 using System.Xml;
 
 namespace ConfXMLFileDef
@@ -64,7 +65,7 @@ namespace ConfXMLFileDef
         {
             if (myXmlElement.Name == "sendtabframe")
             {
-                foreach (XmlElement item in myXmlElement.ChildNodes)
+                foreach (XmlElement item in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     // Load cansendframe
                     if (item.Name == "cansendframe")

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml;
 
 namespace ConfXMLFileDef
@@ -41,7 +42,7 @@ namespace ConfXMLFileDef
         {
             if (myXmlElement.Name == "Statistic")
             {
-                foreach (XmlElement item in myXmlElement.ChildNodes)
+                foreach (XmlElement item in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                 }
                 return true;

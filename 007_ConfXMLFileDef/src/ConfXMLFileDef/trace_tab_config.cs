@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 
 namespace ConfXMLFileDef
@@ -209,7 +210,7 @@ namespace ConfXMLFileDef
         {
             if (myXmlElement.Name == "traceTabConfig")
             {
-                foreach (XmlElement item in myXmlElement.ChildNodes)
+                foreach (XmlElement item in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (item.Name == "fixedview")
                     {

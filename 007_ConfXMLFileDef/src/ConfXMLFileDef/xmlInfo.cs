@@ -1,6 +1,7 @@
 #region Using directives
 
 using System.IO.Ports;
+using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
 using ConfXMLFileDef;
@@ -145,9 +146,8 @@ namespace ConfXMLFileDef
 		{
 			if (myXmlElement.Name == "xmlInformation")
 			{
-				// The loop casts each child to XmlElement, so a comment or text node inside the
-				// element throws an InvalidCastException.
-				foreach (XmlElement el in myXmlElement.ChildNodes )
+				// Only element children are read; a comment or text node is passed over.
+				foreach (XmlElement el in myXmlElement.ChildNodes.OfType<XmlElement>() )
 					if (el.Name == "m_cantracepcversion" )
 					{
 						this.CANTRACEPCVERSION = el.InnerText;

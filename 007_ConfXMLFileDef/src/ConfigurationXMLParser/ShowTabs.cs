@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
@@ -210,7 +211,7 @@ namespace ConfigurationXMLParser
             if (myXmlElement.Name == "ShowTabs")
             {
                 //Proccess every node
-                foreach (XmlElement childNode in myXmlElement.ChildNodes)
+                foreach (XmlElement childNode in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (childNode.Name == "m_sendtab")
                     {

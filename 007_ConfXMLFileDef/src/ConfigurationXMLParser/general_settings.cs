@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 using ConfigurationXMLParser;
 using ConfXMLFileDef;
@@ -58,7 +59,7 @@ namespace ConfigurationXMLParser
             if (myXmlElement.Name == "generalSettings")
             {
                 //Proccess every node
-                foreach (XmlElement childNode in myXmlElement.ChildNodes)
+                foreach (XmlElement childNode in myXmlElement.ChildNodes.OfType<XmlElement>())
                 {
                     if (childNode.Name == "pause_buffer_size")
                     {
