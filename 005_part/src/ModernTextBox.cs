@@ -610,7 +610,7 @@ public class ModernTextBox : Control
 
     public void Undo()
     {
-        if (_undo.Count == 0) return;
+        if (_readOnly || _undo.Count == 0) return;
 
         // The current state goes onto redo before the undo snapshot is applied, so Redo returns
         // exactly here.
@@ -622,7 +622,7 @@ public class ModernTextBox : Control
 
     public void Redo()
     {
-        if (_redo.Count == 0) return;
+        if (_readOnly || _redo.Count == 0) return;
 
         _undo.Add(new Snapshot { Text = _text, Caret = _caret, Anchor = _anchor });
         Snapshot next = _redo[_redo.Count - 1];
@@ -1084,7 +1084,7 @@ public class ModernTextBox : Control
             // inserted text is dropped entirely, while an empty insert (a deletion) still goes
             // through.
             if (room <= 0 && insert.Length > 0) return; // nothing fits; a pure deletion always does
-            if (insert.Length > room) insert = insert.Substring(0, room);
+            if (room > 0 && insert.Length > room) insert = insert.Substring(0, room);
         }
 
         // Nothing to delete and nothing to insert leaves the text, the undo stack and Modified

@@ -186,7 +186,9 @@ namespace GraphControl
                 // Group 4 can match an empty string and still succeed, so its length is checked
                 // instead of Success to keep int.Parse away from empty text.
                 var sec = m.Groups[4].Length > 0 ? int.Parse(m.Groups[4].Value) : 0;
-                sec = m.Groups[5].Length > 0 ? int.Parse(m.Groups[5].Value) : sec;
+                // A bare digit run too long for an int counts as the largest value, which the
+                // clamp below takes to Maximum.
+                if (m.Groups[5].Length > 0 && !int.TryParse(m.Groups[5].Value, out sec)) sec = int.MaxValue;
 
                 // For example "01:02:03:04" gives 86400 + 7200 + 180 + 4 = 93784 seconds.
                 var intVal = d * 24 * 60 * 60 + h * 60 * 60 + min * 60 + sec;

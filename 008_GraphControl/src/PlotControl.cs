@@ -729,6 +729,7 @@ namespace GraphControl
             var graphics = ui_plotSplitContainer.CreateGraphics();
             var bounds = new Rectangle(0, 0, ui_plotSplitContainer.Width, ui_plotSplitContainer.Height);
             _graphMemoryImage = new Bitmap(bounds.Width, bounds.Height, graphics);
+            graphics.Dispose();
 
             if (_currentViewState == ViewState.Single)
             {
@@ -822,9 +823,10 @@ namespace GraphControl
             // slot 0 is null only when nothing has been buffered.
             if (tempBuffer.First() != null)
             {
-                // The newest frame is in the slot just before the write index. Once the buffer has
-                // wrapped, the slot at the write index holds the oldest frame.
-                maxTime = Math.Ceiling(tempBuffer[tempBufferPointer - 1].Time);
+                // The newest frame is in the slot just before the write index, the last slot when
+                // the index has wrapped to 0. Once the buffer has wrapped, the slot at the write
+                // index holds the oldest frame.
+                maxTime = Math.Ceiling(tempBuffer[(tempBufferPointer + tempBuffer.Length - 1) % tempBuffer.Length].Time);
                 if (isTempBufferFull)
                 {
                     minTime = Math.Floor(tempBuffer[tempBufferPointer].Time);
@@ -1204,9 +1206,10 @@ namespace GraphControl
             UpdateUi();
             PopulateLegendListView();
 
-            if (ui_legendGridView.Rows.Count > 0)
+            if (ui_legendGridView.Rows.Count > _signalConfigurationView.SelectedItemInLegend)
             {
-                // This is a grid row index, recorded when the dialog was opened.
+                // This is a grid row index, recorded when the dialog was opened; a row that the
+                // dialog removed is not selected.
                 ui_legendGridView.Rows[_signalConfigurationView.SelectedItemInLegend].Selected = true;
             }
         }
@@ -1494,7 +1497,7 @@ namespace GraphControl
             }
 
             // A top position beyond the new last page jumps back to the first graph.
-            if (ui_MultiViewScrollBar.Value >= minSize)
+            if (ui_MultiViewScrollBar.Value > minSize)
             {
                 ui_MultiViewScrollBar.Value = 0;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -295,6 +296,10 @@ namespace MainProgram.Tests
                     values.SaveDataToFile(csv);
                 string id = view.GetDBCSignalList()[0].SignalUniqueIdentifier;
                 Assert.Equal(new[] { "Name,X,Y", id + ",1.5,4000", id + ",2.5,200" }, File.ReadAllLines(csv));
+
+                // The buffer has just wrapped: its write index is back at 0, before the oldest frame.
+                Call(view, "SetValuesToExportGraphData", axis, buffer.Take(pointer).ToArray(), 0, true);
+                Assert.Equal(new[] { 0, 4 }, new[] { sliders[1].Minimum, sliders[1].Maximum });
             }
         }
 
@@ -324,6 +329,24 @@ namespace MainProgram.Tests
                 Assert.Equal(new[] { 5, 10 }, new[] { sliders[0].Value, sliders[1].Value });
                 Assert.Equal(new[] { 5m, 10m }, new[] { bar.StartPoint, bar.StopPoint });
                 Assert.Equal(new[] { 5, 10 }, axis.Last());
+
+                // A digit run too long for an int is taken as the end of the range.
+                ModernTextBox[] boxes = Controls<ModernTextBox>(dialog).OrderBy(t => t.Top).ToArray();
+                boxes[1].Text = "99999999999";
+                typeof(Control).GetMethod("OnValidating", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(boxes[1], new object[] { new CancelEventArgs() });
+                Assert.Equal(30, sliders[1].Value);
+                Assert.Equal("00:00:00:30", boxes[1].Text);
+
+                // Undo brings back a text longer than a lowered MaxLength; Backspace still deletes.
+                MethodInfo keyDown = typeof(ModernTextBox).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
+                boxes[0].MaxLength = 3;
+                boxes[0].Undo();
+                keyDown.Invoke(boxes[0], new object[] { new KeyEventArgs(Keys.Back) });
+                Assert.Equal("00:00:00:0", boxes[0].Text);
+                // A read-only box keeps its text on Ctrl+Z.
+                boxes[0].ReadOnly = true;
+                keyDown.Invoke(boxes[0], new object[] { new KeyEventArgs(Keys.Control | Keys.Z) });
+                Assert.Equal("00:00:00:0", boxes[0].Text);
             }
         }
 
