@@ -265,6 +265,17 @@ namespace NSDataPresenter
             {
                 dataResult = Convert.ToUInt64(sourceData);
             }
+            else if (DataType == DataTypes.ieee_float || DataType == DataTypes.ieee_double)
+            {
+                // The IEEE bits of the value, laid out as GetFieldValue reads them back: a float
+                // field of up to 32 bits as float, any other as double.
+                CANData value = new CANData();
+                if (DataType == DataTypes.ieee_float && Length <= 32)
+                    value.DataFloat = Convert.ToSingle(sourceData, iFormatProvider);
+                else
+                    value.DataDouble = Convert.ToDouble(sourceData, iFormatProvider);
+                dataResult = value.uDataLong;
+            }
 
             if (ByteOrder == 1)
             {
@@ -477,7 +488,7 @@ namespace NSDataPresenter
         /// </summary>
         public override bool GetCanData(ref byte[] destinationDataParam, string targetData, IFormatProvider iFormatProvider)
         {
-            targetData = Convert.ChangeType((Convert.ToDouble(targetData) - Offset) / Factor, ValueType).ToString();
+            targetData = Convert.ToString(Convert.ChangeType((Convert.ToDouble(targetData, iFormatProvider) - Offset) / Factor, ValueType), iFormatProvider);
             return base.GetCanData(ref destinationDataParam, targetData, iFormatProvider);
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,6 +13,7 @@ using CanCommon;
 using CANLib;
 using ConfXMLFileDef;
 using GUILib;
+using NSDataPresenter;
 using Xunit;
 using static MainProgram.Tests.Ui;
 
@@ -204,7 +206,8 @@ namespace MainProgram.Tests
         [Fact]
         public void PhysicalSignalValueIsEncodedIntoTheDataBytes()
         {
-            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc);
+            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc +
+                "BO_ 512 FloatData: 8 Engine\n SG_ Ratio : 0|32@1- (1,0) [0|0] \"\" Gateway\n\nSIG_VALTYPE_ 512 Ratio : 1;\n");
             DatabaseGridObj row = new DatabaseGridObj();
             row.DatabaseFilename = Path.Combine(_folder, "engine.dbc");
             row.DatabaseName = "engine";
@@ -225,6 +228,29 @@ namespace MainProgram.Tests
             Assert.Equal(new byte[] { 0xA0, 0x0F, 0xF6, 0x00, 0xAB, 0xC0 }, item.CanData.Take(6).ToArray());
             Assert.Equal((UInt64)0xF6, item.SignalList[1].RawValue);
             Assert.Equal("kPa", item.SignalList[3].Unit);
+
+            // An IEEE float signal takes the bits of the value.
+            SendCanMessageDataGridItem ratio = new SendCanMessageDataGridItem();
+            ratio.SoftwareChannel = 1;
+            ratio.CanId_32bit = 512;
+            ratio.Dlc = 8;
+            ratio.CreateSignalList();
+            ratio.SignalList[0].PhysValueString = "1.5";
+            Assert.Equal(BitConverter.GetBytes(1.5f), ratio.CanData.Take(4).ToArray());
+
+            // Text written in the culture handed in is read in it, whatever the thread's culture.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                byte[] data = new byte[8];
+                new DataPresenterPhysical(DataBasesManager.Instance.GetSignal(0x100, 1, 0)).GetCanData(ref data, "12.5", CultureInfo.InvariantCulture);
+                Assert.Equal(new byte[] { 50, 0 }, data.Take(2).ToArray());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
