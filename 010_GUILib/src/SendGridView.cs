@@ -1447,9 +1447,9 @@ namespace GUILib
                 if (cell.GetType() == typeof(DataGridViewButtonCell))
                 {
                     ControlPaint.DrawButton(e.Graphics, cellRectangle, System.Windows.Forms.ButtonState.Inactive);
-                    Font font = new Font("Segoe UI", 8F);
                     TextFormatFlags flags = TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter;
-                    TextRenderer.DrawText(e.Graphics, "Send", font, cellRectangle, SystemColors.GrayText, flags);
+                    using (Font font = new Font("Segoe UI", 8F))
+                        TextRenderer.DrawText(e.Graphics, "Send", font, cellRectangle, SystemColors.GrayText, flags);
                 }
                 e.Paint(Rectangle.Round(e.Graphics.ClipBounds), DataGridViewPaintParts.Border);
                 return true;

@@ -75,6 +75,7 @@ namespace GUILib.NSDataListView
                     Key.SetValue(_GuiSizeRegistryKey, "Normal");
                     _guiSize = "Normal";
                 }
+                Key.Close();
 
                 if (_guiSize == "Normal")
                 {
@@ -373,6 +374,7 @@ namespace GUILib.NSDataListView
                     Key = (Registry.CurrentUser.CreateSubKey(_GuiSizeRegistryPath));
                     Key.SetValue(_GuiSizeRegistryKey, _guiSize);
                 }
+                Key.Close();
             }
             catch (Exception ex)
             {
@@ -618,18 +620,22 @@ namespace GUILib.NSDataListView
         private void CheckForExpiredSignals()
         {
             bool anythingChanged = false;
-            for (int index = 0; index < _viewListBuffer.FixedViewListCount; index++)
+            // The items are cleared under the lock SendCANFrame takes to update them.
+            lock (_viewListBuffer)
             {
-                CDataSignalItem data = (CDataSignalItem)_viewListBuffer.GetFixedViewListItemAt(index);
-                if (IsSignalValueExpired(data.ArriveTime, data.TimeToLive))
+                for (int index = 0; index < _viewListBuffer.FixedViewListCount; index++)
                 {
-                    data.ClearData();
-                    data.isUndefined = true;
-                    anythingChanged = true;
+                    CDataSignalItem data = (CDataSignalItem)_viewListBuffer.GetFixedViewListItemAt(index);
+                    if (IsSignalValueExpired(data.ArriveTime, data.TimeToLive))
+                    {
+                        data.ClearData();
+                        data.isUndefined = true;
+                        anythingChanged = true;
+                    }
                 }
+                // Raising the flag makes the UI timer redraw the expired rows with "--".
+                if (anythingChanged) _viewListBuffer.NewMessage = true;
             }
-            // Raising the flag makes the UI timer redraw the expired rows with "--".
-            if (anythingChanged) _viewListBuffer.NewMessage = true;
         }
 
         //Returns true if the given signal value has timed out
@@ -645,8 +651,8 @@ namespace GUILib.NSDataListView
             }
             // Environment.TickCount is in milliseconds, the same clock as ArriveTime. For example,
             // a value that arrived at 1000 with a LifeTime of 500 counts as expired once TickCount
-            // passes 1500.
-            if (ArriveTime + LifeTime < System.Environment.TickCount)
+            // passes 1500. The difference stays right when the tick counter wraps.
+            if (System.Environment.TickCount - ArriveTime > LifeTime)
             {
                 return true;
             }
@@ -667,7 +673,11 @@ namespace GUILib.NSDataListView
 
         private void _StartLifeTimeThread()
         {
-            // A new watch thread is started on each switch onto the bus.
+            // A new watch thread is started on each switch onto the bus, once the one of the last
+            // time on bus has been told to stop and has ended.
+            KillAllSendingThreads();
+            if (_lifeTimeThread != null)
+                _lifeTimeThread.Join();
             _lifeTimeWatchThreadIsRunning = true;
             _lifeTimeThread = new Thread(new ThreadStart(LifeTimeWatchThread));
             _lifeTimeThread.Name = "DataListView LifeTimeThread";
@@ -807,6 +817,7 @@ namespace GUILib.NSDataListView
 
         protected override void Dispose(bool disposing)
         {
+            KillAllSendingThreads();
             if (disposing && components != null)
             {
                 components.Dispose();

@@ -383,7 +383,7 @@ namespace GUILib.NSTraceListView
                 // the value from going below 0.
                 if (!dataObj.isExpanded && this.vScrollBar1.Maximum <= (dataObj.Lower - _iPrintLength))
                 {
-                    this.vScrollBar1.Value = Math.Max(this.vScrollBar1.Maximum - (dataObj.Lower - dataObj.Upper), 0);
+                    this.vScrollBar1.Value = Math.Max(this.vScrollBar1.Maximum - (dataObj.Upper - dataObj.Lower), 0);
                 }
 
                 // Ctrl+click adds to or toggles within the current highlight set. A plain click
@@ -538,7 +538,7 @@ namespace GUILib.NSTraceListView
                 int MessageCount = 0;
                 if (memGraphics.CanDoubleBuffer())
                 {
-                    memGraphics.g.FillRectangle(new SolidBrush(SystemColors.Window),
+                    memGraphics.g.FillRectangle(SystemBrushes.Window,
                         e.ClipRectangle.X, e.ClipRectangle.Y, e.ClipRectangle.Width, e.ClipRectangle.Height);
 
                     header.Location = new Point(-hScrollBar1.Value, 0);
@@ -774,8 +774,8 @@ namespace GUILib.NSTraceListView
                                 childBrush = (signalCount % 2 == 0) ? _signalDarkGray : _signalLightGrey;
 
                                 printRegion.Width = this.ClientRectangle.Width + hScrollBar1.Maximum;
-                                Region r = new Region(printRegion);
-                                memGraphics.g.FillRegion(childBrush, r);
+                                using (Region r = new Region(printRegion))
+                                    memGraphics.g.FillRegion(childBrush, r);
                             }
                             else
                             {
@@ -947,8 +947,8 @@ namespace GUILib.NSTraceListView
                 }
                 if (MessageBackColor != _white)
                 {
-                    Region r = new Region(printRegion);
-                    memGraphics.g.FillRegion(MessageBackColor, r);
+                    using (Region r = new Region(printRegion))
+                        memGraphics.g.FillRegion(MessageBackColor, r);
                 }
                 int width = 15;
                 int height = 15;
@@ -959,8 +959,8 @@ namespace GUILib.NSTraceListView
             }
             else if (MessageBackColor != _white)
             {
-                Region r = new Region(printRegion);
-                memGraphics.g.FillRegion(MessageBackColor, r);
+                using (Region r = new Region(printRegion))
+                    memGraphics.g.FillRegion(MessageBackColor, r);
             }
             if (base.ShowGrids)
             {
