@@ -1282,8 +1282,9 @@ namespace GUILib
             {
                 int channelNum = Convert.ToInt32(ui_senddataGridView.Rows[i].Cells["ui_SoftwareChannelColmun"].Value);
 
-                // A channel beyond the FD table falls back to entry 0.
-                if (_setFDF.Length <= channelNum)
+                // A channel outside the FD table, such as -1 of a message from a database on all
+                // channels, falls back to entry 0.
+                if (channelNum < 0 || _setFDF.Length <= channelNum)
                 {
                     channelNum = 0;//Default to no FDF
                 }
@@ -1361,7 +1362,7 @@ namespace GUILib
                 {
                     // Sending needs a known channel number within the device table, an active
                     // device, the bus on, and a channel other than 0.
-                    bool buttonState = _isActiveDevices != null && channel < _isActiveDevices.Length && _isOnBus && _isActiveDevices[channel] && channel != 0;
+                    bool buttonState = _isActiveDevices != null && channel >= 0 && channel < _isActiveDevices.Length && _isOnBus && _isActiveDevices[channel] && channel != 0;
                     toggleSendButtonState(row.Index, buttonState);
                 }
             }

@@ -64,11 +64,11 @@ namespace MainProgram.Tests
         }
 
         /// <summary>
-        /// Runs Send > Add Message... with the message of that id on channel 1 picked in its
-        /// dialog: a timer plays the user, and closes and counts the database warnings until it
-        /// is disposed.
+        /// Runs Send > Add Message... with the message of that id on a channel (1 unless given)
+        /// picked in its dialog: a timer plays the user, and closes and counts the database
+        /// warnings until it is disposed.
         /// </summary>
-        private System.Windows.Forms.Timer AddMessage(SendGridView view, uint id)
+        private System.Windows.Forms.Timer AddMessage(SendGridView view, uint id, int channel = 1)
         {
             System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 20 };
             user.Tick += (s, e) =>
@@ -78,7 +78,7 @@ namespace MainProgram.Tests
                     if (open is AddSignalDBCForm)
                     {
                         List<DBCMessage> chosen = (List<DBCMessage>)typeof(AddSignalDBCForm).GetField("_messageList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(open);
-                        chosen.Add(new DBCMessage(DataBasesManager.Instance.GetMessageFromMessageList(id, 1)) { SoftwareChannel = 1 });
+                        chosen.Add(new DBCMessage(DataBasesManager.Instance.GetMessageFromMessageList(id, 1)) { SoftwareChannel = channel });
                         open.Close();
                     }
                     else if (open.Text == "Database Information")
@@ -318,6 +318,14 @@ namespace MainProgram.Tests
                     grid.Rows[0].Cells["ui_IdentifierColumn"].Value = 0x101u;
                 }
                 Assert.Equal(1, _warnings);
+                form.GoOffBus();
+
+                // A message of a database on all channels (-1) is added, and its row stays locked
+                // on bus.
+                using (AddMessage(form.SendView, 256, -1))
+                    Assert.Equal("-1", Convert.ToString(grid.Rows[1].Cells["ui_SoftwareChannelColmun"].Value));
+                form.GoOnBus();
+                Assert.True(grid.Rows[1].Cells["ui_sendButtonColumn"].ReadOnly);
                 form.GoOffBus();
             }
         }
