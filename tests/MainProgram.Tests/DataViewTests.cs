@@ -23,6 +23,7 @@ namespace MainProgram.Tests
             "base hex  timestamps absolute\n" +
             "   1.000000 1  100             Rx   d 8 40 1F F6 03 3E 80 00 00\n" +
             "   1.010000 1  18FF0001x       Rx   d 8 01 34 12 00 00 00 00 00\n" +
+            "   1.020000 1  200             Rx   d 8 00 00 C0 3F 00 00 00 00\n" +
             "   2.500000 2  705             Rx   d 1 05\n";
 
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "data" + Guid.NewGuid().ToString("N"));
@@ -31,7 +32,7 @@ namespace MainProgram.Tests
         {
             Directory.CreateDirectory(_folder);
             File.WriteAllText(Path.Combine(_folder, "bus.asc"), Asc);
-            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc);
+            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc + DatabaseTests.FloatMessage);
         }
 
         public void Dispose()
@@ -71,7 +72,7 @@ namespace MainProgram.Tests
                 // As the signal dialog hands the list back.
                 view.UpdateSignalList(new List<DBCSignal> {
                     Signal(0x100, "EngineSpeed", 0), Signal(0x100, "CoolantTemp", 300), Signal(0x100, "GearState", 0),
-                    Signal(0x98FF0001, "ValueA", 0), Signal(0x98FF0001, "ValueB", 0) });
+                    Signal(0x98FF0001, "ValueA", 0), Signal(0x98FF0001, "ValueB", 0), Signal(0x200, "Ratio", 0) });
                 PlayLogFile(form, Path.Combine(_folder, "bus.asc"), true);
                 Pump(() => Cell(view, "EngineSpeed", "PhysicalValue").EndsWith("rpm"));
                 Assert.Equal("2000.00 rpm", Cell(view, "EngineSpeed", "PhysicalValue"));
@@ -82,6 +83,9 @@ namespace MainProgram.Tests
                 Assert.Equal("", Cell(view, "ValueB", "PhysicalValue"));
                 Assert.Equal("", Cell(view, "ValueB", "RawValue"));
                 Assert.Equal("1", Cell(view, "EngineSpeed", "Channel"));
+                // An IEEE float keeps its decimal raw value in the hexadecimal base.
+                Pump(() => Cell(view, "Ratio", "RawValue") == "1.5", 2000);
+                Assert.Equal("1.5", Cell(view, "Ratio", "RawValue"));
 
                 Pump(() => Cell(view, "CoolantTemp", "RawValue") == "--");
                 Assert.Equal("--", Cell(view, "CoolantTemp", "RawValue"));

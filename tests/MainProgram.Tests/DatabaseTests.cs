@@ -35,6 +35,12 @@ namespace MainProgram.Tests
             "BA_ \"SigType\" SG_ 256 GearState 7;\n" +
             "VAL_ 256 GearState 0 \"Park\" 1 \"Reverse\" 2 \"Neutral\" 3 \"Drive\" ;\n";
 
+        /// <summary>
+        /// A message with an IEEE float signal, to add to Dbc.
+        /// </summary>
+        internal const string FloatMessage =
+            "BO_ 512 FloatData: 8 Engine\n SG_ Ratio : 0|32@1- (1,0) [0|0] \"\" Gateway\n\nSIG_VALTYPE_ 512 Ratio : 1;\n";
+
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "dbc" + Guid.NewGuid().ToString("N"));
         private readonly string _dbcFile;
 

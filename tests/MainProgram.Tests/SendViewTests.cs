@@ -206,8 +206,7 @@ namespace MainProgram.Tests
         [Fact]
         public void PhysicalSignalValueIsEncodedIntoTheDataBytes()
         {
-            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc +
-                "BO_ 512 FloatData: 8 Engine\n SG_ Ratio : 0|32@1- (1,0) [0|0] \"\" Gateway\n\nSIG_VALTYPE_ 512 Ratio : 1;\n");
+            File.WriteAllText(Path.Combine(_folder, "engine.dbc"), DatabaseTests.Dbc + DatabaseTests.FloatMessage);
             DatabaseGridObj row = new DatabaseGridObj();
             row.DatabaseFilename = Path.Combine(_folder, "engine.dbc");
             row.DatabaseName = "engine";

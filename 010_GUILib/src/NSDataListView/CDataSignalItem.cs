@@ -83,6 +83,7 @@ namespace GUILib.NSDataListView
         public SortedList<long, string> SignalValueDesc { get; private set; }
         public string strUnit { get { return _signal.strUnit; } }
         public int iLength { get { return _signal.iLength; } }
+        public DataTypes DataType { get { return _signal.DataType; } }
         /// <summary>
         /// How long a value stays valid after it arrived, in ms; 0 = always.
         /// </summary>

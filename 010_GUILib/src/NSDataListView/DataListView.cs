@@ -247,14 +247,15 @@ namespace GUILib.NSDataListView
         {
             data.DisplayType = numberBase == 16 ? ValueFormats.Hex : ValueFormats.Decimal;
             string ret = data.GetPrintableValue();
-            if (numberBase == 16)
+            // An IEEE float or double is printed in decimal in either base, and is kept as it is.
+            if (numberBase == 16 && data.DataType != DataTypes.ieee_float && data.DataType != DataTypes.ieee_double)
             {
                 // This is the number of hex digits needed for the signal width, rounded up. A
                 // 13-bit signal gives (13+3)/4 = 4 digits and prints as 0x0ABC; an 8-bit signal
                 // gives 2 digits.
                 int length = (data.iLength + 3) / 4;
                 // The printable value was requested in hex format just above, so it is parsed back
-                // as base 16. Text that is not hex makes Convert throw.
+                // as base 16.
                 ulong dec = Convert.ToUInt64(ret, 16);
                 ret = $"0x{dec.ToString($"X{length}")}";  //value printed in hexa format
             }
