@@ -142,9 +142,18 @@ namespace CanCommon
         /// </summary>
         public string GetDatabaseName(uint canId_32bit, int softwareChannel)
         {
+            Database database = GetDatabase(canId_32bit, softwareChannel);
+            return database == null ? "" : database.DatabaseName;
+        }
+
+        /// <summary>
+        /// The database that defines a frame id on a channel; null when none does.
+        /// </summary>
+        public Database GetDatabase(uint canId_32bit, int softwareChannel)
+        {
             Database database;
             Find(canId_32bit, softwareChannel, null, out database);
-            return database == null ? "" : database.DatabaseName;
+            return database;
         }
 
         private CCanMessageObject Find(uint canId_32bit, int softwareChannel, string databaseName, out Database found)

@@ -2148,6 +2148,9 @@ namespace GraphControl
             if (!_databaseSignalCache.TryGetValue(CanMessage.CanId_32bit.ToString() + CanMessage.SoftwareChannel.ToString(), out extendedSignalObjects))
             {
                 var message = DataBasesManager.Instance.GetMessageFromMessageList(CanMessage.CanId_32bit, CanMessage.SoftwareChannel);
+                // The keys of configured signals carry the channel of their database, -1 for one
+                // on all channels, so the frame's key is built with that channel too.
+                Database database = DataBasesManager.Instance.GetDatabase(CanMessage.CanId_32bit, CanMessage.SoftwareChannel);
 
                 extendedSignalObjects = new List<ExtendedSignalObject>();
 
@@ -2158,7 +2161,7 @@ namespace GraphControl
                     // Built with the same GetUniqueKey as the configured signals so the two can be
                     // compared. The multiplexor value is part of the key, so each multiplexed
                     // variant counts as its own signal.
-                    extendedSignalObject.SignalUniqueIdentifier = DBCSignal.GetUniqueKey(CanMessage.SoftwareChannel, CanCommon.DataBasesManager.Instance.GetDatabaseName(CanMessage.CanId_32bit, CanMessage.SoftwareChannel), message.STRMESSAGE, extendedSignalObject.SignalObject.SignalName, extendedSignalObject.SignalObject.isMultiplexed, extendedSignalObject.SignalObject.MultiplexorValue);
+                    extendedSignalObject.SignalUniqueIdentifier = DBCSignal.GetUniqueKey(database.SoftwareChannel, database.DatabaseName, message.STRMESSAGE, extendedSignalObject.SignalObject.SignalName, extendedSignalObject.SignalObject.isMultiplexed, extendedSignalObject.SignalObject.MultiplexorValue);
 
                     foreach (DBCSignal signalConfiguration in _configuredSignalList)
                     {

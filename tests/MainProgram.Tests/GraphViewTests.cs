@@ -177,6 +177,24 @@ namespace MainProgram.Tests
         }
 
         [Fact]
+        public void SignalOfADatabaseOnAllChannelsIsPlottedFromAnyChannel()
+        {
+            using (MainForm form = new MainForm())
+            {
+                DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj> { new DatabaseGridObj("engine", Path.Combine(_folder, "engine.dbc"), -1, canProtocol.Unknown) });
+                PlotControl view = form.GraphView;
+                // As the signal browser makes it: on the database's channel, -1.
+                CCanMessageObject message = DataBasesManager.Instance.GetMessageFromMessageList(0x100, -1);
+                DBCSignal speed = new DBCSignal("engine", -1, message, message.SIGNALOBJLIST.Find(s => s.SignalName == "EngineSpeed"));
+                Configure(view, speed);
+                view.SetCtrlOnOffBusState(true);
+                view.SendCANFrame(Frame(0x100, 0.1, 0x40, 0x1F));
+                Assert.Equal(new[] { 2000.0 }, Values(Find<Plot>(view), speed));
+                view.SetCtrlOnOffBusState(false);
+            }
+        }
+
+        [Fact]
         public void PauseHoldsTheTimeAxisAndResumeMovesItToTheNewestPoint()
         {
             using (MainForm form = new MainForm())
