@@ -203,6 +203,19 @@ namespace MainProgram.Tests
             }
         }
 
+        /// <summary>
+        /// An 8-byte Send row of a database message on channel 1, with its signal list.
+        /// </summary>
+        private static SendCanMessageDataGridItem Message(uint id)
+        {
+            SendCanMessageDataGridItem item = new SendCanMessageDataGridItem();
+            item.SoftwareChannel = 1;
+            item.CanId_32bit = id;
+            item.Dlc = 8;
+            item.CreateSignalList();
+            return item;
+        }
+
         [Fact]
         public void PhysicalSignalValueIsEncodedIntoTheDataBytes()
         {
@@ -213,11 +226,7 @@ namespace MainProgram.Tests
             row.SoftwareChannel = "1";
             DataBasesManager.Instance.LoadDatabases(new List<DatabaseGridObj> { row });
 
-            SendCanMessageDataGridItem item = new SendCanMessageDataGridItem();
-            item.SoftwareChannel = 1;
-            item.CanId_32bit = 256;
-            item.Dlc = 8;
-            item.CreateSignalList();
+            SendCanMessageDataGridItem item = Message(256);
             Assert.Equal(new[] { "EngineSpeed", "CoolantTemp", "GearState", "Pressure" }, item.SignalList.Select(s => s.SignalName));
 
             item.SignalList[0].PhysValueString = "1000";
@@ -229,11 +238,7 @@ namespace MainProgram.Tests
             Assert.Equal("kPa", item.SignalList[3].Unit);
 
             // An IEEE float signal takes the bits of the value.
-            SendCanMessageDataGridItem ratio = new SendCanMessageDataGridItem();
-            ratio.SoftwareChannel = 1;
-            ratio.CanId_32bit = 512;
-            ratio.Dlc = 8;
-            ratio.CreateSignalList();
+            SendCanMessageDataGridItem ratio = Message(512);
             ratio.SignalList[0].PhysValueString = "1.5";
             Assert.Equal(BitConverter.GetBytes(1.5f), ratio.CanData.Take(4).ToArray());
 

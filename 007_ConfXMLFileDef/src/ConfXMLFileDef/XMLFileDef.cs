@@ -343,14 +343,7 @@ namespace ConfXMLFileDef
 
             //Create a new element and add it to myXmlElement.
             m_grXmlElement = doc.CreateElement("open_exclusive");
-            if (OPEN_EXCLUSIVE)
-            {
-                m_grXmlElement.InnerText = "true";
-            }
-            else
-            {
-                m_grXmlElement.InnerText = "false";
-            }
+            m_grXmlElement.InnerText = OPEN_EXCLUSIVE ? "true" : "false";
             myXmlElement.AppendChild(m_grXmlElement);
 
             //Create a new element and add it to myXmlElement.
