@@ -30,7 +30,7 @@ namespace CanCommon
         public UpdateUiDelegate UpdateParentUi;
         private bool _canClose;
         private List<DBCSignal> _SignalList;
-        private string[] _availbleChn;
+        private string[] _availableChannels;
         private bool m_assDBClicked;
         private bool _selectOnlyMessage;
         private bool _showInternal;
@@ -86,7 +86,7 @@ namespace CanCommon
                 _messageList = MessageList;
                 AddSignalbutton.Hide();
             }
-            _availbleChn = availableChannels;
+            _availableChannels = availableChannels;
             if (SignalList == null) { SignalList = new List<DBCSignal>(); }
             _SignalList = SignalList;
             _signalColorStack = SignalColorStack;
@@ -325,9 +325,7 @@ namespace CanCommon
             {
                 myArray.Add(tn);
             }
-            IComparer cmp = new myReverserClass();
-
-            myArray.Sort(cmp);
+            myArray.Sort(new myReverserClass());
             myMessagesNodes.Nodes.Clear();
 
             foreach (TreeNode tn in myArray)
@@ -361,8 +359,8 @@ namespace CanCommon
         {
             int IComparer.Compare(Object x, Object y)
             {
-                TreeNode tx; tx = (TreeNode)x;
-                TreeNode ty; ty = (TreeNode)y;
+                TreeNode tx = (TreeNode)x;
+                TreeNode ty = (TreeNode)y;
 
                 return string.Compare(tx.Text, ty.Text, StringComparison.CurrentCultureIgnoreCase);
             }
@@ -600,7 +598,7 @@ namespace CanCommon
         private void btnAssDB_Click(object sender, EventArgs e)
         {
             // Use the current list of available DBCs for representation in the Manage DBCs window
-            DataBasesForm openDbc = new DataBasesForm(_availbleChn, DataBasesManager.Instance.GetDatabaseGridObjList());
+            DataBasesForm openDbc = new DataBasesForm(_availableChannels, DataBasesManager.Instance.GetDatabaseGridObjList());
             if (openDbc.ShowDialog() == DialogResult.OK)
             {
                 DataBasesManager.Instance.LoadDatabases(openDbc.GetDBCList());

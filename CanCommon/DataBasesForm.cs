@@ -23,7 +23,7 @@ namespace CanCommon
 
             // Adds the context menu and the binding handlers before DataSource is set below, so
             // rows bound from DBCList get their Edit state computed.
-            MyInitializeComponen();
+            MyInitializeComponent();
             //Because of an error when trying to change a value, the columns needs to be assigned before the datasource.
             ui_AssocDatabases.AutoGenerateColumns = false;  //Exception System.InvalidOperationException was thrown: 'Specifying both a DataSource and Columns in a DataGridView is not allowed. (Parameter 'value')'
             // Channels come only from availableChannels; AllowNew false stops AddNew from putting
@@ -65,9 +65,6 @@ namespace CanCommon
                 DBCList.Add(_dataGridList[j]);
             }
 
-            string[] channelList = new string[softwareChannelsListBindingSource.Count];      
-            softwareChannelsListBindingSource.CopyTo(channelList, 0);
-
             // Only OK loads the databases; Cancel closes without touching DataBasesManager.
             DataBasesManager.Instance.LoadDatabases(DBCList);
 
@@ -107,8 +104,7 @@ namespace CanCommon
             {
                 openFileDialog.RestoreDirectory = true;
 
-                DialogResult tResult = openFileDialog.ShowDialog(this);
-                if (DialogResult.OK == tResult)
+                if (openFileDialog.ShowDialog(this) == DialogResult.OK)
                 {
                     // Keeps the text after the last path separator, e.g. "C:\dbc\engine.dbc" gives
                     // startindex 6 and "engine.dbc", then "engine" once ".dbc" is removed.
@@ -205,7 +201,7 @@ namespace CanCommon
         /// </summary>
         private void ui_AssocDatabases_SelectionChanged(object sender, EventArgs e)
         {
-            DataGridViewRow row = (DataGridViewRow)ui_AssocDatabases.CurrentRow;
+            DataGridViewRow row = ui_AssocDatabases.CurrentRow;
             if (row == null) { return; }
             if (row.Selected)
             {
@@ -319,12 +315,12 @@ namespace CanCommon
         
 
         //Handle right click menu.
-        private void MyInitializeComponen()
+        private void MyInitializeComponent()
         {
-            System.Windows.Forms.MenuItem remoteDBFile = new MenuItem("Remove Database", new EventHandler(RemoveDBfile));
+            System.Windows.Forms.MenuItem removeDBFile = new MenuItem("Remove Database", new EventHandler(RemoveDBfile));
 
             ContextMenu contextMenu = new ContextMenu();
-            contextMenu.MenuItems.Add(remoteDBFile);
+            contextMenu.MenuItems.Add(removeDBFile);
             this.ContextMenu = contextMenu;
             ui_AssocDatabases.ContextMenu = contextMenu;
 
@@ -349,7 +345,7 @@ namespace CanCommon
         protected void RemoveDBfile(Object sender, EventArgs e)
         {
             log.Debug("Removes DB-file from list");
-            DataGridViewRow DBFileRow = (DataGridViewRow)ui_AssocDatabases.CurrentRow;
+            DataGridViewRow DBFileRow = ui_AssocDatabases.CurrentRow;
 
             if (DBFileRow == null || DBFileRow.IsNewRow)
             {

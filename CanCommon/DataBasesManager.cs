@@ -46,13 +46,13 @@ namespace CanCommon
                 Database database = new Database(row);
                 try
                 {
-                    database.messsagaHashList = DbcFile.ReadMessages(database.DatabaseFilename);
+                    database.messageHashList = DbcFile.ReadMessages(database.DatabaseFilename);
                 }
                 catch (Exception ex)
                 {
                     log.Error("Cannot read database " + database.DatabaseFilename, ex);
                     errors.Add(database.DatabaseFilename + ": " + ex.Message);
-                    database.messsagaHashList = new Hashtable();
+                    database.messageHashList = new Hashtable();
                 }
                 databases.Add(database);
             }
@@ -97,7 +97,7 @@ namespace CanCommon
         {
             foreach (Database database in _databases)
                 if (database.DatabaseName == databaseName)
-                    return database.messsagaHashList;
+                    return database.messageHashList;
             return new Hashtable();
         }
 
@@ -181,13 +181,13 @@ namespace CanCommon
         /// </summary>
         private static CCanMessageObject FindInDatabase(Database database, uint canId_32bit)
         {
-            CCanMessageObject message = database.messsagaHashList[canId_32bit] as CCanMessageObject;
+            CCanMessageObject message = database.messageHashList[canId_32bit] as CCanMessageObject;
             if (message != null || database.CanFrameProtocolLayer is CANLib.UnknownCanFrameProtocolLayer)
                 return message;
             CANLib.ICanFrameProtocolLayer layer = database.CanFrameProtocolLayer;
             uint primary = layer.CanId_32_PrimaryDBCTranslation(canId_32bit);
             uint secondary = layer.CanId_32_SecondaryDBCTranslation(canId_32bit);
-            foreach (CCanMessageObject candidate in database.messsagaHashList.Values)
+            foreach (CCanMessageObject candidate in database.messageHashList.Values)
             {
                 if (layer.CanId_32_PrimaryDBCTranslation(candidate.ICANID_32bit) == primary
                     || layer.CanId_32_SecondaryDBCTranslation(candidate.ICANID_32bit) == secondary)

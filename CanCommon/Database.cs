@@ -14,7 +14,7 @@ namespace CanCommon
         private int _softwareChannel;
         private string _sFileName;
         private canProtocol _protocol;
-        public Hashtable messsagaHashList;
+        public Hashtable messageHashList;
         private CANLib.ICanFrameProtocolLayer _canFrameProtocolLayer;
         private bool _internal;
 
@@ -83,11 +83,11 @@ namespace CanCommon
         }
 
         /// <summary>
-        /// messsagaHashList must be assigned before this is called.
+        /// messageHashList must be assigned before this is called.
         /// </summary>
         public int getMessageCount()
         {
-            return (this.messsagaHashList.Count);
+            return (this.messageHashList.Count);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace CanCommon
         /// </summary>
         internal DBCReader.CCanMessageObject getMessageAtIndex(int i)
         {
-            IEnumerator myHashEnumerator = this.messsagaHashList.Values.GetEnumerator();
+            IEnumerator myHashEnumerator = this.messageHashList.Values.GetEnumerator();
             myHashEnumerator.MoveNext();
             for (int p = 0; p < i; p++)
             {

@@ -51,7 +51,7 @@ namespace J1939
                 Database database = manager.DataBaseGetItem(i);
                 if (database == null)
                     continue;
-                foreach (CCanMessageObject message in database.messsagaHashList.Values)
+                foreach (CCanMessageObject message in database.messageHashList.Values)
                     foreach (CSignalObject signal in message.SIGNALOBJLIST)
                     {
                         string value;
