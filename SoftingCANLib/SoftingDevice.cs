@@ -55,8 +55,7 @@ namespace SoftingCANLib
         {
             // Only the text before the first underscore is kept. For example, "ABC_1" with channel
             // 2 gives "ABC (Channel 2)". A name without an underscore is kept whole.
-            string name = channelName.Split('_')[0] + " (Channel " + hwChannel.ToString() + ")";
-            return name;
+            return channelName.Split('_')[0] + " (Channel " + hwChannel.ToString() + ")";
         }
 
         /// <summary>
@@ -65,8 +64,7 @@ namespace SoftingCANLib
         /// </summary>
         public override void CheckPluggedIn()
         {
-            List<IDevice> deviceList;
-            deviceList = SoftingDriver.Instance.getDeviceList();
+            List<IDevice> deviceList = SoftingDriver.Instance.getDeviceList();
 
             _isPluggedIn = false;
             foreach (IDevice device in deviceList)
@@ -116,20 +114,20 @@ namespace SoftingCANLib
         public override void SendCan(CanMessageData msg)
         {
             int res = 0;
-            int Identifier = 0;
+            int frameFormat = 0;
             try
             {
                 if (msg.isExtended)
                 {
-                    Identifier = Extended_Identifier;
+                    frameFormat = Extended_Identifier;
                 }
                 else
                 {
-                    Identifier = Standard_Identifier;
+                    frameFormat = Standard_Identifier;
                 }
                 if (msg.isRemoteFrame == true)
                 {
-                    res = _hChannel.CANL2_send_remote(msg.CanId_29bit, Identifier, (int)msg.Dlc);
+                    res = _hChannel.CANL2_send_remote(msg.CanId_29bit, frameFormat, (int)msg.Dlc);
                     if (res != 0)
                     {
                         throw new CANHardwareException("CANL2_send_remote: " + res.ToString());
@@ -137,7 +135,7 @@ namespace SoftingCANLib
                 }
                 else
                 {
-                    res = _hChannel.CANL2_send_data(msg.CanId_29bit, Identifier, (int)msg.Dlc, msg.CanData);
+                    res = _hChannel.CANL2_send_data(msg.CanId_29bit, frameFormat, (int)msg.Dlc, msg.CanData);
                     if (res != 0)
                     {
                         throw new CANHardwareException("CANL2_send_data: " + res.ToString());
@@ -399,8 +397,7 @@ namespace SoftingCANLib
         {
             get
             {
-                string[] items = { };
-                return items;
+                return new string[] { };
             }
         }
 
@@ -408,8 +405,7 @@ namespace SoftingCANLib
         {
             get
             {
-                string[] items = { };
-                return items;
+                return new string[] { };
             }
         }
 
