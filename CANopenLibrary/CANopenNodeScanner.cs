@@ -212,24 +212,24 @@ namespace CANopenLibrary
                         CanMessageData newRecord = _incommingCANMessage.Dequeue();
                         // The low byte of the ID is the node ID, for example 0x705 & 0xFF = 5.
                         // Data byte 0 of a heartbeat is the node state.
-                        CANopenNodeScannerGridViewItem d = new CANopenNodeScannerGridViewItem(newRecord.SoftwareChannel, newRecord.CanId_32bit & 0xFF, newRecord.CanData[0]);
-                        d.ArriveTime = Environment.TickCount;
+                        CANopenNodeScannerGridViewItem node = new CANopenNodeScannerGridViewItem(newRecord.SoftwareChannel, newRecord.CanId_32bit & 0xFF, newRecord.CanData[0]);
+                        node.ArriveTime = Environment.TickCount;
                         // check if the node is already in the node scanner list
-                        int n = _nodeScannerList.IndexOf(d);
-                        if (n == -1)
+                        int index = _nodeScannerList.IndexOf(node);
+                        if (index == -1)
                         {
-                            _nodeScannerList.Add(d);
+                            _nodeScannerList.Add(node);
                         }
                         else
                         {
                             // Fields are copied onto the existing item, so the row keeps its place
                             // and its user-edited StateTimeOut. The fresh State also replaces any
                             // " [Timed out]" suffix.
-                            _nodeScannerList[n].SoftwareChannel = d.SoftwareChannel;
-                            _nodeScannerList[n].Id = d.Id;
-                            _nodeScannerList[n].State = d.State;
-                            _nodeScannerList[n].IsTimedOut = d.IsTimedOut;
-                            _nodeScannerList[n].ArriveTime = d.ArriveTime;
+                            _nodeScannerList[index].SoftwareChannel = node.SoftwareChannel;
+                            _nodeScannerList[index].Id = node.Id;
+                            _nodeScannerList[index].State = node.State;
+                            _nodeScannerList[index].IsTimedOut = node.IsTimedOut;
+                            _nodeScannerList[index].ArriveTime = node.ArriveTime;
                         }
                     }
                 }
@@ -585,7 +585,7 @@ namespace CANopenLibrary
             {
                 // Convert.ToString with base 16 gives lowercase digits, so 26 becomes "0x1A" only
                 // after ToUpper.
-                e.Value = "0x" + Convert.ToString((long)nodeId, 16).ToUpper();
+                e.Value = "0x" + Convert.ToString(nodeId, 16).ToUpper();
                 e.FormattingApplied = true;
             }
         }
