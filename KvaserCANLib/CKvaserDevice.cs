@@ -71,11 +71,9 @@ namespace KvaserCANLib
             // plugged in.
             uint ch = 0;
             String strbuff = "";
-            canStatus status;
-            status = KvaserDriver.Instance.canGetChannelData(ChannelNumber, canCHANNELDATA_DEVDESCR_ASCII, ref strbuff);
+            canStatus status = KvaserDriver.Instance.canGetChannelData(ChannelNumber, canCHANNELDATA_DEVDESCR_ASCII, ref strbuff);
             KvaserDriver.Instance.canGetChannelData(ChannelNumber, canCHANNELDATA_CHAN_NO_ON_CARD, ref ch);
-            string tempName = strbuff.ToString() + " (Channel " + ch.ToString() + " )";
-            this.Name = tempName;
+            this.Name = strbuff + " (Channel " + ch.ToString() + " )";
             _kvaserChannel = ChannelNumber;
             this.SerialNumber = this.HardwareSerialNumber;
             if (status == canStatus.canOK)
@@ -338,7 +336,7 @@ namespace KvaserCANLib
                 CanMessageData msg = new CanMessageData();
                 canStatus stat;
                 Int32 id;
-                UInt32 retVal;
+                UInt32 dlc;
                 WaitResults res = WaitResults.WAIT_OBJECT_0;
                 int ii = 0;
                 UInt32 flags;
@@ -374,7 +372,7 @@ namespace KvaserCANLib
 
                                 lock (staticLockObj)
                                 {
-                                    stat = MyImportedKvaserDll.canRead(_kvaserHandle, out id, dataBuf, out retVal, out flags, out time);
+                                    stat = MyImportedKvaserDll.canRead(_kvaserHandle, out id, dataBuf, out dlc, out flags, out time);
                                     if (stat == canStatus.canERR_NOMSG)
                                         break;
                                     else if (stat == canStatus.canERR_HARDWARE)
@@ -451,7 +449,7 @@ namespace KvaserCANLib
                                     // OpenChannel sets the timer scale to 1 us, so dividing by one
                                     // million gives seconds. For example, 2500000 becomes 2.5 s.
                                     msg.Time = Convert.ToDouble(time) / 1000000.0;
-                                    msg.Dlc = retVal;
+                                    msg.Dlc = dlc;
                                     for (ii = 0; ii < msg.Dlc; ii++)
                                     {
                                         // The bytes are added, not assigned, so CanData is
