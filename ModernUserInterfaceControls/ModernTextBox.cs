@@ -881,7 +881,7 @@ public class ModernTextBox : Control
     /// Total advance of the text. Derived from the same offsets as the hit-testing so the
     /// alignment never disagrees with it by a pixel.
     /// </summary>
-    private int TextWidth { get { int[] o = Offsets; return o[o.Length - 1]; } }
+    private int TextWidth { get { int[] offsets = Offsets; return offsets[offsets.Length - 1]; } }
 
     /// <summary>
     /// X of the text origin before scrolling: left, centred or right within the padded content area,
@@ -916,32 +916,32 @@ public class ModernTextBox : Control
     /// </summary>
     private int IndexFromX(int x)
     {
-        int[] o = Offsets;
+        int[] offsets = Offsets;
         int local = x - TextOriginX + _scroll;
         if (local <= 0) return 0;
         // At or past the end of the text the last caret slot answers. This also makes the loop
         // below always find a bound, because local is then below the final offset.
-        if (local >= o[o.Length - 1]) return o.Length - 1;
+        if (local >= offsets[offsets.Length - 1]) return offsets.Length - 1;
 
-        for (int i = 0; i < o.Length - 1; i++)
+        for (int i = 0; i < offsets.Length - 1; i++)
         {
-            if (local < o[i + 1])
+            if (local < offsets[i + 1])
             {
                 // Each glyph splits at its midpoint. With offsets 0, 7, 14, a local x of 9 gives
                 // index 1, while x 10 reaches mid (7+14)/2 = 10 and gives index 2.
-                int mid = (o[i] + o[i + 1]) / 2;
+                int mid = (offsets[i] + offsets[i + 1]) / 2;
                 return local >= mid ? i + 1 : i;
             }
         }
-        return o.Length - 1;
+        return offsets.Length - 1;
     }
 
     private void EnsureCaretVisible()
     {
-        int[] o = Offsets;
+        int[] offsets = Offsets;
         // The caret index is clamped into the offsets, so a stale caret cannot index past the
         // table.
-        int caretX = o[Clamp(_caret, 0, o.Length - 1)];
+        int caretX = offsets[Clamp(_caret, 0, offsets.Length - 1)];
         int content = ContentWidth;
         int total = TextWidth;
         // Text that fits never scrolls, so alignment inside TextOriginX takes over.
@@ -1008,8 +1008,8 @@ public class ModernTextBox : Control
             return;
         }
 
-        int[] o = Offsets;
-        SetCaretPos(TextOriginX + o[Clamp(_caret, 0, o.Length - 1)] - _scroll, TextTop);
+        int[] offsets = Offsets;
+        SetCaretPos(TextOriginX + offsets[Clamp(_caret, 0, offsets.Length - 1)] - _scroll, TextTop);
         // Once the caret is already shown, the hide/show pair after SetCaretPos keeps the
         // Show/Hide count balanced at one visible.
         if (_caretHidden) { ShowCaret(Handle); _caretHidden = false; }
@@ -1596,11 +1596,11 @@ public class ModernTextBox : Control
     {
         get
         {
-            int[] o = Offsets;
+            int[] offsets = Offsets;
             int start = SelectionStart;
             int end = start + SelectionLength;
-            int x1 = TextOriginX + o[Clamp(start, 0, o.Length - 1)] - _scroll;
-            int x2 = TextOriginX + o[Clamp(end, 0, o.Length - 1)] - _scroll;
+            int x1 = TextOriginX + offsets[Clamp(start, 0, offsets.Length - 1)] - _scroll;
+            int x2 = TextOriginX + offsets[Clamp(end, 0, offsets.Length - 1)] - _scroll;
             // The width is at least 1, so the band never becomes an empty rectangle, which clip
             // operations would treat oddly.
             return new Rectangle(x1, TextTop, Math.Max(1, x2 - x1), LineHeight);
