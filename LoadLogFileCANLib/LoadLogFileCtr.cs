@@ -74,7 +74,7 @@ namespace LoadLogFileCANLib
             // ASSIGNEDCANINTERFACES must be set first and hold at least numChannels entries.
             for ( int index = -1; index < numChannels; ++index )
             {
-                this.ui_playbackChannelComboBox.Items.Add( "" + makeComboText( index ) );
+                this.ui_playbackChannelComboBox.Items.Add( makeComboText( index ) );
             }
         }
 
@@ -125,10 +125,10 @@ namespace LoadLogFileCANLib
                 if ( reg != null )
                 {
                     //missing integer -casting from null returns value 0
-                    int rr = Convert.ToInt32( reg.GetValue( "LogPlaybackFileType" ) );
+                    int filterIndex = Convert.ToInt32( reg.GetValue( "LogPlaybackFileType" ) );
                     // FilterIndex is 1-based, and Filter offers two entries.
-                    if ( rr >= 1 && rr <= 2 ) // two filter optios
-                        ofd.FilterIndex = rr;
+                    if ( filterIndex >= 1 && filterIndex <= 2 ) // two filter optios
+                        ofd.FilterIndex = filterIndex;
                     else
                         ofd.FilterIndex = 1;
                 }

@@ -250,15 +250,15 @@ namespace LoadLogFileCANLib
                     String txtToDisp = "";
                     if (_fileHandle == (-3))
                     {
-                        txtToDisp = _logFileName.ToString() + "\n\nInvalid log file.";
+                        txtToDisp = _logFileName + "\n\nInvalid log file.";
                     }
                     else if (_fileHandle == (-2))
                     {
-                        txtToDisp = _logFileName.ToString() + "\n\nFile format is not supported.";
+                        txtToDisp = _logFileName + "\n\nFile format is not supported.";
                     }
                     else if (_fileHandle == (-7))
                     {
-                        txtToDisp = _logFileName.ToString() + "\n\nFile not found. Please check the file name and path.";
+                        txtToDisp = _logFileName + "\n\nFile not found. Please check the file name and path.";
                     }
                     else
                     {
