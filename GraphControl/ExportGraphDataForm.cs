@@ -174,33 +174,33 @@ namespace GraphControl
             // Accepts ss, mm:ss, hh:mm:ss or dd:hh:mm:ss, or a bare digit run of any length, which
             // group 5 captures as plain seconds ("90" means 90 seconds). Empty text also matches
             // and becomes zero.
-            var p = new Regex(@"^(?:(?:(?:([0-1]?[0-3]|[0]?\d):)?([0-2]?[0-3]|[0-1]?\d):)?([0-5]?\d):)?([0-5]?\d?)$|^(\d*)$");
+            var pattern = new Regex(@"^(?:(?:(?:([0-1]?[0-3]|[0]?\d):)?([0-2]?[0-3]|[0-1]?\d):)?([0-5]?\d):)?([0-5]?\d?)$|^(\d*)$");
             
-            var m = p.Match(textBox.Text);
+            var match = pattern.Match(textBox.Text);
             
-            if (m.Success)
+            if (match.Success)
             {
-                var d = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0;
-                var h = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0;
-                var min = m.Groups[3].Success ? int.Parse(m.Groups[3].Value) : 0;
+                var days = match.Groups[1].Success ? int.Parse(match.Groups[1].Value) : 0;
+                var hours = match.Groups[2].Success ? int.Parse(match.Groups[2].Value) : 0;
+                var min = match.Groups[3].Success ? int.Parse(match.Groups[3].Value) : 0;
                 // Group 4 can match an empty string and still succeed, so its length is checked
                 // instead of Success to keep int.Parse away from empty text.
-                var sec = m.Groups[4].Length > 0 ? int.Parse(m.Groups[4].Value) : 0;
+                var sec = match.Groups[4].Length > 0 ? int.Parse(match.Groups[4].Value) : 0;
                 // A bare digit run too long for an int counts as the largest value, which the
                 // clamp below takes to Maximum.
-                if (m.Groups[5].Length > 0 && !int.TryParse(m.Groups[5].Value, out sec)) sec = int.MaxValue;
+                if (match.Groups[5].Length > 0 && !int.TryParse(match.Groups[5].Value, out sec)) sec = int.MaxValue;
 
                 // For example "01:02:03:04" gives 86400 + 7200 + 180 + 4 = 93784 seconds.
-                var intVal = d * 24 * 60 * 60 + h * 60 * 60 + min * 60 + sec;
+                var totalSeconds = days * 24 * 60 * 60 + hours * 60 * 60 + min * 60 + sec;
 
                 // TrackBar.Value throws outside Minimum..Maximum, so the total is clamped first.
-                intVal = intVal >= trackbar.Maximum ? trackbar.Maximum : intVal;
-                intVal = intVal <= trackbar.Minimum ? trackbar.Minimum : intVal;
+                totalSeconds = totalSeconds >= trackbar.Maximum ? trackbar.Maximum : totalSeconds;
+                totalSeconds = totalSeconds <= trackbar.Minimum ? trackbar.Minimum : totalSeconds;
 
-                textBox.Text = TimeSpan.FromSeconds(intVal).ToString(@"dd\:hh\:mm\:ss");
+                textBox.Text = TimeSpan.FromSeconds(totalSeconds).ToString(@"dd\:hh\:mm\:ss");
                 // Setting Value raises ValueChanged. That handler may still move the value to keep
                 // lower below higher, and it rewrites the text box and the axis.
-                trackbar.Value = intVal;
+                trackbar.Value = totalSeconds;
                 SetError(textBox, string.Empty);
             }
             else
