@@ -57,7 +57,7 @@ namespace NSDataPresenter
 
         public DataPresenter(CSignalObject signal)
         {
-            SetSignalCharasterics( signal);
+            SetSignalCharacteristics( signal);
         }
 
         
@@ -148,16 +148,15 @@ namespace NSDataPresenter
 			if(ByteOrder == 0)
 			{
 				int byteNr = p / 8;
-				int ref1 = (int)byteNr * 8;
-				int bitnr = p - ref1;
-				int inv = (byteNr + 1) * 8 - (bitnr + 1);
-				return inv;
+				int byteStart = byteNr * 8;
+				int bitnr = p - byteStart;
+				return (byteNr + 1) * 8 - (bitnr + 1);
 			}
 			return p;
 		}
 
         // Set member variables adapted to signal that belongs to this DataPresenter
-        public void SetSignalCharasterics(CSignalObject signal)
+        public void SetSignalCharacteristics(CSignalObject signal)
         {
             // Set this instance's properties according to the current signal
             ByteOrder = signal.iFormat;
@@ -377,7 +376,7 @@ namespace NSDataPresenter
             Length = sigObj.iLength;
             Offset = sigObj.dOffset;
             Startbit = sigObj.iStartBit;
-            // Unlike SetSignalCharasterics, this overload also takes the value descriptions.
+            // Unlike SetSignalCharacteristics, this overload also takes the value descriptions.
             _signalValueDesc = sigObj.SignalValueDesc;
             return (GetDataPresentated(byteArray, iFormatProvider));
         }
@@ -529,9 +528,7 @@ namespace NSDataPresenter
         // Make presentation of CAN data in physical format
         public override String GetDataPresentated(Byte[] byteArray, IFormatProvider iFormatProvider)
         {
-            CANData sCanFieldValue = new CANData();
-
-            sCanFieldValue = GetFieldValue(byteArray, ByteOrder);
+            CANData sCanFieldValue = GetFieldValue(byteArray, ByteOrder);
 
             UInt64 value = sCanFieldValue.uDataLong;
             Int64 svalue = sCanFieldValue.sDataLong;
@@ -592,15 +589,13 @@ namespace NSDataPresenter
                 // Length over 32 falls through to the double branch.
                 if (DataType == DataTypes.ieee_float && Length <= 32)
                 {
-                    double result = (double)(sCanFieldValue.DataFloat * Factor) + Offset;
-                    String str = Convert.ToString(result, iFormatProvider);
-                    return str;
+                    double result = sCanFieldValue.DataFloat * Factor + Offset;
+                    return Convert.ToString(result, iFormatProvider);
                 }
                 else if (Length <= 64)
                 {
-                    double result = (double)(sCanFieldValue.DataDouble * Factor) + Offset;
-                    String str = Convert.ToString(result, iFormatProvider);
-                    return str;
+                    double result = sCanFieldValue.DataDouble * Factor + Offset;
+                    return Convert.ToString(result, iFormatProvider);
                 }
                 else
                 {
@@ -667,16 +662,16 @@ namespace NSDataPresenter
             {
                 // Floating types are printed in decimal using the current culture.
                 if (Length <= 32)
-                    return Convert.ToString((float)param.DataFloat); // float
+                    return Convert.ToString(param.DataFloat); // float
                 else if (Length <= 64)
-                    return Convert.ToString((double)param.DataDouble); // double
+                    return Convert.ToString(param.DataDouble); // double
                 else
                     throw new DataPresenterException("CAN message length spec invalid!");
             }
             else if (DataType == DataTypes.ieee_double)
             {
                 if (Length <= 64)
-                    return Convert.ToString((double)param.DataDouble); // double
+                    return Convert.ToString(param.DataDouble); // double
                 else
                     throw new DataPresenterException("CAN message length spec invalid!");
             }
@@ -737,16 +732,16 @@ namespace NSDataPresenter
             {
                 // Floating types print in decimal here as well.
                 if (Length <= 32)
-                    return Convert.ToString((float)param.DataFloat); // float
+                    return Convert.ToString(param.DataFloat); // float
                 else if (Length <= 64)
-                    return Convert.ToString((double)param.DataDouble); // double
+                    return Convert.ToString(param.DataDouble); // double
                 else
                     throw new DataPresenterException("CAN message length spec invalid!");
             }
             else if (DataType == DataTypes.ieee_double)
             {
                 if (Length <= 64)
-                    return Convert.ToString((double)param.DataDouble); // double
+                    return Convert.ToString(param.DataDouble); // double
                 else
                     throw new DataPresenterException("CAN message length spec invalid!");
             }
@@ -784,15 +779,14 @@ namespace NSDataPresenter
                     // text.
                     if (SignalValueDesc != null)
                     {
-                        const Int64 k = 0;
                         Int64 iKeyValue = (Int64)keyValue;
-                        if (SignalValueDesc.Count == k)
+                        if (SignalValueDesc.Count == 0)
                             return "Signals not defined!";
         
-                        if (SignalValueDesc.ContainsKey((Int64)iKeyValue))
+                        if (SignalValueDesc.ContainsKey(iKeyValue))
                         {
                             string outValue;
-                            SignalValueDesc.TryGetValue((Int64)iKeyValue, out outValue);
+                            SignalValueDesc.TryGetValue(iKeyValue, out outValue);
                             return outValue;
                         }
                         return "Signal not defined!";
@@ -807,15 +801,14 @@ namespace NSDataPresenter
                     UInt16 tempKeyValue = (UInt16)value;
                     if (SignalValueDesc != null)
                     {
-                        const Int64 k = 0;
                         Int64 keyValue = (Int64)tempKeyValue;
-                        if (SignalValueDesc.Count == k)
+                        if (SignalValueDesc.Count == 0)
                             return "Signals not defined!";
       
-                        if (SignalValueDesc.ContainsKey((Int64)keyValue))
+                        if (SignalValueDesc.ContainsKey(keyValue))
                         {
                             string outValue;
-                            SignalValueDesc.TryGetValue((Int64)keyValue, out outValue);
+                            SignalValueDesc.TryGetValue(keyValue, out outValue);
                             return outValue;
                         }
                         return "Signal not defined!";
@@ -830,15 +823,14 @@ namespace NSDataPresenter
                     UInt32 tempKeyValue = (UInt32)value;
                     if (SignalValueDesc != null)
                     {
-                        const Int64 k = 0;
                         Int64 keyValue = (Int64)tempKeyValue;
-                        if (SignalValueDesc.Count == k)
+                        if (SignalValueDesc.Count == 0)
                             return "Signals not defined!";
 
-                        if (SignalValueDesc.ContainsKey((Int64)keyValue))
+                        if (SignalValueDesc.ContainsKey(keyValue))
                         {
                             string outValue;
-                            SignalValueDesc.TryGetValue((Int64)keyValue, out outValue);
+                            SignalValueDesc.TryGetValue(keyValue, out outValue);
                             return outValue;
                         }
                         return "Signal not defined!";
@@ -853,15 +845,14 @@ namespace NSDataPresenter
                     UInt64 tempKeyValue = (UInt64)value;
                     if (SignalValueDesc != null)
                     {
-                        const Int64 k = 0;
                         Int64 keyValue = (Int64)tempKeyValue;
-                        if (SignalValueDesc.Count == k)
+                        if (SignalValueDesc.Count == 0)
                             return "Signals not defined!";
 
-                        if (SignalValueDesc.ContainsKey((Int64)keyValue))
+                        if (SignalValueDesc.ContainsKey(keyValue))
                         {
                             string outValue;
-                            SignalValueDesc.TryGetValue((Int64)keyValue, out outValue);
+                            SignalValueDesc.TryGetValue(keyValue, out outValue);
                             return outValue;
                         }
                         return "Signal not defined!";
@@ -881,19 +872,18 @@ namespace NSDataPresenter
                     Byte tempKeyValue = (Byte)value;
                     if (SignalValueDesc != null)
                     {
-                        const Int64 k = 0;
                         Int64 keyValue = (Int64)tempKeyValue;
                         // Signed keys are sign-extended from Length bits so they match negative
                         // entries. Example: Length 4 with raw 0xE looks up -2.
                         keyValue <<= 64 - Length;
                         keyValue >>= 64 - Length;
-                        if (SignalValueDesc.Count == k)
+                        if (SignalValueDesc.Count == 0)
                             return "Signals not defined!";
 
-                        if (SignalValueDesc.ContainsKey((Int64)keyValue))
+                        if (SignalValueDesc.ContainsKey(keyValue))
                         {
                             string outValue;
-                            SignalValueDesc.TryGetValue((Int64)keyValue, out outValue);
+                            SignalValueDesc.TryGetValue(keyValue, out outValue);
                             return outValue;
                         }
                         return "Signal not defined!";
@@ -908,17 +898,16 @@ namespace NSDataPresenter
                     UInt16 tempKeyValue = (UInt16)value;
                     if (SignalValueDesc != null)
                     {
-                        const Int64 k = 0;
                         Int64 keyValue = (Int64)tempKeyValue;
                         keyValue <<= 64 - Length;
                         keyValue >>= 64 - Length;
-                        if (SignalValueDesc.Count == k)
+                        if (SignalValueDesc.Count == 0)
                             return "Signals not defined!";
 
-                        if (SignalValueDesc.ContainsKey((Int64)keyValue))
+                        if (SignalValueDesc.ContainsKey(keyValue))
                         {
                             string outValue;
-                            SignalValueDesc.TryGetValue((Int64)keyValue, out outValue);
+                            SignalValueDesc.TryGetValue(keyValue, out outValue);
                             return outValue;
                         }
                         return "Signal not defined!";
@@ -932,17 +921,16 @@ namespace NSDataPresenter
                     UInt32 tempKeyValue = (UInt32)value;
                     if (SignalValueDesc != null)
                     {
-                        const Int64 k = 0;
                         Int64 keyValue = (Int64)tempKeyValue;
                         keyValue <<= 64 - Length;
                         keyValue >>= 64 - Length;
-                        if (SignalValueDesc.Count == k)
+                        if (SignalValueDesc.Count == 0)
                             return "Signals not defined!";
 
-                        if (SignalValueDesc.ContainsKey((Int64)keyValue))
+                        if (SignalValueDesc.ContainsKey(keyValue))
                         {
                             string outValue;
-                            SignalValueDesc.TryGetValue((Int64)keyValue, out outValue);
+                            SignalValueDesc.TryGetValue(keyValue, out outValue);
                             return outValue;
                         }
                         return "Signal not defined!";
@@ -956,17 +944,16 @@ namespace NSDataPresenter
                     UInt64 tempKeyValue = (UInt64)value;
                     if (SignalValueDesc != null)
                     {
-                        const Int64 k = 0;
                         Int64 keyValue = (Int64)tempKeyValue;
                         keyValue <<= 64 - Length;
                         keyValue >>= 64 - Length;
-                        if (SignalValueDesc.Count == k)
+                        if (SignalValueDesc.Count == 0)
                             return "Signals not defined!";
 
-                        if (SignalValueDesc.ContainsKey((Int64)keyValue))
+                        if (SignalValueDesc.ContainsKey(keyValue))
                         {
                             string outValue;
-                            SignalValueDesc.TryGetValue((Int64)keyValue, out outValue);
+                            SignalValueDesc.TryGetValue(keyValue, out outValue);
                             return outValue;
                         }
                         return "Signal not defined!";
