@@ -7,7 +7,6 @@ using CanCommon;
 using CANLib;
 using System.Globalization;
 
-using StringWrapper = System.String;
 using VisualStyles = System.Windows.Forms.VisualStyles;
 using System.Reflection;
 using log4net;
@@ -41,10 +40,10 @@ namespace GUILib
         {
             log.Debug("Initializing");
             InitializeComponent();
-            MyInitializeComponen();
+            MyInitializeComponent();
         }
 
-        private void MyInitializeComponen()
+        private void MyInitializeComponent()
         {
             _sendDataGridViewScrollHost = ModernDataGridViewScrollHost.Attach(ui_senddataGridView);
             _signalsGridViewScrollHost = ModernDataGridViewScrollHost.Attach(ui_dgSignalsGridView);
@@ -333,7 +332,7 @@ namespace GUILib
             {
                 // The key is the column type name plus the column name.
                 // SetLoadedConfigurationToControl looks widths up with the same key.
-                StringWrapper id = ui_senddataGridView.Columns[i].GetType().ToString() + ui_senddataGridView.Columns[i].Name;
+                string id = ui_senddataGridView.Columns[i].GetType().ToString() + ui_senddataGridView.Columns[i].Name;
                 int columnWidth = ui_senddataGridView.Columns[i].Width;
                 if (ui_senddataGridView.Columns[i].Name == "ui_CommentsColumn")
                 {
@@ -394,7 +393,7 @@ namespace GUILib
             {
                 for (int i = 0; i < ui_senddataGridView.Columns.Count; i++)
                 {
-                    StringWrapper id = ui_senddataGridView.Columns[i].GetType().ToString() + ui_senddataGridView.Columns[i].Name;
+                    string id = ui_senddataGridView.Columns[i].GetType().ToString() + ui_senddataGridView.Columns[i].Name;
                     // A missing key throws KeyNotFoundException and ends this loop. Only the
                     // Message Name width is applied here, and only if its key and every earlier
                     // key are present.

@@ -55,7 +55,7 @@ namespace GUILib.NSDataListView
         {
             InitializeComponent();
             MyInitialize();
-            SetDelegetesAndEvents();
+            SetDelegatesAndEvents();
 
             _lifeTimeWatchThreadIsRunning = true;
 
@@ -111,7 +111,7 @@ namespace GUILib.NSDataListView
             }
         }
 
-        private void SetDelegetesAndEvents()
+        private void SetDelegatesAndEvents()
         {
             _signalConfigurationView.GetSignalListFromParent = new SignalConfigurationView.GetSignalListDelegate(this.GetSignalList);
             _signalConfigurationView.GetAvailableChannelsFromParent = new SignalConfigurationView.GetAvailableChannelsDelegate(this.GetAvailableChannels);

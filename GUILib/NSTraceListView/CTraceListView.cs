@@ -727,7 +727,7 @@ namespace GUILib.NSTraceListView
             {
                 // draw signals
                 int sigCount = CanCommon.DataBasesManager.Instance.GetSignalCount(inData.CanId_32bit, inData.SoftwareChannel);
-                int gapLength1 = 25, gapLenth2 = 25,
+                int gapLength1 = 25, gapLength2 = 25,
                     widthName = 230, widthlogical = 200,
                     widthphysical = 140, widthunit = 100;
                 for (int p = 0; p < sigCount; p++)
@@ -800,7 +800,7 @@ namespace GUILib.NSTraceListView
                                     printRegion);
                             }
                             // -------------------------------------------------------
-                            printRegion.X += widthName + gapLenth2;
+                            printRegion.X += widthName + gapLength2;
 
                             if ((signalObj._Attributes.ContainsKey("SigType")) &&
                                 (signalObj._Attributes["SigType"] == "7")) //J1939_SPN, display only physical value
@@ -834,13 +834,13 @@ namespace GUILib.NSTraceListView
                                 printRegion.X -= 150; //reduce x-size because FMI and OC are new
                                 printRegion.Width = widthDescription;           //Spn decription
                                 memGraphics.g.DrawString(strDescription, this.font, Brushes.Black, printRegion);
-                                printRegion.X += widthDescription + gapLenth2;
+                                printRegion.X += widthDescription + gapLength2;
                                 printRegion.Width = widthFMI;
                                 memGraphics.g.DrawString(strFMIString, this.font, Brushes.Black, printRegion);
-                                printRegion.X += widthFMI + gapLenth2;
+                                printRegion.X += widthFMI + gapLength2;
                                 printRegion.Width = widthOC;
                                 memGraphics.g.DrawString(strOC, this.font, Brushes.Black, printRegion);
-                                printRegion.X += widthOC + gapLenth2;
+                                printRegion.X += widthOC + gapLength2;
                             }
                             else
                             {
@@ -854,7 +854,7 @@ namespace GUILib.NSTraceListView
                                         this.font, Brushes.Black,
                                         printRegion);
                                 // ------------------------------------------------------
-                                printRegion.X += widthlogical + gapLenth2;
+                                printRegion.X += widthlogical + gapLength2;
 
                                 // physical ---------------------------------------------
                                 printRegion.Width = widthphysical;
@@ -866,13 +866,13 @@ namespace GUILib.NSTraceListView
                                         printRegion);
 
                                 // ------------------------------------------------------
-                                printRegion.X += widthphysical + gapLenth2;
+                                printRegion.X += widthphysical + gapLength2;
 
                                 // unit -------------------------------------------------
                                 printRegion.Width = widthunit;
                                 memGraphics.g.DrawString(signalObj.strUnit, this.font, Brushes.Black, printRegion);
                                 // -------------------------------------------------------
-                                printRegion.X += widthunit + gapLenth2;
+                                printRegion.X += widthunit + gapLength2;
                             }
 
 
