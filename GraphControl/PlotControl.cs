@@ -108,7 +108,7 @@ namespace GraphControl
         public PlotControl()
         {
             InitializeComponent();
-            SetDelegetesAndEvents();
+            SetDelegatesAndEvents();
             SetGraphViewMenuItems();
             SetPrintPreviewMenuItems();
             InitializeGraphComponents();
@@ -128,7 +128,7 @@ namespace GraphControl
             _timer.Tick += new EventHandler(Timer_Tick);
         }
 
-        private void SetDelegetesAndEvents()
+        private void SetDelegatesAndEvents()
         {
             _signalConfigurationView.GetSignalListFromParent = new SignalConfigurationView.GetSignalListDelegate(GetSignalList);
             _signalConfigurationView.GetAvailableChannelsFromParent = new SignalConfigurationView.GetAvailableChannelsDelegate(GetAvailableChannels);
