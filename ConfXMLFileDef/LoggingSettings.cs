@@ -18,7 +18,7 @@ namespace ConfXMLFileDef
         public LoggingSettings(String defaultDocPath)
         {
             _userSelectedFileNameString = defaultDocPath + @"\LogFile.txt";
-            _acutalWritingFileName = _userSelectedFileNameString;
+            _actualWritingFileName = _userSelectedFileNameString;
             _isAutoIncrementFileName = true;
         }
 
@@ -29,7 +29,7 @@ namespace ConfXMLFileDef
         public LoggingSettings(LoggingSettings settings)
         {
             _userSelectedFileNameString = settings._userSelectedFileNameString;
-            _acutalWritingFileName = settings._acutalWritingFileName;
+            _actualWritingFileName = settings._actualWritingFileName;
             _loggingFilePath = settings._loggingFilePath;
             _isOverwriteFile = settings._isOverwriteFile;
             _isAutoIncrementFileName = settings._isAutoIncrementFileName;
@@ -71,11 +71,11 @@ namespace ConfXMLFileDef
         {
           get
           {
-             return _acutalWritingFileName;
+             return _actualWritingFileName;
           }
           set
           {
-             _acutalWritingFileName = value;
+             _actualWritingFileName = value;
           }
         }
         public string UserSelectedFileName
@@ -439,7 +439,7 @@ namespace ConfXMLFileDef
         }
 
         private String _userSelectedFileNameString;
-        private String _acutalWritingFileName;
+        private String _actualWritingFileName;
         private bool _isOverwriteFile;
         private bool _isAutoIncrementFileName;
         private bool _isLoggingActive;
